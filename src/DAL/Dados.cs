@@ -179,6 +179,17 @@ namespace DAL
         }
 
         /// <summary>
+        /// Same file layout as ArqID.txt, but always targets the NorneVo catalogue.
+        /// </summary>
+        public static string getConexaoBancoNorneVo()
+        {
+            List<string> arquivoID = new List<string>(File.ReadAllLines(Environment.CurrentDirectory + "\\ArqID.txt"));
+
+            return "Data Source=" + arquivoID[0] + ";Initial Catalog=" + "NorneVo" + ";User ID="
+                + arquivoID[1] + ";Password=" + arquivoID[2];
+        }
+
+        /// <summary>
         /// The Jet data source path is read from the first line of cam_cobcaixa.txt on every call.
         /// The password is fixed in this string.
         /// </summary>

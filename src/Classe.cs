@@ -1,0 +1,8 @@
+/// <summary>
+/// Classificador do produto (tabela Classes).
+/// </summary>
+public class Classe
+{
+    public short Codigo { get; set; }
+    public string Nome { get; set; }
+}

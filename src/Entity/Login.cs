@@ -1,0 +1,27 @@
+namespace Entity
+{
+    /// <summary>
+    /// Sessão do usuário logado: filial, usuário e a máquina de onde opera. Preenchida pelo
+    /// programa que carrega o plugin depois do login.
+    /// </summary>
+    public class Login
+    {
+        private static Login instancia = new Login();
+
+        public static Login get
+        {
+            get { return instancia; }
+        }
+
+        public Login()
+        {
+            Filial = new global::Filial();
+        }
+
+        public global::Filial Filial { get; set; }
+        public int User { get; set; }
+        public string Machine_Name { get; set; }
+        public string Machine_Mac { get; set; }
+        public string AppVersion { get; set; }
+    }
+}

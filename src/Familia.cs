@@ -1,0 +1,8 @@
+/// <summary>
+/// Classificador do produto (tabela Familias).
+/// </summary>
+public class Familia
+{
+    public short Codigo { get; set; }
+    public string Nome { get; set; }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Classificador do produto (tabela Grupos).
+/// </summary>
+public class Grupo
+{
+    public short Codigo { get; set; }
+    public string Nome { get; set; }
+}
