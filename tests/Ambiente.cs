@@ -33,7 +33,39 @@ namespace pluginv3.Tests
             Criar(Porta, "S8_Real", schema);
             Criar(Porta, "ETrade", schema);
             Criar(Porta2, "S8_Real", schema);
+            Criar(Porta, "NorneVo", "");
             SqlConnection.ClearAllPools();
+            Modo(1);
+            Erros.AddRange(Janelas.Textos(Scripts));
+            Modo(0);
+            Erros.AddRange(Janelas.Textos(Scripts));
+            // o segundo servidor recebe as mesmas colunas do plugin
+            var shop = Path.Combine(Pasta, "C:", "Shop8", "ArqID.txt");
+            File.WriteAllText(shop, "127.0.0.1," + Porta2 + "\nsa\nsenha\n");
+            Erros.AddRange(Janelas.Textos(Scripts));
+            File.WriteAllText(shop, arq);
+            SqlConnection.ClearAllPools();
+        }
+
+        /// <summary>The texts the set-up's DAL.Scripts calls showed.</summary>
+        public static readonly System.Collections.Generic.List<string> Erros = new System.Collections.Generic.List<string>();
+
+        /// <summary>The add-on's own tables, columns and function, made as the add-on makes them.</summary>
+        static void Scripts()
+        {
+            DAL.Scripts.setFuncaoSQLUltimoCodigo();
+            DAL.Scripts.createMedicao();
+            DAL.Scripts.createMedicao_Itens();
+            DAL.Scripts.createMedicoesExtraFields();
+            DAL.Scripts.createMedicoesItensExtraFields();
+            DAL.Scripts.createBridgeTable();
+            DAL.Scripts.upProdCxQt();
+            DAL.Scripts.upProdCodFabricantes();
+            DAL.Scripts.upProdDataBalanco();
+            DAL.Scripts.setCampoTranspSaidas();
+            DAL.Scripts.setCampoSaidasProd();
+            DAL.Scripts.setCampoBolImportadaSaidas();
+            DAL.Scripts.setCampoObseTotais();
         }
 
         public static void Modo(int integracao)

@@ -539,7 +539,8 @@ class Tradutor
         var corpo = Analisador.Analisar(t.GetRange(j, t.Count - j));
         var decl = new StringBuilder();
         var sb = new StringBuilder();
-        foreach (var c in corpo) Plpgsql(c, decl, sb);
+        var corpoTradutor = new Tradutor(valorVar, true);
+        foreach (var c in corpo) corpoTradutor.Plpgsql(c, decl, sb);
         return "CREATE OR REPLACE FUNCTION " + nome + "(" + string.Join(", ", parametros) + ") RETURNS " + retorno[0].V +
                " LANGUAGE plpgsql AS $tds$ DECLARE " + decl + " BEGIN " + sb + " END $tds$";
     }
