@@ -21,6 +21,7 @@ namespace pluginv3.Tests
 
         public Ambiente()
         {
+            Janelas.Iniciar();
             Pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "trabalho");
             Directory.CreateDirectory(Path.Combine(Pasta, "C:", "Shop8"));
             Environment.CurrentDirectory = Pasta;

@@ -1,48 +1,50 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
 namespace pluginv3.Tests
 {
     /// <summary>
-    /// Runs a call that may show MessageBoxes (under Xvfb) and closes each one, as a user clicking OK
-    /// would; returns how many were shown.
+    /// Closes every MessageBox the library shows (under Xvfb), as a user clicking OK would, and keeps
+    /// its text, so that no test waits on one.
     /// </summary>
     public static class Janelas
     {
-        public static int Fechando(Action acao)
-        {
-            return Textos(acao).Count;
-        }
+        static readonly List<string> vistas = new List<string>();
 
-        /// <summary>The texts of the MessageBoxes the call showed, each closed with OK.</summary>
-        public static List<string> Textos(Action acao)
+        static Janelas()
         {
-            var textos = new List<string>();
-            bool fim = false;
-            var vigia = new Thread(() =>
+            new Thread(() =>
             {
                 var fechadas = new HashSet<Form>();
-                while (!Volatile.Read(ref fim))
+                while (true)
                 {
                     Thread.Sleep(50);
                     Form[] abertas;
-                    try { abertas = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)); }
+                    try { abertas = Application.OpenForms.Cast<Form>().ToArray(); }
                     catch { continue; }
                     foreach (var f in abertas)
                     {
                         if (f == null || !f.IsHandleCreated || !fechadas.Add(f)) continue;
                         var campo = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                        lock (textos) textos.Add(campo != null ? (string)campo.GetValue(f) : f.Text);
+                        lock (vistas) vistas.Add(campo != null ? (string)campo.GetValue(f) : f.Text);
                         try { f.BeginInvoke(new Action(f.Close)); } catch { fechadas.Remove(f); }
                     }
                 }
-            }) { IsBackground = true };
-            vigia.Start();
-            try { acao(); }
-            finally { Volatile.Write(ref fim, true); vigia.Join(); }
-            return textos;
+            }) { IsBackground = true }.Start();
         }
+
+        /// <summary>The texts of the MessageBoxes the call showed.</summary>
+        public static List<string> Textos(Action acao)
+        {
+            int antes;
+            lock (vistas) antes = vistas.Count;
+            acao();
+            lock (vistas) return vistas.Skip(antes).ToList();
+        }
+
+        public static void Iniciar() { }
     }
 }

@@ -358,7 +358,19 @@ class Tradutor
                 {
                     if (t[j].S("(")) prof++;
                     else if (t[j].S(")")) prof--;
-                    else if (prof == 0 && t[j].E("AS") && j + 1 < f && EhTipo(t[j + 1])) { TrocarTipo(t, j + 1); break; }
+                    else if (prof == 0 && t[j].E("AS") && j + 1 < f && EhTipo(t[j + 1]))
+                    {
+                        if (Tipos[t[j + 1].V] is "integer" or "smallint" or "bigint")
+                        {
+                            // whole numbers: '' is 0 and decimals are cut, as in SQL Server
+                            t.Insert(j, new Tk(TT.Simbolo, ")"));
+                            t.Insert(i + 2, new Tk(TT.Palavra, "tds_trunc"));
+                            t.Insert(i + 3, new Tk(TT.Simbolo, "("));
+                            j += 3;
+                        }
+                        TrocarTipo(t, j + 1);
+                        break;
+                    }
                 }
             }
             if (tk.E("TOP") && i > 0)

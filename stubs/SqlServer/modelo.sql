@@ -8,6 +8,8 @@ UPDATE pg_cast SET castcontext = 'i'
 
 -- + joins strings, as in SQL Server (NULL on any NULL operand).
 CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
+CREATE FUNCTION tds_concat(citext, citext) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::text || $2::text $$;
+CREATE OPERATOR + (LEFTARG = citext, RIGHTARG = citext, FUNCTION = tds_concat);
 
 -- Text against numbers: SQL Server converts the text to the number.
 CREATE FUNCTION tds_num(text) RETURNS numeric LANGUAGE sql IMMUTABLE AS
@@ -79,3 +81,27 @@ CREATE VIEW tds_tables AS
          (CASE WHEN table_type = 'BASE TABLE' THEN 'BASE TABLE' ELSE 'VIEW' END)::citext AS TABLE_TYPE
     FROM information_schema.tables
    WHERE table_schema NOT IN ('pg_catalog', 'information_schema');
+
+-- Arithmetic between text and numbers: SQL Server converts the text to the number.
+DO $$
+DECLARE op text; fn text; t text;
+BEGIN
+  FOREACH t IN ARRAY ARRAY['citext', 'text'] LOOP
+    FOREACH op IN ARRAY ARRAY['+', '-', '*', '/'] LOOP
+      fn := CASE op WHEN '+' THEN 'mais' WHEN '-' THEN 'menos' WHEN '*' THEN 'vezes' ELSE 'div' END;
+      EXECUTE format('CREATE FUNCTION tds_%s_%s_num(%s, numeric) RETURNS numeric LANGUAGE sql IMMUTABLE AS $f$ SELECT tds_num($1) %s $2 $f$', t, fn, t, op);
+      EXECUTE format('CREATE OPERATOR %s (LEFTARG = %s, RIGHTARG = numeric, FUNCTION = tds_%s_%s_num)', op, t, t, fn);
+      IF op <> '+' THEN
+        EXECUTE format('CREATE FUNCTION tds_num_%s_%s(numeric, %s) RETURNS numeric LANGUAGE sql IMMUTABLE AS $f$ SELECT $1 %s tds_num($2) $f$', fn, t, t, op);
+        EXECUTE format('CREATE OPERATOR %s (LEFTARG = numeric, RIGHTARG = %s, FUNCTION = tds_num_%s_%s)', op, t, fn, t);
+      END IF;
+    END LOOP;
+  END LOOP;
+END $$;
+
+-- CAST to a whole number as SQL Server does it: '' is 0 and decimals are cut, not rounded.
+CREATE FUNCTION tds_trunc(text) RETURNS numeric LANGUAGE sql IMMUTABLE AS
+$$ SELECT CASE WHEN trim($1) = '' THEN 0 ELSE trunc(trim($1)::numeric) END $$;
+CREATE FUNCTION tds_trunc(numeric) RETURNS numeric LANGUAGE sql IMMUTABLE AS $$ SELECT trunc($1) $$;
+CREATE FUNCTION tds_trunc(double precision) RETURNS numeric LANGUAGE sql IMMUTABLE AS $$ SELECT trunc($1::numeric) $$;
+CREATE FUNCTION tds_trunc(boolean) RETURNS numeric LANGUAGE sql IMMUTABLE AS $$ SELECT CASE WHEN $1 THEN 1 ELSE 0 END $$;
