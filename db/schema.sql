@@ -71,6 +71,7 @@ CREATE TABLE [dbo].[Cli_For] (
     [Nome] varchar(100) NULL,
     [Fantasia] varchar(100) NULL,
     [Endereco] varchar(100) NULL,
+    [Numero] varchar(100) NULL,
     [Complemento] varchar(100) NULL,
     [Bairro] varchar(100) NULL,
     [Cidade] varchar(100) NULL,
@@ -78,6 +79,7 @@ CREATE TABLE [dbo].[Cli_For] (
     [CEP] varchar(100) NULL,
     [CNPJ] varchar(100) NULL,
     [Inscricao] varchar(100) NULL,
+    [Tipo_IE] varchar(100) NULL,
     [Fone_1] varchar(100) NULL,
     [Fone_2] varchar(100) NULL,
     [Fax] varchar(100) NULL,
@@ -120,7 +122,7 @@ GO
 CREATE TABLE [dbo].[Funcionarios_Conf] (
     [Funcionario] smallint NULL DEFAULT ((0)),
     [Configuracao] varchar(100) NULL,
-    [Valor] decimal(18, 2) NULL DEFAULT ((0)),
+    [Valor] varchar(100) NULL,
     [Valor_Money] decimal(18, 2) NULL DEFAULT ((0)),
     [Valor_Boolean] bit NULL DEFAULT ((0))
 )
@@ -855,17 +857,17 @@ CREATE TABLE [dbo].[Emprestimo_Saida] (
 GO
 CREATE TABLE [dbo].[Contas_Pagar] (
     [ID] int IDENTITY(1,1) NOT NULL,
-    [Identificador] bigint NULL DEFAULT ((0)),
+    [Identificador] varchar(100) NULL,
     [Filial] smallint NULL DEFAULT ((0)),
     [Filial_Nome] varchar(100) NULL,
     [Fornecedor] bigint NULL DEFAULT ((0)),
     [Fornecedor_Nome] varchar(100) NULL,
-    [Sequencia] varchar(100) NULL,
+    [Sequencia] int NULL DEFAULT ((0)),
     [Nota] varchar(100) NULL,
     [Data_Criacao] datetime NULL,
     [Hora_Criacao] varchar(20) NULL,
-    [Plano_Contas3] varchar(100) NULL,
-    [Centro_Custo_Div] varchar(100) NULL,
+    [Plano_Contas3] smallint NULL DEFAULT ((0)),
+    [Centro_Custo_Div] smallint NULL DEFAULT ((0)),
     [Data_Competencia] datetime NULL,
     [Cheque_Pre] bit NULL DEFAULT ((0)),
     [Emissao] datetime NULL,

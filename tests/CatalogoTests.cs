@@ -44,13 +44,13 @@ namespace pluginv3.Tests
         [Fact]
         public void GeradoresDeCodigo()
         {
-            Catalogo.Produto("G-0007", "Gerador A", 1m, 1m);
-            Catalogo.Produto("G-0009", "Gerador B", 1m, 1m);
+            Catalogo.Produto("9G-97", "Gerador A", 1m, 1m);
+            Catalogo.Produto("9G-99", "Gerador B", 1m, 1m);
             var dal = new Produtos();
-            Assert.True(int.Parse(dal.getUltimoCodigo()) >= 9);
+            Assert.Equal("90099", dal.getUltimoCodigo());
             var livre = decimal.Parse(dal.getUltimoCodigoCantinho());
             Assert.Equal(0, Ambiente.Sql("SELECT COUNT(*) FROM Produtos WHERE dbo.getSomenteInt(Codigo_Ordenacao) = " + livre));
-            Ambiente.Sql("UPDATE Produtos SET Codigo_Fornecedor1 = '41' WHERE Codigo = 'G-0007'");
+            Ambiente.Sql("UPDATE Produtos SET Codigo_Fornecedor1 = '41' WHERE Codigo = '9G-97'");
             Assert.Equal("41", dal.getUltimoCodigoFornecedor());
         }
 

@@ -1,0 +1,27 @@
+namespace Entity
+{
+    /// <summary>
+    /// Cliente ou fornecedor do ETrade (tabela Cli_For do banco ETrade).
+    /// </summary>
+    public class Cli_For
+    {
+        public long Codigo { get; set; }
+        public string Tipo { get; set; }
+        public string FisicaJuridica { get; set; }
+        public string Nome { get; set; }
+        public string Fantasia { get; set; }
+        public string Endereco { get; set; }
+        public string Numero { get; set; }
+        public string Complemento { get; set; }
+        public string Bairro { get; set; }
+        public string Cidade { get; set; }
+        public string UF { get; set; }
+        public string CEP { get; set; }
+        public string CNPJ { get; set; }
+        public string Inscricao { get; set; }
+        public string Tipo_IE { get; set; }
+        public string Fone1 { get; set; }
+        public string Email { get; set; }
+        public string EmailNFe { get; set; }
+    }
+}
