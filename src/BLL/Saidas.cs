@@ -170,8 +170,8 @@ namespace BLL
         public static Saidas getDravezo(short filial, int sequencia)
         {
             Saidas saidas = DAL.Saidas.getDravezo(filial, sequencia);
-            saidas.Lista_Produtos = Saidas_Produtos.listProdBrisavex(filial, sequencia);
-            saidas.Lista_Recebimento = Saidas_Recebimento.listSaidas_RecebimentoDravezo(filial, sequencia);
+            saidas.Lista_Produtos = DAL.Saidas_Produtos.listProdBrisavex(filial, sequencia);
+            saidas.Lista_Recebimento = DAL.Saidas_Recebimento.listSaidas_RecebimentoDravezo(filial, sequencia);
             return saidas;
         }
 
@@ -179,9 +179,9 @@ namespace BLL
         {
             DAL.Saidas.setSaidaDravezo(obj);
             foreach (Saidas_Produtos prod in obj.Lista_Produtos)
-                Saidas_Produtos.setProdBrisavex(prod);
+                DAL.Saidas_Produtos.setProdBrisavex(prod);
             foreach (Saidas_Recebimento receb in obj.Lista_Recebimento)
-                Saidas_Recebimento.setSaidas_RecebimentoDravezo(receb);
+                DAL.Saidas_Recebimento.setSaidas_RecebimentoDravezo(receb);
         }
 
         public static void upSaidaBolImportada(short filial, long sequencia)

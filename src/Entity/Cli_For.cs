@@ -5,6 +5,14 @@ namespace Entity
     /// </summary>
     public class Cli_For
     {
+        /// <summary>
+        /// Nível de validação do cadastro ao gravar.
+        /// </summary>
+        public enum VALIDACAO_CADASTRO_CLIENTE
+        {
+            e0_Simples,
+        }
+
         public long Codigo { get; set; }
         public string Tipo { get; set; }
         public string FisicaJuridica { get; set; }

@@ -1,0 +1,14 @@
+using System;
+
+namespace BLL
+{
+    /// <summary>
+    /// Código CEST com o NCM a que se aplica (tabela CEST).
+    /// </summary>
+    public class Cest
+    {
+        public string NCM { get; set; }
+        public string Nome { get; set; }
+        public string CEST { get; set; }
+    }
+}
