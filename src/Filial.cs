@@ -13,4 +13,22 @@ public class Filial
     {
         return DAL.Filiais.get(codigo);
     }
+
+    /// <summary>Os códigos do IBGE da cidade da filial.</summary>
+    public BLL.NFe_Cidades Cidades
+    {
+        get { return BLL.NFe_Filial.get(Codigo).Cidades; }
+    }
+
+    /// <summary>O certificado digital da filial (ver BLL.NFe_Filial.getCertificado).</summary>
+    public System.Security.Cryptography.X509Certificates.X509Certificate2 getCertificado()
+    {
+        return BLL.NFe_Filial.get(Codigo).getCertificado;
+    }
+
+    /// <summary>O ambiente da NF-e da filial (1 produção, 2 homologação), o mesmo para os dois modelos.</summary>
+    public int getNFe_Ambiente(Entity.Movimento_NFe.MODELO modelo)
+    {
+        return BLL.NFe_Filial.get(Codigo).Ambiente;
+    }
 }

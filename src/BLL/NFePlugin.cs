@@ -443,7 +443,7 @@ namespace BLL
                     using (XmlTextWriter xmlNFe = new XmlTextWriter(tw))
                     {
                         //Recupera o Registro da Filial no Config
-                        Entity.NFe_Filial filial = o.Filial;
+                        NFe_Filial filial = o.Filial;
 
                         //Inicia o XML da NFe
                         xmlNFe.WriteStartElement("NFe");
@@ -881,7 +881,7 @@ namespace BLL
                         #endregion
                         #region H´s - Pegar todos os Itens da Nota Fiscal
                         Int32 linha = 1;
-                        foreach (Entity.NFe_Saida_Produto produto in o.Produtos)
+                        foreach (NFe_Saida_Produto produto in o.Produtos)
                         {
                             xmlNFe.WriteStartElement("det");
                             // nItem comes from the stored line number, not from the local counter,
@@ -1525,7 +1525,7 @@ namespace BLL
 
                             xmlNFe.WriteEndElement();
 
-                            foreach (Entity.NFe_Saida_Recebimento recebimento in o.Recebimentos)
+                            foreach (NFe_Saida_Recebimento recebimento in o.Recebimentos)
                             {
                                 xmlNFe.WriteStartElement("dup");
 
@@ -1916,11 +1916,11 @@ namespace BLL
                 var certificado = f.getCertificado();
                 string SOAP_ACTION = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRecepcao2/nfeRecepcaoLote2";
 
-                NFe_WebService.Servico_ID id;
+                NFe_WebServices.Servico_ID id;
                 if (modelo == Movimento_NFe.MODELO.Modelo_55)
-                    id = NFe_WebService.Servico_ID.NFeAutorizacao;
+                    id = NFe_WebServices.Servico_ID.NFeAutorizacao;
                 else if (modelo == Movimento_NFe.MODELO.Modelo_65)
-                    id = NFe_WebService.Servico_ID.NfeAutorizacao_NFCe;
+                    id = NFe_WebServices.Servico_ID.NfeAutorizacao_NFCe;
                 else
                     throw new ExceptionFP("Não foi possível identificar o tipo de serviço para a URL de envio da NFe");
 

@@ -7,6 +7,52 @@ namespace BLL
     /// </summary>
     public class NFe_Classe_Imposto_Operacao
     {
+        /// <summary>
+        /// O grupo do ICMS no XML da NF-e: ICMSSNnnn pelo CSOSN no Simples, ICMSnn pelo CST no
+        /// regime normal.
+        /// </summary>
+        public string getICMS_CST_Tag_Grupo(bool simples)
+        {
+            if (simples)
+            {
+                switch (ICMS_CST_Simples)
+                {
+                    case "101": return "ICMSSN101";
+                    case "201": return "ICMSSN201";
+                    case "202": case "203": return "ICMSSN202";
+                    case "500": return "ICMSSN500";
+                    case "900": return "ICMSSN900";
+                    default: return "ICMSSN102";
+                }
+            }
+            switch (ICMS_CST)
+            {
+                case "41": case "50": return "ICMS40";
+                default: return "ICMS" + ICMS_CST;
+            }
+        }
+
+        /// <summary>O grupo do PIS no XML pelo CST: Aliq (01, 02), Qtde (03), NT (04 a 09), Outr.</summary>
+        public string getGrupo_PIS_Tipo
+        {
+            get { return "PIS" + GrupoPisCofins(); }
+        }
+
+        public string getGrupo_COFINS_Tipo
+        {
+            get { return "COFINS" + GrupoPisCofins(); }
+        }
+
+        private string GrupoPisCofins()
+        {
+            int cst;
+            int.TryParse(PIS_COFINS_Tipo, out cst);
+            if (cst == 1 || cst == 2) return "Aliq";
+            if (cst == 3) return "Qtde";
+            if (cst >= 4 && cst <= 9) return "NT";
+            return "Outr";
+        }
+
         public short Classe_Imposto { get; set; }
         public int Operacao { get; set; }
         public int CFOP { get; set; }

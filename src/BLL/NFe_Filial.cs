@@ -7,6 +7,92 @@ namespace BLL
     /// </summary>
     public class NFe_Filial
     {
+        public static NFe_Filial get(short codigo)
+        {
+            return DAL.NFe_FilialDAL.get(codigo);
+        }
+
+        private string endereco;
+
+        /// <summary>
+        /// O logradouro: o que foi atribuído, ou a parte de Endereco_Completo antes da vírgula.
+        /// </summary>
+        public string Endereco
+        {
+            get { return endereco ?? Parte(0); }
+            set { endereco = value; }
+        }
+
+        /// <summary>O número, depois da vírgula de Endereco_Completo ("S/N" quando não há).</summary>
+        public string Num
+        {
+            get { return Parte(1); }
+        }
+
+        /// <summary>O complemento, depois do " - " que segue o número.</summary>
+        public string Comp
+        {
+            get { return Parte(2); }
+        }
+
+        // Endereco_Completo no formato "Rua, número - complemento".
+        private string Parte(int i)
+        {
+            string completo = Endereco_Completo ?? "";
+            int virgula = completo.IndexOf(',');
+            if (virgula < 0)
+                return i == 0 ? completo.Trim() : i == 1 ? "S/N" : "";
+            string resto = completo.Substring(virgula + 1);
+            int traco = resto.IndexOf(" - ");
+            string numero = (traco < 0 ? resto : resto.Substring(0, traco)).Trim();
+            if (i == 0) return completo.Substring(0, virgula).Trim();
+            if (i == 1) return numero.Length > 0 ? numero : "S/N";
+            return traco < 0 ? "" : resto.Substring(traco + 3).Trim();
+        }
+
+        private static string Digitos(string s)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(s ?? "", "[^0-9]", "");
+        }
+
+        public string getFormatCNPJ { get { return Digitos(CNPJ); } }
+        public string getFormatCEP { get { return Digitos(CEP); } }
+        public string getFormatTelefone { get { return Digitos(Telefone); } }
+
+        /// <summary>A inscrição estadual só com os dígitos, ou ISENTO.</summary>
+        public string getFormatInscricaoEstadual
+        {
+            get { return (InscricaoEstadual ?? "").Trim().ToUpper() == "ISENTO" ? "ISENTO" : Digitos(InscricaoEstadual); }
+        }
+
+        /// <summary>Os códigos do IBGE da cidade e da UF da filial.</summary>
+        public NFe_Cidades Cidades
+        {
+            get { return NFe_Cidades.get(UF, Cidade); }
+        }
+
+        /// <summary>
+        /// O certificado digital da filial no repositório pessoal (MY) do usuário, pelo número de
+        /// série gravado em NFe_Certificados; null quando não está instalado.
+        /// </summary>
+        public System.Security.Cryptography.X509Certificates.X509Certificate2 getCertificado
+        {
+            get
+            {
+                var store = new System.Security.Cryptography.X509Certificates.X509Store(System.Security.Cryptography.X509Certificates.StoreName.My, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser);
+                store.Open(System.Security.Cryptography.X509Certificates.OpenFlags.ReadOnly | System.Security.Cryptography.X509Certificates.OpenFlags.OpenExistingOnly);
+                try
+                {
+                    var achados = store.Certificates.Find(System.Security.Cryptography.X509Certificates.X509FindType.FindBySerialNumber, (NFe_Cert_Serie ?? "").Replace(" ", ""), false);
+                    return achados.Count > 0 ? achados[0] : null;
+                }
+                finally
+                {
+                    store.Close();
+                }
+            }
+        }
+
         public int NFe_Numero { get; set; }
         public int NFCe_Numero { get; set; }
         public string NFCe_Token { get; set; }
@@ -25,7 +111,6 @@ namespace BLL
         public string Endereco_Completo { get; set; }
         public string Bairro { get; set; }
         public string Telefone { get; set; }
-        public string Endereco { get; set; }
         public string Cidade { get; set; }
         public string UF { get; set; }
         public string CEP { get; set; }

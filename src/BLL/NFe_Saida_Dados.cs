@@ -7,6 +7,84 @@ namespace BLL
     /// </summary>
     public class NFe_Saida_Dados
     {
+        public NFe_Saida_Dados()
+        {
+            Chave_NFe = "";
+        }
+
+        /// <summary>
+        /// Data e hora de recebimento como a SEFAZ devolve (AAAA-MM-DDThh:mm:ss-03:00); grava
+        /// Data_Recebimento e Hora_Recebimento.
+        /// </summary>
+        public string dhRecbto
+        {
+            get { return Data_Recebimento.ToString("yyyy-MM-dd") + "T" + Hora_Recebimento; }
+            set
+            {
+                DateTimeOffset d = DateTimeOffset.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                Data_Recebimento = d.DateTime.Date;
+                Hora_Recebimento = d.DateTime.ToString("HH:mm:ss");
+            }
+        }
+
+        /// <summary>
+        /// A chave de acesso em grupos de quatro dígitos, como sai no DANFE.
+        /// </summary>
+        public string Chave_NFe_Formatada
+        {
+            get { return System.Text.RegularExpressions.Regex.Replace(Chave_NFe ?? "", ".{4}(?!$)", "$0 "); }
+        }
+
+        /// <summary>
+        /// Os dados da NF-e pela chave: de saída quando tipo é 1, senão de entrada.
+        /// </summary>
+        public static NFe_Saida_Dados getNFe(string chave, int tipo)
+        {
+            return tipo == 1 ? DAL.NFe_Saida_DadosDAL.getSaidaNFe(chave) : DAL.NFe_Saida_DadosDAL.getEntradaNFe(chave);
+        }
+
+        public static NFe_Saida_Dados getNFCe(string chave, int tipo)
+        {
+            return DAL.NFe_Saida_DadosDAL.getSaidaNFCe(chave);
+        }
+
+        /// <summary>
+        /// Inclui ou altera os dados da NF-e na transação: de saída quando tipo é 1, senão de entrada.
+        /// </summary>
+        public static void saveNFe(NFe_Saida_Dados d, System.Data.SqlClient.SqlTransaction tran, int tipo)
+        {
+            if (tipo == 1)
+            {
+                if (DAL.NFe_Saida_DadosDAL.valSaidaNFe(d.Chave_NFe, tran))
+                    DAL.NFe_Saida_DadosDAL.setSaidaNFe(d, tran);
+                else
+                    DAL.NFe_Saida_DadosDAL.upSaidaNFe(d, tran);
+            }
+            else
+            {
+                if (DAL.NFe_Saida_DadosDAL.valEntradaNFe(d.Chave_NFe, tran))
+                    DAL.NFe_Saida_DadosDAL.setEntrada(d, tran);
+                else
+                    DAL.NFe_Saida_DadosDAL.upEntradaNFe(d, tran);
+            }
+        }
+
+        public static void saveNFCe(NFe_Saida_Dados d, System.Data.SqlClient.SqlTransaction tran)
+        {
+            if (DAL.NFe_Saida_DadosDAL.valSaidaNFCe(d.Chave_NFe, tran))
+                DAL.NFe_Saida_DadosDAL.setSaidaNFCe(d, tran);
+            else
+                DAL.NFe_Saida_DadosDAL.upSaidaNFCe(d, tran);
+        }
+
+        /// <summary>
+        /// O documento retEvento completo a partir do conteúdo devolvido pela SEFAZ.
+        /// </summary>
+        public static string createXML_Ret_Cancelamento(string retEvento)
+        {
+            return "<?xml version=\"1.0\" encoding=\"UTF-8\"?><retEvento versao=\"1.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\">" + retEvento + "</retEvento>";
+        }
+
         public bool Email_Enviado { get; set; }
         public string Chave_NFe { get; set; }
         public int Num_NFe { get; set; }

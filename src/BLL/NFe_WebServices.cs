@@ -9,6 +9,15 @@ namespace BLL
     /// </summary>
     public class NFe_WebServices
     {
+        /// <summary>
+        /// Serviço da SEFAZ para o envio de lote, por modelo.
+        /// </summary>
+        public enum Servico_ID
+        {
+            NFeAutorizacao,
+            NfeAutorizacao_NFCe,
+        }
+
         public String Estado { get; set; }
         public String Tipo { get; set; }
         public String Endereco { get; set; }

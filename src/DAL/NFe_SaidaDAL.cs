@@ -234,7 +234,7 @@ namespace DAL
             o.Sequencia = int.Parse(dr[1].ToString());
             o.Operacao.Codigo = int.Parse(dr[2].ToString());
             o.Data = DateTime.Parse(dr[3].ToString());
-            o.Fornecedor = Fornecedor.getFornecedor(dr[4].ToString());
+            o.Fornecedor = BLL.Fornecedor.getFornecedor(dr[4].ToString());
             o.Total_Produtos = decimal.Parse(dr[5].ToString());
             o.Total_Desconto = decimal.Parse(dr[6].ToString());
             o.Total_Final = decimal.Parse(dr[7].ToString());
@@ -277,7 +277,7 @@ namespace DAL
             o.Transportadora__Peso_Bruto = dr[36].ToString();
             String codtransp = dr[38].ToString();
             if (!codtransp.ToString().Equals("0"))
-                o.Transportadora = Fornecedor.getFornecedor(codtransp.ToString());
+                o.Transportadora = BLL.Fornecedor.getFornecedor(codtransp.ToString());
             o.NFCe = dr[39].ToString();
             o.NFCe_Numero = int.Parse(dr[40].ToString());
             o.Recebe_Dinheiro = decimal.Parse(dr[41].ToString());
@@ -323,7 +323,7 @@ namespace DAL
             o.Sequencia = int.Parse(dr[1].ToString());
             o.Operacao.Codigo = int.Parse(dr[2].ToString());
             o.Data = DateTime.Parse(dr[3].ToString());
-            o.Fornecedor = Fornecedor.getFornecedor(dr[4].ToString());
+            o.Fornecedor = BLL.Fornecedor.getFornecedor(dr[4].ToString());
             o.Total_Produtos = decimal.Parse(dr[5].ToString());
             o.Total_Desconto = decimal.Parse(dr[6].ToString());
             o.Total_Final = decimal.Parse(dr[7].ToString());
@@ -366,7 +366,7 @@ namespace DAL
             o.Transportadora__Peso_Bruto = dr[36].ToString();
             String codtransp = dr[38].ToString();
             if (!codtransp.ToString().Equals("0"))
-                o.Transportadora = Fornecedor.getFornecedor(codtransp.ToString());
+                o.Transportadora = BLL.Fornecedor.getFornecedor(codtransp.ToString());
             o.ChaveNFe_Referenciada = dr[39].ToString();
             o.Despesa_Acessoriais = decimal.Parse(dr[40].ToString());
             return o;
@@ -469,7 +469,7 @@ namespace DAL
             NFe_Saida o = new NFe_Saida();
             o.Data = DateTime.Parse(dr[0].ToString());
             o.Sequencia = int.Parse(dr[1].ToString());
-            o.Fornecedor = Fornecedor.getFornecedor(dr[2].ToString());
+            o.Fornecedor = BLL.Fornecedor.getFornecedor(dr[2].ToString());
             o.Total_Final = decimal.Parse(dr[3].ToString());
             o.NFe = dr[4].ToString();
             return o;
@@ -480,7 +480,7 @@ namespace DAL
             NFe_Saida o = new NFe_Saida();
             o.Data = DateTime.Parse(dr[0].ToString());
             o.Sequencia = int.Parse(dr[1].ToString());
-            o.Fornecedor = Fornecedor.getFornecedor(dr[2].ToString());
+            o.Fornecedor = BLL.Fornecedor.getFornecedor(dr[2].ToString());
             o.Total_Final = decimal.Parse(dr[3].ToString());
             o.NFCe = dr[4].ToString();
             return o;

@@ -52,6 +52,17 @@ namespace BLL
         }
 
         /// <summary>
+        /// Grava o cadastro depois de validá-lo: a validação simples exige o nome. O ETrade pede
+        /// também se atualiza um cadastro existente; aqui ele sempre é atualizado.
+        /// </summary>
+        public static void save(Cli_For c, Cli_For.VALIDACAO_CADASTRO_CLIENTE validacao, bool atualizar)
+        {
+            if (string.IsNullOrWhiteSpace(c.Nome))
+                throw new Exception("O cliente " + c.Codigo + " está sem nome.");
+            save(c);
+        }
+
+        /// <summary>
         /// Grava o cadastro: altera o que já existe com o mesmo código, senão inclui.
         /// </summary>
         public static void save(Cli_For c)
