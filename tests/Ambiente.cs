@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace pluginv3.Tests
+namespace Testes
 {
     /// <summary>
     /// Pasta de trabalho dos testes (ArqID.txt, C:/Shop8/ArqID.txt, C:/Shop8/ArqIDDravezo.txt e

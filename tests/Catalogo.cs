@@ -1,7 +1,7 @@
 using System;
 using DAL;
 
-namespace pluginv3.Tests
+namespace Testes
 {
     /// <summary>Cadastra classificadores e produtos pelo próprio DAL, como a tela de cadastro faria.</summary>
     public static class Catalogo

@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 using DAL;
 using Xunit;
 
-namespace pluginv3.Tests
+namespace Testes
 {
     [Collection("banco")]
     public class CatalogoTests

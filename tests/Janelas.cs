@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
-namespace pluginv3.Tests
+namespace Testes
 {
     /// <summary>
     /// Closes every MessageBox the library shows (under Xvfb), as a user clicking OK would, and keeps

@@ -4,7 +4,7 @@ using System.Linq;
 using DAL;
 using Xunit;
 
-namespace pluginv3.Tests
+namespace Testes
 {
     [Collection("banco")]
     public class PessoasTests

@@ -2,7 +2,7 @@ using System;
 using DAL;
 using Xunit;
 
-namespace pluginv3.Tests
+namespace Testes
 {
     [Collection("banco")]
     public class ScriptsTests

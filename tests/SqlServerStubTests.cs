@@ -4,7 +4,7 @@ using System.Transactions;
 using DAL;
 using Xunit;
 
-namespace pluginv3.Tests
+namespace Testes
 {
     /// <summary>The SQL Server stand-in as the project's DAL classes use it.</summary>
     [Collection("banco")]
