@@ -88,7 +88,7 @@ namespace Testes
             Assert.Equal("F9", Assert.Single(g).Codigo_Fornecedor1);
             Tamanho.insert(new BLL.Tamanho { Codigo = 2, Nome = "M" });
             DAL.Cor.insert(new BLL.Cor { Codigo = 3, Nome = "Preto" });
-            Ambiente.Sql("INSERT INTO Estoque_Atual (Filial, Produto, Tamanho, Cor, Estoque_Atual) VALUES (1, 'GR1', 2, 3, 7)");
+            Ambiente.Sql("INSERT INTO Estoque_Atual (Filial, Produto, Tamanho, Cor, Estoque_Atual, Ultima_Data) VALUES (1, 'GR1', 2, 3, 7, GETDATE())");
             var e = Assert.Single(BLL.ProdutosGrade.listProdutosGradeEstoque(1, "GR1"));
             Assert.Equal("GR1002003", e.Codigo);
             Assert.Equal(7m, e.Estoque_Atual);
@@ -158,8 +158,8 @@ namespace Testes
         public void AnaliseDeEstoqueESugestaoDeCompra()
         {
             Catalogo.Produto("A1", "Analise", 10m, 4m, "N", 31);
-            Ambiente.Sql("INSERT INTO Estoque_Atual (Filial, Produto, Estoque_Atual) VALUES (1, 'A1', 2)");
-            Ambiente.Sql("INSERT INTO Estoque_Atual (Filial, Produto, Estoque_Atual) VALUES (2, 'A1', 1)");
+            Ambiente.Sql("INSERT INTO Estoque_Atual (Filial, Produto, Estoque_Atual, Ultima_Data) VALUES (1, 'A1', 2, GETDATE())");
+            Ambiente.Sql("INSERT INTO Estoque_Atual (Filial, Produto, Estoque_Atual, Ultima_Data) VALUES (2, 'A1', 1, GETDATE())");
             var ini = new DateTime(2026, 6, 1);
             foreach (var (data, qt) in new[] { (ini.AddDays(3), 6m), (ini.AddMonths(-1).AddDays(2), 4m), (ini.AddMonths(-2), 2m), (ini.AddMonths(-3), 50m) })
                 Ambiente.Sql("INSERT INTO Mov_Produtos (Filial, Data, Produto, Tipo_Movimento, Saida) VALUES (1, '" + data.ToString("yyyy-MM-dd") + "', 'A1', 'VND', " + qt + ")");
