@@ -13,8 +13,9 @@ namespace Testes
         {
             Ambiente.Modo(0);
             LoginUsuario.getInstance.Usuario = "1";
-            if (Convert.ToInt32(Ambiente.Sql("SELECT COUNT(*) FROM Parametros_Filial WHERE Codigo = 1")) == 0)
-                Ambiente.Sql("INSERT INTO Parametros_Filial (Codigo, Nome, CNPJ) VALUES (1, 'Matriz', '11111111000191'); INSERT INTO Parametros_Filial (Codigo, Nome, CNPJ) VALUES (2, 'Filial Centro', '11111111000272')");
+            foreach (var codigo in new[] { 1, 2 })
+                if (Convert.ToInt32(Ambiente.Sql("SELECT COUNT(*) FROM Parametros_Filial WHERE Codigo = " + codigo)) == 0)
+                    Ambiente.Sql("INSERT INTO Parametros_Filial (Codigo, Nome, CNPJ) VALUES (" + codigo + ", 'Filial " + codigo + "', '1111111100019" + codigo + "')");
         }
 
         static TransferenciaMaster Nova(params (string codigo, decimal qtde)[] linhas)

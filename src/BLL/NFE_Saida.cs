@@ -857,9 +857,7 @@ namespace BLL
 
                 if (somente_autorizada)
                 {
-                    // This condition is true for every status, because no value equals both "E"
-                    // and "T", so the filter keeps all notes.
-                    if (!p.NFe_Situacao.Equals("E") || (!p.NFe_Situacao.Equals("T")))
+                    if (!p.NFe_Situacao.Equals("E") && (!p.NFe_Situacao.Equals("T")))
                         SR.Add(p);
                 }
                 else
@@ -904,7 +902,7 @@ namespace BLL
 
                 if (somente_autorizada)
                 {
-                    if (!p.NFe_Situacao.Equals("E") || (!p.NFe_Situacao.Equals("T")))
+                    if (!p.NFe_Situacao.Equals("E") && (!p.NFe_Situacao.Equals("T")))
                         SR.Add(p);
                 }
                 else
@@ -931,7 +929,7 @@ namespace BLL
                     NFe_Saida n = new NFe_Saida();
                     if (somente_autorizada)
                     {
-                        if (!p1.NFe_Situacao.Equals("E") || (!p1.NFe_Situacao.Equals("T")))
+                        if (!p1.NFe_Situacao.Equals("E") && (!p1.NFe_Situacao.Equals("T")))
                             n = DAL.NFe_SaidaDAL.getSaidaNFe(filial, p1.Sequencia);
                     }
                     else
