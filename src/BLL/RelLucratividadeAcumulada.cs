@@ -52,10 +52,7 @@ namespace BLL
                     {
                         if (rfc.CodigoGrupo == lucra.CodigoGrupo)
                         {
-                            if (lucra.Tipo_Mov.Equals("DEV"))
-                                rfc.Custo -= lucra.Custo;
-                            else
-                                rfc.Custo += lucra.Custo;
+                            rfc.Custo += lucra.Custo;
                             rfc.Qtde += lucra.Qtde;
                             rfc.Vendas += lucra.Vendas;
                             rfc.RentMes += lucra.RentMes;

@@ -45,6 +45,7 @@ namespace BLL
                 foreach (Relatorio_Comissao_Produto prod in produtos)
                 {
                     System.Collections.Generic.List<ProdutoFaixaComissao> pc = ProdutoFaixaComissao.list(prod.Produto.Codigo);
+                    decimal comissao = decimal.Zero;
                     foreach (ProdutoFaixaComissao pfc in pc)
                     {
                         if (prod.Valor_Unit >= pfc.Preco_Minimo && prod.Valor_Unit <= pfc.Preco_Maximo)
@@ -52,16 +53,16 @@ namespace BLL
                             if (aux.Data >= pfc.DataIN && aux.Data <= pfc.DataFN)
                             {
                                 //encontrou a comissao aplicada sobre o produto
-                                aux.Comissao += (prod.Valor_Total * (pfc.Comissao / 100));
+                                comissao += (prod.Valor_Total * (pfc.Comissao / 100));
                             }
                         }
                     }
 
-                    //caso seja uma devolucao inverte o sinal da comissao
+                    //caso seja uma devolucao inverte o sinal da comissao do produto
                     if (prod.Tipo.Equals("DEV") || aux.Valor < 0)
-                        aux.Comissao = (aux.Comissao * -1);
-                    else if (aux.Valor == 0)
-                        aux.Comissao = decimal.Zero;
+                        aux.Comissao -= comissao;
+                    else if (aux.Valor != 0)
+                        aux.Comissao += comissao;
                 }
             }
 

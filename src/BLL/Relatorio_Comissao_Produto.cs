@@ -27,7 +27,7 @@ namespace BLL
                 if (Qtde_Saida > decimal.Zero)
                     return Valor_Total_Saida / Qtde_Saida;
                 else if (Qtde_Entrada > decimal.Zero)
-                    return Valor_Total_Entrada / Qtde_Entrada - decimal.One;
+                    return Valor_Total_Entrada / Qtde_Entrada;
                 else
                     return decimal.Zero;
             }
