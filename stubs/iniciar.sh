@@ -1,7 +1,9 @@
 #!/bin/bash
 # Starts the stand-ins the tests and the example use, on this machine only:
 #   PostgreSQL (Debian's cluster 15/main), and two SQL Server stand-ins (stubs/SqlServer) on
-#   127.0.0.1:${SQLSTUB_PORTA:-14330} (prefix s1) and 127.0.0.1:${SQLSTUB_PORTA2:-14331} (prefix s2, the second server).
+#   127.0.0.1:${SQLSTUB_PORTA:-14330} (prefix s1) and 127.0.0.1:${SQLSTUB_PORTA2:-14331} (prefix s2, the second server);
+#   CUPS with a printer named PDF (Debian's cups-pdf) that stands in for the branch's receipt printer
+#   and writes each job as a PDF file in $HOME/PDF.
 set -e
 cd "$(dirname "$0")"
 PORTA=${SQLSTUB_PORTA:-14330}
@@ -20,4 +22,12 @@ for par in "$PORTA s1" "$PORTA2 s2"; do
     for i in $(seq 1 60); do (exec 3<>/dev/tcp/127.0.0.1/$1) 2>/dev/null && break; sleep 0.5; done
   fi
 done
-echo "stand-ins up: SQL Server on 127.0.0.1:$PORTA and 127.0.0.1:$PORTA2"
+if ! lpstat -r >/dev/null 2>&1; then
+  (cupsd >/dev/null 2>&1 || true)
+  for i in $(seq 1 30); do lpstat -r >/dev/null 2>&1 && break; sleep 0.5; done
+fi
+if ! lpstat -p PDF >/dev/null 2>&1; then
+  lpadmin -p PDF -E -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd 2>/dev/null
+  cupsenable PDF; cupsaccept PDF
+fi
+echo "stand-ins up: SQL Server on 127.0.0.1:$PORTA and 127.0.0.1:$PORTA2, printer PDF"

@@ -13,7 +13,7 @@ namespace Testes
             if (Convert.ToInt32(Ambiente.Sql("SELECT COUNT(*) FROM Operacoes_Saida WHERE Codigo = 500")) > 0) return;
             Ambiente.Sql("DELETE FROM Parametros_Filial WHERE Codigo = 1");
             Ambiente.Sql("INSERT INTO Parametros_Filial (Codigo, Nome, CNPJ, Razao_Social, Endereco, Bairro, Fone, Cidade, UF, CEP, Inscricao_Estadual, NFe_Parametro, Extra11, Extra12, Optante_Simples, CRT, Ultima_Nota) " +
-                         "VALUES (1, 'Matriz', '11.111.111/0001-91', 'Loja Teste Ltda', 'Rua do Comércio, 100 - Loja 2', 'Centro', '(21) 2222-3333', 'Niterói', 'RJ', '24020-000', '77.777.777', 1, 'PDF', '4', 0, '3', 10)");
+                         "VALUES (1, 'Matriz', '11.111.111/0001-91', 'Loja Teste Ltda', 'Rua do Comércio, 100 - Loja 2', 'Centro', '(21) 2222-3333', 'Niterói', 'RJ', '24020-000', '77.777.777', 1, 'PDF', '150', 0, '3', 10)");
             Ambiente.Sql("INSERT INTO NFe_Parametros (Codigo, NFe_Numero_Saida, NFCe_Numero, NFCe_Token, NFCe_Seq_Token, Obs1, tpAmb, NFe_Serie) VALUES (1, 120, 45, 'TOKEN123', '000001', 'Obrigado', 2, '1')");
             Ambiente.Sql("INSERT INTO Cidades (Cidade, Estado, Ordem, Cod_UF, Cod_Cidade) VALUES ('Niterói', 'RJ', 1, 33, 3303302)");
             Ambiente.Sql("INSERT INTO Operacoes_Saida (Codigo, Nome, Nome_Nota, Tipo, Tipo_Estado) VALUES (500, 'Venda', 'Venda de mercadoria', 'VND', 'D')");
