@@ -67,7 +67,7 @@ namespace Testes
         {
             var o = Nfce(7103, "33261211111111000191650010000000481000070062");
             Assert.Equal("PDF", o.Filial.Impressora);
-            var pasta = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+            var pasta = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             Directory.CreateDirectory(pasta);
             int antes = Directory.GetFiles(pasta, "*.pdf").Length;
             o.printTermicaNFCe();
