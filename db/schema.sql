@@ -953,3 +953,143 @@ CREATE TABLE [dbo].[Caixas_Dia] (
     [Forma_Pagamento] varchar(100) NULL
 )
 GO
+CREATE TABLE [dbo].[Movimento] (
+    [Ide] uniqueidentifier NOT NULL,
+    [Filial] smallint NULL DEFAULT ((0)),
+    [Sequencia] int NULL DEFAULT ((0)),
+    [Tipo] varchar(1) NULL,
+    [Data] datetime NULL,
+    [Cli_For] bigint NULL DEFAULT ((0)),
+    [Vendedor] int NULL DEFAULT ((0)),
+    [Operacao] int NULL DEFAULT ((0)),
+    [Tipo_Operacao] varchar(100) NULL,
+    [Caixa] int NULL DEFAULT ((0)),
+    [Total_Produtos] decimal(18, 2) NULL DEFAULT ((0)),
+    [Total_Desconto] decimal(18, 2) NULL DEFAULT ((0)),
+    [Total_Final] decimal(18, 2) NULL DEFAULT ((0)),
+    [Base_ICMS] decimal(18, 2) NULL DEFAULT ((0)),
+    [Valor_ICMS] decimal(18, 2) NULL DEFAULT ((0)),
+    [Base_ICMS_ST] decimal(18, 2) NULL DEFAULT ((0)),
+    [Valor_ICMS_ST] decimal(18, 2) NULL DEFAULT ((0)),
+    [Valor_PIS] decimal(18, 2) NULL DEFAULT ((0)),
+    [Valor_COFINS] decimal(18, 2) NULL DEFAULT ((0)),
+    [Valor_Aprox_Trib] decimal(18, 2) NULL DEFAULT ((0)),
+    [Valor_Frete] decimal(18, 2) NULL DEFAULT ((0)),
+    [Base_IPI] decimal(18, 2) NULL DEFAULT ((0)),
+    [Recebido_Dinheiro] decimal(18, 2) NULL DEFAULT ((0)),
+    [Recebido_Cartao] decimal(18, 2) NULL DEFAULT ((0)),
+    [Recebido_Cheques] decimal(18, 2) NULL DEFAULT ((0)),
+    [Recebido_Parcelamento] decimal(18, 2) NULL DEFAULT ((0)),
+    [Recebido_Outro] decimal(18, 2) NULL DEFAULT ((0)),
+    [Recebido_Troco] decimal(18, 2) NULL DEFAULT ((0)),
+    [Frete_Tipo] int NULL DEFAULT ((0)),
+    [Observacao] varchar(max) NULL,
+    [Transportadora_ID] int NULL DEFAULT ((0)),
+    [Transp_Nome] varchar(100) NULL,
+    [Transp_Fisica_Juridica] varchar(100) NULL,
+    [Transp_CNPJ] varchar(100) NULL,
+    [Transp_Endereco] varchar(100) NULL,
+    [Transp_Cidade] varchar(100) NULL,
+    [Transp_UF] varchar(100) NULL,
+    [Transp_IE] varchar(100) NULL,
+    [Transp_RNTC] varchar(100) NULL,
+    [Transp_Numero] varchar(100) NULL,
+    [Transp_Numeracao] varchar(100) NULL,
+    [Transp_Placa] varchar(100) NULL,
+    [Transp_Placa_UF] varchar(100) NULL,
+    [Transp_Marca] varchar(100) NULL,
+    [Transp_Qtde] varchar(100) NULL,
+    [Transp_Especie] varchar(100) NULL,
+    [Peso_Liquido] decimal(18, 2) NULL DEFAULT ((0)),
+    [Peso_Bruto] decimal(18, 2) NULL DEFAULT ((0)),
+    [CCF] int NULL DEFAULT ((0)),
+    [Efetivado] bit NULL DEFAULT ((0)),
+    [Efetivado_Data] datetime NULL,
+    [Efetivado_Por] int NULL DEFAULT ((0)),
+    [EfetivadoEstoque] bit NULL DEFAULT ((0)),
+    [EfetivadoEstoqueData] datetime NULL,
+    [EfetivadoEstoquePor] int NULL DEFAULT ((0)),
+    [EfetivadoFinanceiro] bit NULL DEFAULT ((0)),
+    [EfetivadoFinanceiroData] datetime NULL,
+    [EfetivadoFinanceiroPor] int NULL DEFAULT ((0)),
+    [Liberado] bit NULL DEFAULT ((0)),
+    [Data_Alteracao] datetime NULL
+)
+GO
+CREATE TABLE [dbo].[Movimento_Produto] (
+    [Ide] uniqueidentifier NOT NULL,
+    [Movimento] uniqueidentifier NOT NULL,
+    [Filial] smallint NULL DEFAULT ((0)),
+    [Sequencia] int NULL DEFAULT ((0)),
+    [Linha] int NULL DEFAULT ((0)),
+    [Vendedor] int NULL DEFAULT ((0)),
+    [Produto] varchar(100) NULL,
+    [Tipo] varchar(100) NULL,
+    [Qtde] decimal(18, 4) NULL DEFAULT ((0)),
+    [Valor_Unit] decimal(18, 4) NULL DEFAULT ((0)),
+    [Valor_Total] decimal(18, 2) NULL DEFAULT ((0)),
+    [Desc_Valor] decimal(18, 2) NULL DEFAULT ((0)),
+    [Valor_Final] decimal(18, 2) NULL DEFAULT ((0)),
+    [Valor_Aprox_Trib] decimal(18, 2) NULL DEFAULT ((0))
+)
+GO
+CREATE TABLE [dbo].[Movimento_Financeiro] (
+    [Movimento] uniqueidentifier NOT NULL,
+    [Filial] smallint NULL DEFAULT ((0)),
+    [Sequencia] int NULL DEFAULT ((0)),
+    [Linha] int NULL DEFAULT ((0)),
+    [Tipo] varchar(100) NULL,
+    [Valor] decimal(18, 2) NULL DEFAULT ((0)),
+    [Vencimento] datetime NULL,
+    [Parcelamento_Numero] varchar(100) NULL,
+    [AdministradoraCartao] int NULL DEFAULT ((0)),
+    [Banco] int NULL DEFAULT ((0)),
+    [Cartao_Qtde] int NULL DEFAULT ((0))
+)
+GO
+CREATE TABLE [dbo].[Movimento_NFe] (
+    [Movimento] uniqueidentifier NOT NULL,
+    [Filial] smallint NULL DEFAULT ((0)),
+    [Sequencia] int NULL DEFAULT ((0)),
+    [Modelo] int NULL DEFAULT ((0)),
+    [Numero_Nota] int NULL DEFAULT ((0)),
+    [Chave_Acesso] varchar(44) NULL,
+    [Data_Autorizacao] datetime NULL,
+    [Protocolo_Autorizacao] varchar(100) NULL,
+    [NFe_Situacao] varchar(100) NULL,
+    [Codigo_Status] int NULL DEFAULT ((0)),
+    [Descricao_Status] varchar(100) NULL,
+    [Tipo_Ambiente] int NULL DEFAULT ((0)),
+    [Numero_Recibo] varchar(100) NULL,
+    [Data_Hora_Recebimento] varchar(40) NULL,
+    [Digest_Value] varchar(100) NULL,
+    [XML_Autorizacao] varchar(max) NULL
+)
+GO
+CREATE TABLE [dbo].[Movimento_DocumentoReferenciado] (
+    [Movimento] uniqueidentifier NOT NULL,
+    [Chave_Acesso] varchar(44) NULL,
+    [Modelo] int NULL DEFAULT ((0))
+)
+GO
+CREATE TABLE [dbo].[Classes_Imposto] (
+    [Codigo] int NOT NULL,
+    [Nome] varchar(100) NULL
+)
+GO
+CREATE TABLE [dbo].[Unidades_Medida] (
+    [Sigla] varchar(6) NOT NULL,
+    [Nome] varchar(100) NULL
+)
+GO
+CREATE TABLE [dbo].[Administradoras_Cartao] (
+    [Codigo] int NOT NULL,
+    [Nome] varchar(100) NULL,
+    [Pix] bit NULL DEFAULT ((0))
+)
+GO
+CREATE TABLE [dbo].[Bancos] (
+    [Codigo] int NOT NULL,
+    [Nome] varchar(100) NULL
+)
+GO
