@@ -27,6 +27,7 @@ namespace Testes
             foreach (int modo in new[] { 1, 0 })
             {
                 Ambiente.Modo(modo);
+                Ambiente.Sql("DELETE FROM Configuracoes WHERE Funcao = 'CamTxtSaidas'");
                 Assert.True(ConfiguracoesDAL.validIntegracao("CamTxtSaidas"));
                 Assert.Equal("", ConfiguracoesDAL.getValor("CamTxtSaidas"));
                 ConfiguracoesDAL.insertIntegracao("/tmp/saidas" + modo + ".txt", "CamTxtSaidas");
