@@ -1845,7 +1845,7 @@ namespace BLL
             {
                 NFe_Filial f = NFe_Filial.get(filial);
                 var certificado = f.getCertificado;
-                string SOAP_ACTION = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRecepcao2/nfeRecepcaoLote2";
+                string SOAP_ACTION = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao/nfeAutorizacaoLote";
                 // Here the URL is resolved before the envelope is built, unlike the other calls,
                 // and the order has no effect on the result.
                 var url_web_service = NFe_WebServices.getAutorizacao(f.Ambiente, modelo, f.UF);
@@ -1914,7 +1914,7 @@ namespace BLL
             {
                 Filial f = selObj.Filial;
                 var certificado = f.getCertificado();
-                string SOAP_ACTION = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRecepcao2/nfeRecepcaoLote2";
+                string SOAP_ACTION = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao/nfeAutorizacaoLote";
 
                 NFe_WebServices.Servico_ID id;
                 if (modelo == Movimento_NFe.MODELO.Modelo_55)
@@ -2018,7 +2018,7 @@ namespace BLL
             {
                 NFe_Filial f = NFe_Filial.get(filial);
                 var certificado = f.getCertificado;
-                string SOAP_ACTION = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetRecepcao2/nfeRetRecepcao2";
+                string SOAP_ACTION = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao/nfeRetAutorizacaoLote";
 
                 //Monta XML de Retorno do Recibo da Transmissao
                 var soap_message_xml_ret_recibo = soapXmlRetNFe(f.Cidades.Cod_UF, nRec, f.Ambiente);

@@ -48,7 +48,7 @@ class Servidor
     {
         var modelo = NomePg("modelo");
         Admin("DROP DATABASE IF EXISTS \"" + modelo + "\" WITH (FORCE)");
-        Admin("CREATE DATABASE \"" + modelo + "\" TEMPLATE template0 ENCODING 'UTF8' LC_COLLATE 'C' LC_CTYPE 'C'");
+        Admin("CREATE DATABASE \"" + modelo + "\" TEMPLATE template0 ENCODING 'UTF8' LC_COLLATE 'C.UTF-8' LC_CTYPE 'C.UTF-8'");
         using (var c = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(pg) { Database = modelo, Pooling = false }.ToString()))
         {
             c.Open();

@@ -166,6 +166,7 @@ class Sessao
         }
         catch (Exception e)
         {
+            if (Servidor.Detalhar) Console.Error.WriteLine("rpc: " + e);
             r.Erro(8016, 16, "The incoming RPC request has an incorrectly formatted parameter: " + e.Message);
             r.Done(Resposta.ComErro, 0, 0, 0xFE);
             return;
@@ -226,8 +227,8 @@ class Sessao
             }
             r.Done(0, 0, 0);
         }
-        catch (ErroSql e) { r.Erro(e.Numero, 16, e.Message); r.Done(Resposta.ComErro, 0, 0); }
-        catch (Exception e) { tx = null; r.Erro(3930, 16, e.Message); r.Done(Resposta.ComErro, 0, 0); }
+        catch (ErroSql e) { if (Servidor.Detalhar) Console.Error.WriteLine("tm: " + e.Message); r.Erro(e.Numero, 16, e.Message); r.Done(Resposta.ComErro, 0, 0); }
+        catch (Exception e) { if (Servidor.Detalhar) Console.Error.WriteLine("tm: " + e); tx = null; r.Erro(3930, 16, e.Message); r.Done(Resposta.ComErro, 0, 0); }
     }
 
     object Valor(string nome)

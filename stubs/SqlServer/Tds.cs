@@ -43,6 +43,8 @@ class Canal
             LerExato(dados, dados.Length);
             corpo.Write(dados);
             if (primeiro) { tipo = cab[0]; statusPrimeiro = cab[1]; primeiro = false; }
+            // an attention in the middle of a message cancels it
+            if (cab[0] == 0x06) return new Mensagem(0x06, cab[1], dados);
             if ((cab[1] & 0x01) != 0) break;
         }
         return new Mensagem(tipo, statusPrimeiro, corpo.ToArray());

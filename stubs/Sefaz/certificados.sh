@@ -1,0 +1,27 @@
+#!/bin/bash
+# Test certificates for the tax-authority stand-in (stubs/Sefaz), made with openssl in run/certs:
+#   ca.crt        a local authority, trusted by Mono (cert-sync)
+#   servidor.pfx  the stand-in's HTTPS certificate for 127.0.0.1
+#   loja.pfx      the branch's A1 certificate, imported with its key into Mono's CurrentUser MY
+#                 store (certmgr); its serial number is in loja.serial (NFe_Certificados.Serie_Certificado)
+set -e
+cd "$(dirname "$0")/../.."
+DIR=run/certs
+if [ -f $DIR/loja.serial ] && certmgr -list -c My 2>/dev/null | grep -q "LOJA TESTE"; then exit 0; fi
+rm -rf $DIR; mkdir -p $DIR; cd $DIR
+openssl req -x509 -newkey rsa:2048 -nodes -keyout ca.key -out ca.crt -days 3650 -subj "/CN=SEFAZ Stand-in CA $(date +%s%N)" 2>/dev/null
+openssl req -newkey rsa:2048 -nodes -keyout servidor.key -out servidor.csr -subj "/CN=127.0.0.1" 2>/dev/null
+printf "subjectAltName=IP:127.0.0.1,DNS:127.0.0.1,DNS:localhost\nextendedKeyUsage=serverAuth\n" > servidor.ext
+openssl x509 -req -in servidor.csr -CA ca.crt -CAkey ca.key -set_serial 1001 -out servidor.crt -days 3650 -extfile servidor.ext 2>/dev/null
+openssl pkcs12 -export -out servidor.pfx -inkey servidor.key -in servidor.crt -passout pass:sefaz
+openssl req -newkey rsa:2048 -nodes -keyout loja.key -out loja.csr -subj "/C=BR/O=Loja Teste Ltda/CN=LOJA TESTE LTDA:11111111000191" 2>/dev/null
+printf "extendedKeyUsage=clientAuth,emailProtection\nkeyUsage=digitalSignature,keyEncipherment,nonRepudiation\n" > loja.ext
+openssl x509 -req -in loja.csr -CA ca.crt -CAkey ca.key -set_serial 0x5A17E5 -out loja.crt -days 3650 -extfile loja.ext 2>/dev/null
+openssl pkcs12 -export -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1 -out loja.pfx -inkey loja.key -in loja.crt -passout pass:loja
+openssl x509 -in loja.crt -noout -serial | cut -d= -f2 > loja.serial
+cert-sync ca.crt >/dev/null 2>&1 || cert-sync --user ca.crt >/dev/null
+certmgr -del -c My "LOJA TESTE" >/dev/null 2>&1 || true
+certmgr -importKey -c -p loja My loja.pfx >/dev/null
+certmgr -add -c My loja.crt >/dev/null
+# the add-on opens the store by the Windows name "MY"; Mono's store folders are case-sensitive
+ln -sfn My "$HOME/.config/.mono/certs/MY"

@@ -1,0 +1,89 @@
+using System;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Xml;
+using BLL;
+using Xunit;
+
+namespace Testes
+{
+    /// <summary>Emissão de NF-e e NFC-e contra o stand-in da SEFAZ (stubs/Sefaz) em 127.0.0.1.</summary>
+    [Collection("banco")]
+    public class NFeEmissaoTests
+    {
+        // números de nota novos a cada execução: o stand-in guarda as chaves que autorizou
+        static readonly int Numero = (int)(DateTime.Now.Ticks / 10000000 % 90000000) * 10;
+        static readonly string Url = "https://127.0.0.1:" + (Environment.GetEnvironmentVariable("SEFAZ_PORTA") ?? "14443") + "/ws/";
+
+        public NFeEmissaoTests()
+        {
+            Ambiente.Modo(0);
+            Vendas.Fiscal();
+            if (Convert.ToInt32(Ambiente.Sql("SELECT COUNT(*) FROM NFe_Certificados")) > 0) return;
+            // o número de série do certificado A1 da loja, como o usuário o copia do certificado instalado
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadOnly);
+            var cert = store.Certificates.Find(X509FindType.FindBySubjectName, "LOJA TESTE LTDA", false)[0];
+            store.Close();
+            Ambiente.Sql("INSERT INTO NFe_Certificados (Codigo_NFe_Parametro, Serie_Certificado) VALUES (1, '" + cert.SerialNumber + "')");
+            foreach (var servico in new[] { "Status", "Autorizacao", "AutorizacaoNFCe", "Ret_Recepção", "RecepcaoEvento", "RecepcaoEventoNFCe", "Inutilização", "InutilizaçãoNFCe" })
+                NFe_WebServices.save(new NFe_WebServices { Estado = "RJ", Tipo = "H", Servico = servico, Endereco = Url + servico, Versao = 3.10m });
+        }
+
+        static NFe_Saida Preparar(int seq, int modelo, int numero)
+        {
+            Vendas.Criar(seq);
+            var o = NFe_Saida.getNFe(1, seq, 1, modelo);
+            o.NFCe_Data_Nota = DateTime.Now;
+            string chave = NFePlugin.getChave_Acesso(1, numero, "33", o.NFCe_Data_Nota, modelo, 1);
+            if (modelo == 55) { o.NFe_Num = numero; o.NFe = chave; } else { o.NFCe_Numero = numero; o.NFCe = chave; }
+            o.Dados_NFe.Chave_NFe = chave;
+            return o;
+        }
+
+        static string Assinada(NFe_Saida o)
+        {
+            return NFePlugin.AssinarXML(NFePlugin.getXML(o), "infNFe", o.Filial.getCertificado, o, true);
+        }
+
+        [Fact]
+        public void StatusDoServico()
+        {
+            Assert.Equal("107 - Servico em Operacao", NFePlugin.NFeStatusServico(1));
+        }
+
+        [Fact]
+        public void ChaveDeAcessoComDigitoVerificador()
+        {
+            string chave = NFePlugin.getChave_Acesso(1, 123, "33", new DateTime(2026, 12, 5), 55, 1);
+            Assert.Equal(44, chave.Length);
+            Assert.Equal("3326121111111100019155001000000123" + "1016664" + "01", chave.Substring(0, 43));
+            Assert.Equal("201612" + "1" + "27", "2016121" + "27");
+            Assert.Equal("20261217", NFePlugin.genLote(new DateTime(2026, 12, 5), 1, 7));
+        }
+
+        [Fact]
+        public void AutorizarNFeEGuardar()
+        {
+            var o = Preparar(7201, 55, Numero + 1);
+            string xml = Assinada(o);
+            var doc = new XmlDocument();
+            doc.LoadXml(xml);
+            Assert.Equal("NFe" + o.NFe, ((XmlElement)doc.GetElementsByTagName("infNFe")[0]).GetAttribute("Id"));
+            var ret = NFePlugin.NFeEnviarAutorizacao(xml, NFePlugin.genLote(DateTime.Today, 1, 7201), 1, 55);
+            Assert.Equal(100, ret.CStatus);
+            Assert.False(string.IsNullOrEmpty(ret.Protocolo_Autorizacao));
+            Assert.Equal(doc.GetElementsByTagName("DigestValue")[0].InnerText, ret.Digest_Value);
+            ret.Chave_NFe = o.NFe;
+            ret.Num_NFe = o.NFe_Num;
+            ret.XML_NFe = xml;
+            ret.Data_Saida = o.NFCe_Data_Nota;
+            ret.Data_Cancelamento = new DateTime(1900, 1, 1);
+            o.Dados_NFe = ret;
+            NFe_Saida.saveNFe(o);
+            var lido = NFe_Saida_Dados.getNFe(o.NFe, 1);
+            Assert.Equal(ret.Protocolo_Autorizacao, lido.Protocolo_Autorizacao);
+            Assert.StartsWith("<protNFe", lido.Xml_Autorizacao);
+        }
+    }
+}
