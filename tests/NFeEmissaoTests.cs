@@ -85,5 +85,58 @@ namespace Testes
             Assert.Equal(ret.Protocolo_Autorizacao, lido.Protocolo_Autorizacao);
             Assert.StartsWith("<protNFe", lido.Xml_Autorizacao);
         }
+    
+        [Fact]
+        public void NfceComQrCodeAutorizadaEAssinaturaAdulteradaRecusada()
+        {
+            var o = Preparar(7202, 65, Numero + 2);
+            string xml = Assinada(o);
+            Assert.Contains("<qrCode><![CDATA[http://www4.fazenda.rj.gov.br/consultaNFCe/QRCode?chNFe=" + o.NFCe, xml);
+            var adulterada = xml.Replace("<vNF>120.00</vNF>", "<vNF>12.00</vNF>");
+            Assert.NotEqual(xml, adulterada);
+            Assert.Equal(297, NFePlugin.NFeEnviarAutorizacao(adulterada, "1", 1, 65).CStatus);
+            var ret = NFePlugin.NFeEnviarAutorizacao(xml, "2", 1, 65);
+            Assert.Equal(100, ret.CStatus);
+            Assert.Equal(204, NFePlugin.NFeEnviarAutorizacao(xml, "3", 1, 65).CStatus);
+        }
+
+        [Fact]
+        public void EnvioAssincronoEConsultaDoRecibo()
+        {
+            var o = Preparar(7203, 55, Numero + 3);
+            var mov = new Entity.Movimento { Filial = Filial.get(1) };
+            var nfe = NFePlugin.NFeEnviarAutorizacaoAssincrona(mov, Entity.Movimento_NFe.MODELO.Modelo_55, Assinada(o), "7203");
+            Assert.Equal(100, nfe.Codigo_Status);
+            Assert.StartsWith("<protNFe", nfe.XML_Autorizacao);
+            var consulta = NFePlugin.NFeRetNFe(nfe.Numero_Recibo, 1);
+            Assert.Equal(100, consulta.CStatus);
+            Assert.Equal(nfe.Protocolo_Autorizacao, consulta.Protocolo_Autorizacao);
+        }
+
+        [Fact]
+        public void CancelamentoInutilizacaoECartaDeCorrecao()
+        {
+            var o = Preparar(7204, 55, Numero + 4);
+            var cert = o.Filial.getCertificado;
+            var ret = NFePlugin.NFeEnviarAutorizacao(Assinada(o), "4", 1, 55);
+            Assert.Equal(100, ret.CStatus);
+            o.Dados_NFe.Protocolo_Autorizacao = ret.Protocolo_Autorizacao;
+            string evento = NFePlugin.AssinarXML(NFePlugin.getXML_Cancelamento("33", 2, "Venda cancelada a pedido do cliente", o), "infEvento", cert, o, false);
+            var canc = NFePlugin.NFeCancelamentoNFe(evento, "5", 1, 55);
+            Assert.Equal(135, canc.CStatus);
+            Assert.False(string.IsNullOrEmpty(canc.Protocolo_Cancelamento));
+            Assert.Contains("<retEvento", canc.XML_retCancNFe);
+
+            string inut = NFePlugin.AssinarXML(NFePlugin.getXML_Inutilizacao("33", 2, "Numeracao pulada por falha no sistema", NFe_Filial.get(1), Numero + 5, Numero + 6, 55), "infInut", cert, new NFe_Saida(), false);
+            var r = NFePlugin.NFeInutilizacaoNFe(inut, 1, 55);
+            Assert.Equal(102, r.CStatus);
+            Assert.False(string.IsNullOrEmpty(r.Protocolo_Cancelamento));
+
+            string cce = NFePlugin.getXML_CartaCorrecao("33", 2, "Corrigir o endereco de entrega para Rua B", o);
+            var doc = new XmlDocument();
+            doc.LoadXml(cce);
+            Assert.Equal("110110", doc.GetElementsByTagName("tpEvento")[0].InnerText);
+            Assert.Equal("ID110110" + o.NFe + "01", ((XmlElement)doc.GetElementsByTagName("infEvento")[0]).GetAttribute("Id"));
+        }
     }
 }

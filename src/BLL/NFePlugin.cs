@@ -1925,7 +1925,7 @@ namespace BLL
                     throw new ExceptionFP("Não foi possível identificar o tipo de serviço para a URL de envio da NFe");
 
                 //Obtém a URL do Web Service
-                var url_web_service = string.Empty;
+                var url_web_service = NFe_WebServices.getAutorizacao(f.getNFe_Ambiente(modelo), id == NFe_WebServices.Servico_ID.NFeAutorizacao ? 55 : 65, f.Cidades.UF);
 
                 //Obtém HEADER e XML do SOAP
                 var soap_message_xml = soapXmlAutorizacaoNFe(f.Cidades.Cod_UF, xml, lote, f.getNFe_Ambiente(modelo), "0");
@@ -1960,7 +1960,7 @@ namespace BLL
                     System.Threading.Thread.Sleep(3000);
 
                     //Realiza o Envio da Consulta para o Webservice
-                    var xmlRetorno_Resposta_Recibo = RequestWebService(url_web_service, soap_message_xml_ret_recibo, SOAP_ACTION, certificado);
+                    var xmlRetorno_Resposta_Recibo = RequestWebService(NFe_WebServices.getRet_Recepção(f.getNFe_Ambiente(modelo), f.Cidades.UF), soap_message_xml_ret_recibo, "http://www.portalfiscal.inf.br/nfe/wsdl/NfeRetAutorizacao/nfeRetAutorizacaoLote", certificado);
 
                     doc = new XmlDocument();
                     doc.PreserveWhitespace = false;
@@ -2679,7 +2679,10 @@ namespace BLL
             // service arrive as '?'.
             StreamReader reader = new StreamReader(responseStream, System.Text.Encoding.ASCII);
 
-            return reader.ReadToEnd();
+            // Closing the response hands the connection back; unclosed, they run out after two.
+            string retorno = reader.ReadToEnd();
+            myHttpWebResponse.Close();
+            return retorno;
         }
         #endregion
         #endregion
