@@ -808,7 +808,7 @@ CREATE TABLE [dbo].[Email_Configuracao] (
     [Email] varchar(100) NULL,
     [Cc] varchar(100) NULL,
     [Bcc] varchar(100) NULL,
-    [Usuario] smallint NULL DEFAULT ((0)),
+    [Usuario] varchar(100) NULL,
     [Senha] varchar(100) NULL,
     [SSL] bit NULL DEFAULT ((0)),
     [Porta] int NULL DEFAULT ((0))
