@@ -170,5 +170,42 @@ namespace Testes
             Assert.Equal(36m, r.Total_Custo);
             Assert.Equal(1m, r.Sugestao_Compra1);
         }
+    
+        [Fact]
+        public void BuscasPorFornecedorFabricanteEFiltros()
+        {
+            Catalogo.Produto("B1", "Bolsa Couro", 120m, 60m, "N", 41);
+            Catalogo.Produto("B2", "Bolsa Lona", 80m, 30m, "N", 41);
+            Ambiente.Sql("UPDATE Produtos SET Fornecedor1 = 4100, Codigo_Fornecedor1 = '777', plugin_cod1 = 'FAB-B1' WHERE Codigo = 'B1'");
+            Ambiente.Sql("UPDATE Produtos SET Fornecedor1 = 4100, Codigo_Fornecedor1 = '777' WHERE Codigo = 'B2'");
+            Ambiente.Sql("INSERT INTO Estoque_Atual (Filial, Produto, Tamanho, Cor, Estoque_Atual, Estoque_Minimo, Estoque_Ideal, Ultima_Data) VALUES (1, 'B1', 0, 0, 1, 3, 5, GETDATE()), (1, 'B2', 0, 0, 9, 3, 5, GETDATE())");
+            var dal = new Produtos();
+            Assert.Equal(2, dal.listProdutosPorFornecedor(4100, true).Count);
+            Assert.Equal("B1", Assert.Single(dal.listProdutosPorFornecedor(4100, false)).Codigo);
+            Assert.Equal("B1", Assert.Single(dal.listProdutoPorFabricante("FAB-B1")).Codigo);
+            Assert.Equal(2, dal.listProdutosPorFiltros("(Produtos.Classe = 41)").Count);
+            Assert.Equal(2, dal.listProdutosClassificador("(Produtos.Classe = 41)").Count);
+            Assert.Contains(dal.listProduto("Bolsa", true), p => p.Codigo == "B2");
+            Assert.Contains(dal.listProdCodFornDuplicados(), p => p.Codigo == "B1");
+            Catalogo.Produto("1050", "Bolsa Numerada", 10m, 5m, "N", 41);
+            Assert.Equal(1050, Produtos.getMaxCodigo());
+            Assert.Contains(Estoque.listProdEstoqueByDate(DateTime.Today, 9, Dados.StringDeConexao), p => p.Codigo == "B2");
+            Assert.Contains(Estoque.listAllProdEstoque(), p => p.Codigo == "B2");
+        }
+
+        [Fact]
+        public void HistoricoDeComprasVendasEDevolucoes()
+        {
+            Catalogo.Produto("H1", "Relogio", 300m, 150m);
+            Ambiente.Sql("INSERT INTO Cli_For (Codigo, Tipo, Nome, Estado, Comissao) VALUES (4200, 'F', 'Relojoaria', 'SP', 0), (4201, 'C', 'Cliente H', 'RJ', 0)");
+            Ambiente.Sql("INSERT INTO Entradas (Filial, Sequencia, Data, Tipo_Operacao, Fornecedor, Troca_Da_Saida) VALUES (1, 5101, '2026-03-01', 'DEV', 4201, 0)");
+            Ambiente.Sql("INSERT INTO Saidas (Filial, Sequencia, Data, Cliente, Tipo_Operacao) VALUES (1, 5102, '2026-03-02', 4201, 'VND')");
+            Ambiente.Sql("INSERT INTO Saidas_Produtos (Filial, Sequencia, Linha, Codigo, Qtde, Preco_Unit) VALUES (1, 5102, 1, 'H1', 2, 300)");
+            Ambiente.Sql("INSERT INTO Mov_Produtos (Filial, Data, Produto, Tipo_Movimento, Entrada, Saida) VALUES (1, '2026-03-02', 'H1', 'VND', 0, 2), (1, '2026-03-05', 'H1', 'VND', 0, 1)");
+            Assert.Contains(Entradas.listDevolucoes(new DateTime(2026, 3, 1), new DateTime(2026, 3, 31)), e => e.Sequencia == 5101);
+            var saida = Assert.Single(EntradaProdutos.listUltimaSaida("H1", "VND", "3"));
+            Assert.Equal(2m, saida.Qtde);
+            Assert.Equal(3m, EntradaProdutos.getTotalMov("H1", new DateTime(2026, 3, 1), new DateTime(2026, 3, 31), 1, "VND"));
+        }
     }
 }
