@@ -147,5 +147,22 @@ namespace Testes
             NFe_Saida.setSaida(o);
             Assert.Equal(5m, Convert.ToDecimal(Ambiente.Sql("SELECT Qtde FROM Saidas_Produtos WHERE Linha = 1 AND Sequencia = " + seq)));
         }
+    
+        [Fact]
+        public void RelatorioSoDeAutorizadasDeixaDeForaAsEnviadas()
+        {
+            int seq = Vendas.Criar(7006);
+            var o = NFe_Saida.getNFe(1, seq, 1, 55);
+            string chave = "33261211111111000191550010000001261000070069";
+            o.NFe = chave;
+            o.NFCe_Data_Nota = DateTime.Now;
+            o.Dados_NFe = Autorizada(chave, 126);
+            o.Dados_NFe.CStatus = 0;
+            NFe_Saida.saveNFe(o);
+            var periodo = new[] { DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1) };
+            Assert.DoesNotContain(NFe_Saida.listRelatorioSaidas_NFe(periodo[0], periodo[1], 1, 1, 0, true), x => x.Sequencia == seq);
+            Assert.Contains(NFe_Saida.listRelatorioSaidas_NFe(periodo[0], periodo[1], 1, 1, 0, false), x => x.Sequencia == seq);
+            Assert.DoesNotContain(NFe_Saida.listSaidas_NFeAutorizadas(periodo[0], periodo[1], 1, 1, 0), x => x.Sequencia == seq);
+        }
     }
 }
