@@ -18,36 +18,27 @@ namespace BLL
         public static Cli_For get(long codigo)
         {
             Cli_For c = new Cli_For();
-            using (SqlConnection con = new SqlConnection(Dados.StringDeConexao))
+            ConsultaETrade.Ler("SELECT " + Colunas + " FROM Cli_For WHERE (Codigo = @Codigo)", dr =>
             {
-                SqlCommand cmd = new SqlCommand("SELECT " + Colunas + " FROM Cli_For WHERE (Codigo = @Codigo)", con);
-                cmd.Parameters.AddWithValue("@Codigo", codigo);
-                con.Open();
-                using (SqlDataReader dr = cmd.ExecuteReader())
-                {
-                    if (dr.Read())
-                    {
-                        c.Codigo = long.Parse(dr[0].ToString());
-                        c.Tipo = dr[1].ToString();
-                        c.FisicaJuridica = dr[2].ToString();
-                        c.Nome = dr[3].ToString();
-                        c.Fantasia = dr[4].ToString();
-                        c.Endereco = dr[5].ToString();
-                        c.Numero = dr[6].ToString();
-                        c.Complemento = dr[7].ToString();
-                        c.Bairro = dr[8].ToString();
-                        c.Cidade = dr[9].ToString();
-                        c.UF = dr[10].ToString();
-                        c.CEP = dr[11].ToString();
-                        c.CNPJ = dr[12].ToString();
-                        c.Inscricao = dr[13].ToString();
-                        c.Tipo_IE = dr[14].ToString();
-                        c.Fone1 = dr[15].ToString();
-                        c.Email = dr[16].ToString();
-                        c.EmailNFe = dr[17].ToString();
-                    }
-                }
-            }
+                c.Codigo = long.Parse(dr[0].ToString());
+                c.Tipo = dr[1].ToString();
+                c.FisicaJuridica = dr[2].ToString();
+                c.Nome = dr[3].ToString();
+                c.Fantasia = dr[4].ToString();
+                c.Endereco = dr[5].ToString();
+                c.Numero = dr[6].ToString();
+                c.Complemento = dr[7].ToString();
+                c.Bairro = dr[8].ToString();
+                c.Cidade = dr[9].ToString();
+                c.UF = dr[10].ToString();
+                c.CEP = dr[11].ToString();
+                c.CNPJ = dr[12].ToString();
+                c.Inscricao = dr[13].ToString();
+                c.Tipo_IE = dr[14].ToString();
+                c.Fone1 = dr[15].ToString();
+                c.Email = dr[16].ToString();
+                c.EmailNFe = dr[17].ToString();
+            }, "@Codigo", codigo);
             return c;
         }
 

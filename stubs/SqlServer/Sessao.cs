@@ -325,7 +325,7 @@ class Sessao
 
     bool Condicao(List<Tk> cond)
     {
-        var v = Escalar(new List<Tk>(Lexico.Tokens("CASE WHEN")) { }.Concat(cond).Concat(Lexico.Tokens("THEN 1 ELSE 0 END")).ToList());
+        var v = Escalar(Lexico.Tokens("CASE WHEN").Concat(cond).Concat(Lexico.Tokens("THEN 1 ELSE 0 END")).ToList());
         return Convert.ToInt32(v) == 1;
     }
 

@@ -287,19 +287,8 @@ class Tradutor
         return t.Count - 1;
     }
 
-    static List<List<Tk>> Argumentos(List<Tk> t, int abre, int fecha)
-    {
-        var r = new List<List<Tk>> { new() };
-        int prof = 0;
-        for (int i = abre + 1; i < fecha; i++)
-        {
-            if (t[i].S("(")) prof++;
-            else if (t[i].S(")")) prof--;
-            if (prof == 0 && t[i].S(",")) { r.Add(new()); continue; }
-            r[^1].Add(t[i]);
-        }
-        return r;
-    }
+    /// <summary>The arguments between the parentheses at abre and fecha.</summary>
+    static List<List<Tk>> Argumentos(List<Tk> t, int abre, int fecha) => Dividir(t.GetRange(abre + 1, fecha - abre - 1));
 
     /// <summary>Splits tokens at the commas of depth 0.</summary>
     public static List<List<Tk>> Dividir(List<Tk> t)
