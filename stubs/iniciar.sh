@@ -31,9 +31,9 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/$SEFAZ) 2>/dev/null; then
   nohup dotnet Sefaz/out/Sefaz.dll --porta $SEFAZ --cert ../run/certs/servidor.pfx --senha sefaz > ../run/sefaz.log 2>&1 &
   for i in $(seq 1 60); do (exec 3<>/dev/tcp/127.0.0.1/$SEFAZ) 2>/dev/null && break; sleep 0.5; done
 fi
-if ! lpstat -r >/dev/null 2>&1; then
+if ! lpstat -r 2>/dev/null | grep -q 'is running'; then
   (cupsd >/dev/null 2>&1 || true)
-  for i in $(seq 1 30); do lpstat -r >/dev/null 2>&1 && break; sleep 0.5; done
+  for i in $(seq 1 30); do lpstat -r 2>/dev/null | grep -q 'is running' && break; sleep 0.5; done
 fi
 if ! lpstat -p PDF >/dev/null 2>&1; then
   lpadmin -p PDF -E -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd 2>/dev/null
