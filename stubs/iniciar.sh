@@ -14,7 +14,7 @@ PGSENHA=${PGSENHA:-postgres}
 pg_ctlcluster 15 main start 2>/dev/null || true
 for i in $(seq 1 30); do pg_isready -q -h 127.0.0.1 && break; sleep 1; done
 su postgres -c "psql -qc \"ALTER USER postgres PASSWORD '$PGSENHA'\"" >/dev/null
-dotnet build -v q -nologo SqlServer/SqlServerStub.csproj -o SqlServer/out >/dev/null
+dotnet build -v q -nologo SqlServer/SqlServerStub.csproj -o SqlServer/out -clp:ErrorsOnly -clp:NoSummary
 mkdir -p ../run
 for par in "$PORTA s1" "$PORTA2 s2"; do
   set -- $par
@@ -27,7 +27,7 @@ done
 SEFAZ=${SEFAZ_PORTA:-14443}
 bash Sefaz/certificados.sh
 if ! (exec 3<>/dev/tcp/127.0.0.1/$SEFAZ) 2>/dev/null; then
-  dotnet build -v q -nologo Sefaz/Sefaz.csproj -o Sefaz/out >/dev/null
+  dotnet build -v q -nologo Sefaz/Sefaz.csproj -o Sefaz/out -clp:ErrorsOnly -clp:NoSummary
   nohup dotnet Sefaz/out/Sefaz.dll --porta $SEFAZ --cert ../run/certs/servidor.pfx --senha sefaz > ../run/sefaz.log 2>&1 &
   for i in $(seq 1 60); do (exec 3<>/dev/tcp/127.0.0.1/$SEFAZ) 2>/dev/null && break; sleep 0.5; done
 fi
