@@ -59,9 +59,7 @@ public class TransferenciaProdSeriais
         tps.Filial = this.Filial; 
         tps.Sequencia = this.Sequencia;
         tps.Serie = this.Serie;
-        // Always removes the first entry, whatever serial is passed; an empty list throws
-        // ArgumentOutOfRangeException.
-        lista.RemoveAt(0);
+        lista.RemoveAll(FindPredicate(serial));
 
         return lista;
     }

@@ -179,9 +179,7 @@ public class TransferenciaProduto
                     // branch, so it can move again from there.
                     setTabSeries(filial_destino, Produto.Codigo, op.Serie, op.Sequencia, true, DateTime.Now.Date, cronus_desc, conn, TRANS);
 
-                    // Each serial's movement carries PrecodaTM, the value of the whole line, not
-                    // one unit's price.
-                    estoque.setMovProduto((int)(filial_destino), System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), Produto.Codigo, (int)(Produto.Classe.Codigo), (int)(Produto.Subclasse.Codigo), EstoqueAtualDestino, "TRE", cronus_desc, true, 1, PrecodaTM, 0, 0, QtdAtualDestino, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), 0, (int)Produto.Grupo.Codigo, (int)Produto.Familia.Codigo, op.Serie, Int16.Parse(logado.Usuario), conn, TRANS);
+                    estoque.setMovProduto((int)(filial_destino), System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), Produto.Codigo, (int)(Produto.Classe.Codigo), (int)(Produto.Subclasse.Codigo), EstoqueAtualDestino, "TRE", cronus_desc, true, 1, Produto.Preco1, 0, 0, QtdAtualDestino, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), 0, (int)Produto.Grupo.Codigo, (int)Produto.Familia.Codigo, op.Serie, Int16.Parse(logado.Usuario), conn, TRANS);
 
                     EstoqueAtualDestino += 1;
                     QtdAtualDestino += 1;

@@ -48,6 +48,9 @@ namespace Testes
             ProdutoFaixaComissao.set(new ProdutoFaixaComissao { Produto = new Produto { Codigo = "FX1" }, Preco_Minimo = 100, Preco_Maximo = 200, Comissao = 5, DataIN = new DateTime(2026, 1, 1), DataFN = new DateTime(2026, 12, 31) });
             var e = Assert.ThrowsAny<Exception>(() => ProdutoFaixaComissao.set(new ProdutoFaixaComissao { Produto = new Produto { Codigo = "FX1" }, Preco_Minimo = 150, Preco_Maximo = 300, Comissao = 7, DataIN = new DateTime(2026, 1, 1), DataFN = new DateTime(2026, 12, 31) }));
             Assert.Contains("Faixa", e.Message);
+            // faixas que contêm uma faixa existente, no preço ou nas datas
+            Assert.ThrowsAny<Exception>(() => ProdutoFaixaComissao.set(new ProdutoFaixaComissao { Produto = new Produto { Codigo = "FX1" }, Preco_Minimo = 10, Preco_Maximo = 500, Comissao = 1, DataIN = new DateTime(2026, 1, 1), DataFN = new DateTime(2026, 12, 31) }));
+            Assert.ThrowsAny<Exception>(() => ProdutoFaixaComissao.set(new ProdutoFaixaComissao { Produto = new Produto { Codigo = "FX1" }, Preco_Minimo = 60, Preco_Maximo = 70, Comissao = 1, DataIN = new DateTime(2025, 1, 1), DataFN = new DateTime(2027, 12, 31) }));
             Assert.Equal(2, ProdutoFaixaComissao.list("FX1").Count);
 
             // venda de 2 pares a 100,00 (faixa de 5%) e devolução de 1 par a 100,00 com outro produto a 80,00 (faixa de 2%)

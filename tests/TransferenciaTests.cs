@@ -80,23 +80,28 @@ namespace Testes
         public void ProdutoComSerieMoveOHistorico()
         {
             Catalogo.Produto("T4", "Celular", 1500m, 900m, "S");
-            Estoque.setEstoque(1, "T4", 1, 1, 1m, DateTime.Today, true, 1, 1);
-            Ambiente.Sql("INSERT INTO Series (Filial, Produto, Serie, Ordem, Descricao, Disponivel, Data) VALUES (1, 'T4', 'IMEI-1', 1, 'Compra', 1, GETDATE())");
-            var t = Nova(("T4", 1m));
+            Estoque.setEstoque(1, "T4", 1, 1, 2m, DateTime.Today, true, 1, 1);
+            foreach (var (serie, ordem) in new[] { ("IMEI-1", 1), ("IMEI-2", 2) })
+                Ambiente.Sql("INSERT INTO Series (Filial, Produto, Serie, Ordem, Descricao, Disponivel, Data) VALUES (1, 'T4', '" + serie + "', " + ordem + ", 'Compra', 1, GETDATE())");
+            var t = Nova(("T4", 2m));
             var seriais = new TransferenciaProdSeriais().setSerial("1", t.TransferenciaID.ToString(), "IMEI-1", "T4", new System.Collections.Generic.List<TransferenciaProdSeriais>());
+            seriais = new TransferenciaProdSeriais().setSerial("1", t.TransferenciaID.ToString(), "IMEI-2", "T4", seriais);
+            seriais = new TransferenciaProdSeriais().delSerial("1", t.TransferenciaID.ToString(), "IMEI-2", seriais);
             Assert.Equal("IMEI-1", Assert.Single(seriais).Serie);
             var recusada = new TransferenciaProdSeriais().setSerial("1", t.TransferenciaID.ToString(), "IMEI-9", "T4", new System.Collections.Generic.List<TransferenciaProdSeriais>());
             Assert.Empty(recusada);
             // a conferência dos seriais é gravada pelo programa principal
             var linha = TransferenciaProduto.list(1, t.TransferenciaID)[0];
             Ambiente.Sql("UPDATE Transferencia SET Linha = 1 WHERE Ordem = " + linha.Ordem);
-            Ambiente.Sql("INSERT INTO Transferencia_Series (Filial, Sequencia, Linha, Serie) VALUES (1, " + t.TransferenciaID + ", 1, 'IMEI-1')");
+            Ambiente.Sql("INSERT INTO Transferencia_Series (Filial, Sequencia, Linha, Serie) VALUES (1, " + t.TransferenciaID + ", 1, 'IMEI-1'), (1, " + t.TransferenciaID + ", 1, 'IMEI-2')");
             Assert.Empty(Janelas.Textos(() => t.efetivar(new ToolStripStatusLabel(), new ProgressBar())));
             var u = Assert.Single(new ProdutosSeries().getUltimaSerie("T4", "IMEI-1"));
             Assert.Equal(2, u.Filial.Codigo);
             Assert.True(u.Disponivel);
             Assert.Equal(0m, Saldo(1, "T4"));
-            Assert.Equal(1m, Saldo(2, "T4"));
+            Assert.Equal(2m, Saldo(2, "T4"));
+            // cada serial entra no destino pelo preço de uma unidade, como sai da origem
+            Assert.Equal(3000m, Convert.ToDecimal(Ambiente.Sql("SELECT SUM(Valor_Entrada) FROM Mov_Produtos WHERE Produto = 'T4' AND Filial = 2 AND Tipo_Movimento = 'TRE'")));
         }
     }
 }

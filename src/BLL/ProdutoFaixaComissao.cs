@@ -48,18 +48,7 @@ namespace BLL
             Boolean existe = false;
             foreach (ProdutoFaixaComissao temp in lstObj)
             {
-                // Only checks whether an endpoint of the new band falls inside an existing band; a
-                // new band that fully contains an existing one is not caught. Example: new 10–50
-                // against existing 20–30.
-                if (obj.Preco_Minimo >= temp.Preco_Minimo && obj.Preco_Minimo <= temp.Preco_Maximo)
-                {
-                    if (checkValidade(obj, temp))
-                    {
-                        existe = true;
-                        break;
-                    }
-                }
-                else if (obj.Preco_Maximo >= temp.Preco_Minimo && obj.Preco_Maximo <= temp.Preco_Maximo)
+                if (checkValor(obj, temp))
                 {
                     if (checkValidade(obj, temp))
                     {
@@ -74,15 +63,7 @@ namespace BLL
             // taken in the other order.
             foreach (ProdutoFaixaComissao temp in lstObj)
             {
-                if (obj.DataIN >= temp.DataIN && obj.DataIN <= temp.DataFN)
-                {
-                    if (checkValor(obj, temp))
-                    {
-                        existe = true;
-                        break;
-                    }
-                }
-                else if (obj.DataFN >= temp.DataIN && obj.DataFN <= temp.DataFN)
+                if (checkValidade(obj, temp))
                 {
                     if (checkValor(obj, temp))
                     {
@@ -101,34 +82,18 @@ namespace BLL
             ProdutoFaixaComissaoDAL.upDataFN(obj);
         }
         /// <summary>
-        /// True when an endpoint of obj's date range falls inside temp's, bounds included.
+        /// True when obj's date range overlaps temp's, bounds included.
         /// </summary>
         private static Boolean checkValidade(ProdutoFaixaComissao obj, ProdutoFaixaComissao temp)
         {
-            if (obj.DataIN >= temp.DataIN && obj.DataIN <= temp.DataFN)
-            {
-                return true;
-            }
-            else if (obj.DataFN >= temp.DataIN && obj.DataFN <= temp.DataFN)
-            {
-                return true;
-            }
-            return false;
+            return obj.DataIN <= temp.DataFN && obj.DataFN >= temp.DataIN;
         }
         /// <summary>
-        /// True when an endpoint of obj's price range falls inside temp's, bounds included.
+        /// True when obj's price range overlaps temp's, bounds included.
         /// </summary>
         private static Boolean checkValor(ProdutoFaixaComissao obj, ProdutoFaixaComissao temp)
         {
-            if (obj.Preco_Minimo >= temp.Preco_Minimo && obj.Preco_Minimo <= temp.Preco_Maximo)
-            {
-                return true;
-            }
-            else if (obj.Preco_Maximo >= temp.Preco_Minimo && obj.Preco_Maximo <= temp.Preco_Maximo)
-            {
-                return true;
-            }
-            return false;
+            return obj.Preco_Minimo <= temp.Preco_Maximo && obj.Preco_Maximo >= temp.Preco_Minimo;
         }
         public static List<ProdutoFaixaComissao> list(String produto)
         {
