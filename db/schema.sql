@@ -449,7 +449,9 @@ CREATE TABLE [dbo].[Entradas] (
     [NFe_Digitada] bit NULL DEFAULT ((0)),
     [NSU] varchar(100) NULL,
     [Perc_Retencao_Servicos_IR] decimal(18, 2) NULL DEFAULT ((0)),
-    [Data_Recebimento] datetime NULL
+    [Data_Recebimento] datetime NULL,
+    [Desfeita_Estoque] bit NULL DEFAULT ((0)),
+    [Desfeita_Financ] bit NULL DEFAULT ((0))
 )
 GO
 CREATE TABLE [dbo].[Entradas_Produtos] (
@@ -618,7 +620,10 @@ CREATE TABLE [dbo].[Saidas_Produtos] (
     [Valor_PIS] decimal(18, 2) NULL DEFAULT ((0)),
     [Valor_Cofins] decimal(18, 2) NULL DEFAULT ((0)),
     [Perc_CSOSN] decimal(18, 2) NULL DEFAULT ((0)),
-    [Valor_CSOSN] decimal(18, 2) NULL DEFAULT ((0))
+    [Valor_CSOSN] decimal(18, 2) NULL DEFAULT ((0)),
+    [Preco_Unitario] decimal(18, 2) NULL DEFAULT ((0)),
+    [Custo_Unit] decimal(18, 2) NULL DEFAULT ((0)),
+    [Tipo_ICMS] varchar(100) NULL
 )
 GO
 CREATE TABLE [dbo].[Saidas_Recebimento] (

@@ -14,6 +14,8 @@ namespace Testes
         public void NotaModelo55ComImpostosPorItem()
         {
             int seq = Vendas.Criar(7001);
+            // a venda já gravada com os totais de PIS/COFINS: a nota soma só os itens
+            Ambiente.Sql("UPDATE Saidas SET Valor_PIS = 1.65, Valor_Cofins = 7.6 WHERE Sequencia = " + seq);
             var o = NFe_Saida.getNFe(1, seq, 1, 55);
             Assert.Equal(seq, o.Sequencia);
             Assert.Equal("Loja Teste Ltda", o.Filial.Razao_Social);
@@ -23,6 +25,8 @@ namespace Testes
             Assert.Equal("5102", polo.Produto__CFOP);
             Assert.Equal(1.65m * 100m / 100m, polo.Valor_PIS);
             Assert.Equal(7.6m, polo.Valor_COFINS);
+            Assert.Equal(1.65m, o.Valor_PIS);
+            Assert.Equal(7.6m, o.Valor_COFINS);
             var refri = o.Produtos.Single(p => p.Produto.Codigo == "NF2");
             // CSOSN 900 com CST 10: ICMS 18% de 30,00 e ST sobre 140% da base
             Assert.Equal(5.4m, refri.Valor_ICMS);
@@ -61,7 +65,7 @@ namespace Testes
             Assert.Equal("333260000000001", d.Protocolo_Autorizacao);
             var lista = NFe_Saida.listSaidas_NFeAutorizadas(DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1), 1, 1, 0);
             Assert.Contains(lista, x => x.Sequencia == seq && x.NFe_Situacao == "A");
-            Assert.Contains(NFe_Saida.listSaidasNFe(DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1), 1, seq, 1, 0), x => x.Sequencia == seq);
+            Assert.Equal(seq, Assert.Single(NFe_Saida.listSaidasNFe(DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1), 1, seq, 1, 5001)).Sequencia);
             Assert.Contains(NFe_Saida.listRelatorioSaidas_NFe(DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1), 1, 1, 5001, true), x => x.Sequencia == seq);
         }
 
@@ -97,6 +101,8 @@ namespace Testes
             Assert.Equal(2, Ambiente.Sql("SELECT plugin_BolImportada FROM Saidas WHERE Sequencia = " + seq));
             Assert.DoesNotContain(BLL.Saidas.listSaidasPendBol(DateTime.Today, DateTime.Today.AddDays(1), false, ""), x => x.Sequencia == seq);
             Assert.Equal(11, BLL.Saidas.getSaidaNFe(1, seq).NumNFe);
+            DAL.Saidas_Produtos.setSaidas_Produtos(new BLL.Saidas_Produtos { Filial = 1, Sequencia = seq, Linha = 3, Codigo = "NF1", Tabela_Preco = "PRECO", Qtde = 1, Preco_Unit = 50, Preco_Total = 50, Preco_Final = 50, Tipo_ICMS = "T", Custo_Unitario = 20, Custo_Total = 20 });
+            Assert.Equal(50m, Convert.ToDecimal(Ambiente.Sql("SELECT Preco_Unitario FROM Saidas_Produtos WHERE Linha = 3 AND Sequencia = " + seq)));
             var receber = DAL.Saidas_Recebimento.listContasReceber(1, seq);
             Assert.Equal(3, receber.Count);
             Assert.All(receber, r => Assert.Equal(2, r.getPlugin_BolImportada));
@@ -130,6 +136,7 @@ namespace Testes
             var o = NFe_Saida.getNFe(1, 9301, 2, 55);
             Assert.Equal(4, o.Finalidade_NFe);
             Assert.Equal(18m, Assert.Single(o.Produtos).Valor_ICMS);
+            Assert.Equal(9301, Assert.Single(NFe_Saida.listSaidasNFe(DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1), 1, 9301, 2, 5001)).Sequencia);
         }
 
         [Fact]
@@ -140,9 +147,9 @@ namespace Testes
             Ambiente.Sql("DELETE FROM Saidas_Produtos WHERE Sequencia = " + seq);
             Ambiente.Sql("DELETE FROM Saidas WHERE Sequencia = " + seq);
             o.Obs1 = "copiada";
-            foreach (var p in o.Produtos) p.Preco_Final = p.Valor_Final;
             NFe_Saida.setSaida(o);
             Assert.Equal(2, Ambiente.Sql("SELECT COUNT(*) FROM Saidas_Produtos WHERE Sequencia = " + seq));
+            Assert.Equal(90m, Convert.ToDecimal(Ambiente.Sql("SELECT Preco_Final FROM Saidas_Produtos WHERE Linha = 1 AND Sequencia = " + seq)));
             o.Produtos[0].Qtde = 5;
             NFe_Saida.setSaida(o);
             Assert.Equal(5m, Convert.ToDecimal(Ambiente.Sql("SELECT Qtde FROM Saidas_Produtos WHERE Linha = 1 AND Sequencia = " + seq)));

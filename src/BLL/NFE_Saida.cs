@@ -712,8 +712,8 @@ namespace BLL
             return NFe_ADV.listTxt(0, Entity.Login.get.Filial.Codigo);
         }
         /// <summary>
-        /// dadosteste is a SQL fragment passed on to the DAL. A cliente filter replaces the
-        /// Sequencia filter rather than being combined with it.
+        /// dadosteste is a SQL fragment passed on to the DAL. A cliente filter is combined with
+        /// the Sequencia filter.
         /// </summary>
         public static List<NFe_Saida> listSaidasNFe(DateTime datain, DateTime datafn, short filial, int seq, int tipo, long cliente)
         {
@@ -725,9 +725,9 @@ namespace BLL
             if (cliente > 0)
             {
                 if (tipo == 1) // Saída
-                    dadosteste = "AND (Cliente = " + cliente.ToString() + ") ";
+                    dadosteste += "AND (Cliente = " + cliente.ToString() + ") ";
                 else
-                    dadosteste = " AND (Fornecedor = " + cliente.ToString() + ") ";
+                    dadosteste += " AND (Fornecedor = " + cliente.ToString() + ") ";
             }
 
             List<NFe_Saida> Dados = new List<NFe_Saida>();
@@ -1160,12 +1160,13 @@ namespace BLL
             o.NF_Modelo = modelo;
             o.Tipo_NFe = tipo;
             o.Produtos = NFe_Saida_Produto.listAll(filial, seq, tipo);
-            // The ICMS totals are zeroed here and rebuilt per item below. PIS/COFINS are not
-            // zeroed, so they add to whatever the load set.
+            // The ICMS and PIS/COFINS totals are zeroed here and rebuilt per item below.
             o.Base_ICMS = decimal.Zero;
             o.Valor_ICMS = decimal.Zero;
             o.Base_ICMS_ST = decimal.Zero;
             o.Valor_ICMS_ST = decimal.Zero;
+            o.Valor_PIS = decimal.Zero;
+            o.Valor_COFINS = decimal.Zero;
             foreach (NFe_Saida_Produto p in o.Produtos)
             {
                 // The item CST and CFOP come from the tax class for this operação, overriding the

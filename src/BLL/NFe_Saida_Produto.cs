@@ -102,6 +102,10 @@ namespace BLL
         public decimal Perc_IPI { get; set; }
         public decimal Valor_IPI { get; set; }
         public decimal Despesa_Acessoria { get; set; }
-        public decimal Preco_Final { get; set; }
+        /// <summary>O preço final da linha, gravado em Saidas_Produtos: o valor do item menos o desconto.</summary>
+        public decimal Preco_Final
+        {
+            get { return Valor_Final; }
+        }
     }
 }
