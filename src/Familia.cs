@@ -3,6 +3,11 @@
 /// </summary>
 public class Familia
 {
+    public Familia()
+    {
+        Nome = string.Empty;
+    }
+
     public short Codigo { get; set; }
     public string Nome { get; set; }
 }

@@ -5,6 +5,12 @@ using System;
 /// </summary>
 public class Filial
 {
+    public Filial()
+    {
+        Nome = string.Empty;
+        CNPJ = string.Empty;
+    }
+
     public Int16 Codigo { get; set; }
     public string Nome { get; set; }
     public string CNPJ { get; set; }

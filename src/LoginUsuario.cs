@@ -4,6 +4,11 @@
 /// </summary>
 public class LoginUsuario
 {
+    public LoginUsuario()
+    {
+        Usuario = string.Empty;
+    }
+
     private static LoginUsuario instancia = new LoginUsuario();
 
     public static LoginUsuario getInstance

@@ -12,7 +12,23 @@ public class Produto
         Grupo = new Grupo();
         Familia = new Familia();
         Tamanho = new BLL.Tamanho();
-        Cor = new BLL.Cor();
+        Cor = new BLL.Cor { Nome = string.Empty };
+        Codigo = string.Empty;
+        Codigo_Ordenacao = string.Empty;
+        Tipo = string.Empty;
+        Nome = string.Empty;
+        Nome_Nota = string.Empty;
+        Unidade_Venda = string.Empty;
+        NFe_NCM = string.Empty;
+        CEST = string.Empty;
+        Obs = string.Empty;
+        Localizacao = string.Empty;
+        Codigo_Fornecedor1 = string.Empty;
+        Codigo_Fornecedor2 = string.Empty;
+        plugin_cod1 = string.Empty;
+        plugin_cod2 = string.Empty;
+        plugin_cod3 = string.Empty;
+        plugin_cod4 = string.Empty;
     }
 
     public string Codigo { get; set; }

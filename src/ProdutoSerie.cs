@@ -9,6 +9,8 @@ public class ProdutoSerie
     {
         Filial = new Filial();
         Produto = new Produto();
+        Serie = string.Empty;
+        Descricao = string.Empty;
     }
 
     public Filial Filial { get; set; }

@@ -23,7 +23,8 @@ namespace Testes
             if (Convert.ToInt32(Ambiente.Sql("SELECT COUNT(*) FROM Parametros_Filial WHERE Codigo = 1")) == 0)
             {
                 Ambiente.Sql("INSERT INTO Parametros_Filial (Codigo, Nome, CNPJ, UF, Cidade) VALUES (1, 'Loja ETrade', '33333333000100', 'RJ', 'Niterói')");
-                Ambiente.Sql("INSERT INTO Operacoes_Saida (Codigo, Nome, Nome_Nota, Tipo) VALUES (500, 'Venda', 'Venda de mercadoria', 'VND')");
+                Ambiente.Sql("INSERT INTO Operacoes_Saida (Codigo, Nome, Nome_Nota, Tipo) VALUES (500, 'Venda', 'Venda de mercadoria', 'VND'), (510, 'Devolução', 'Devolução a fornecedor', 'DVF')");
+                Ambiente.Sql("INSERT INTO Classes_Imposto_Operacao (Classe_Imposto, Operacao, CFOP, CST_ICMS, CST_ICMS_Simples, CST_PIS, Percentual_ICMS, Perc_Pis, Perc_Cofins) VALUES (1, 500, 5102, '00', '102', '99', 18, 1.65, 7.6)");
                 Ambiente.Sql("INSERT INTO Classes_Imposto (Codigo, Nome) VALUES (1, 'Tributado'), (2, 'Substituição')");
                 Ambiente.Sql("INSERT INTO Unidades_Medida (Sigla, Nome) VALUES ('UN', 'Unidade'), ('KG', 'Quilo')");
                 Ambiente.Sql("INSERT INTO Administradoras_Cartao (Codigo, Nome, Pix) VALUES (1, 'Pix Banco', 1)");
@@ -38,9 +39,9 @@ namespace Testes
         public void Dispose() { Ambiente.Modo(0); }
 
         // Venda 900: 2 x 10,00 do A (desconto 1,00) e 1,5 kg x 20,00 do B; paga 20,00 em dinheiro e 20,00 em Pix.
-        void Arquivos(int seq, string total = "49,00", string ncmB = "22021000", string dinheiro = "20,00", string pix = "20,00")
+        void Arquivos(int seq, string total = "49,00", string ncmB = "22021000", string dinheiro = "20,00", string pix = "20,00", string operacao = "500")
         {
-            string cab = "44444444000155|" + seq + "|14/12/2026|50,00|1,00|" + total + "|" + dinheiro + "|" + pix + "|0|0|65|500|Mercado Bom Preço|J|44.444.444/0001-55|Rua A|10|Sala 1|Centro|Niterói|RJ|24000-000|ISENTO|2133330000";
+            string cab = "44444444000155|" + seq + "|14/12/2026|50,00|1,00|" + total + "|" + dinheiro + "|" + pix + "|0|0|65|" + operacao + "|Mercado Bom Preço|J|44.444.444/0001-55|Rua A|10|Sala 1|Centro|Niterói|RJ|24000-000|ISENTO|2133330000";
             File.WriteAllLines(cabecalho, new[] { "* cabeçalhos", cab });
             File.WriteAllLines(itens, new[]
             {
@@ -67,6 +68,7 @@ namespace Testes
             Assert.Equal(2, gravado.Produtos[1].Produto.ClasseImposto.Codigo);
             Assert.Equal(new[] { "D", "T", "O" }, gravado.Financeiro.Select(f => f.Tipo).ToArray());
             Assert.Equal(9m, gravado.Financeiro.Last().Valor);
+            Assert.Equal(9m, gravado.Recebido_Outro);
             Assert.Equal("2", Cli_ForBLL.get(44444444000155).Tipo_IE);
             Assert.Equal(1, Ambiente.Sql("SELECT COUNT(*) FROM Movimento WHERE Sequencia = 900 AND Efetivado = 1 AND EfetivadoFinanceiro = 1"));
 
@@ -75,9 +77,22 @@ namespace Testes
             Assert.Equal(49m, nota.Total_Final);
             Assert.Equal("Mercado Bom Preço", nota.Fornecedor.Nome);
             Assert.Equal(3, nota.Recebimentos.Count);
+            Assert.Equal(2, nota.Produtos.Count);
+            Assert.Equal(new[] { 20m, 30m }, nota.Produtos.Select(p => p.Valor_Total).ToArray());
+            Assert.Equal(1m, nota.Produtos[0].Desconto);
+            Assert.Equal("Arroz 5kg", nota.Produtos[0].Produto__Nome);
+            Assert.Equal(3.6m, nota.Produtos[0].Valor_ICMS);
             Assert.Equal(33, NFe_Cidades.get("RJ", "Niterói").Cod_UF);
             Assert.Single(NFe_Saida.listSaidasEtradeNFCe(DateTime.Today, DateTime.Today, 1, 0, 1));
             Assert.Empty(NFe_Saida.listSaidasEtradeNFe(DateTime.Today, DateTime.Today, 1, 0, 1, 0));
+        }
+
+        [Fact]
+        public void DevolucaoDoAdvSaiComFinalidadeDeDevolucao()
+        {
+            Arquivos(904, operacao: "510");
+            NFe_ADV.getVendaTxt(904, 1, 1);
+            Assert.Equal(4, NFe_Saida.getNFe(1, 904, 1, 55).Finalidade_NFe);
         }
 
         [Fact]

@@ -7,6 +7,12 @@ namespace BLL
     /// </summary>
     public class Caixas
     {
+        public Caixas()
+        {
+            Nome = string.Empty;
+            Operadores = string.Empty;
+        }
+
         public short Filial { get; set; }
         public short Codigo { get; set; }
         public string Nome { get; set; }

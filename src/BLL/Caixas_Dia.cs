@@ -7,6 +7,20 @@ namespace BLL
     /// </summary>
     public class Caixas_Dia
     {
+        public Caixas_Dia()
+        {
+            Hora = string.Empty;
+            Tipo = string.Empty;
+            Ref_Interna = string.Empty;
+            Descricao = string.Empty;
+            Detalhe = string.Empty;
+            Descricao_Outros = string.Empty;
+            Link_Tipo = string.Empty;
+            Link_Selecao = string.Empty;
+            Link_Tabela = string.Empty;
+            Forma_Pagamento = string.Empty;
+        }
+
         public int ID { get; set; }
         public int Ordem { get; set; }
         public short Ordem_Det { get; set; }

@@ -7,6 +7,13 @@ namespace BLL
     /// </summary>
     public class Cest
     {
+        public Cest()
+        {
+            NCM = string.Empty;
+            Nome = string.Empty;
+            CEST = string.Empty;
+        }
+
         public string NCM { get; set; }
         public string Nome { get; set; }
         public string CEST { get; set; }

@@ -7,6 +7,24 @@ namespace BLL
     /// </summary>
     public class Contas_Pagar
     {
+        public Contas_Pagar()
+        {
+            Identificador = string.Empty;
+            Filial_Nome = string.Empty;
+            Fornecedor_Nome = string.Empty;
+            Nota = string.Empty;
+            Hora_Criacao = string.Empty;
+            Descricao = string.Empty;
+            Origem_Tipo = string.Empty;
+            Origem_Selecao = string.Empty;
+            Origem_Tabela = string.Empty;
+            Link_Tipo = string.Empty;
+            Link_Selecao = string.Empty;
+            Link_Tabela = string.Empty;
+            Motivo_Cancelamento = string.Empty;
+            Num_Recibo = string.Empty;
+        }
+
         public int ID { get; set; }
         public string Identificador { get; set; }
         public short Filial { get; set; }

@@ -7,6 +7,17 @@ namespace BLL
     /// </summary>
     public class Contas_Receber
     {
+        public Contas_Receber()
+        {
+            Tipo = string.Empty;
+            Tipo_Parcelamento = string.Empty;
+            Ref_Interna = string.Empty;
+            Descricao = string.Empty;
+            Nosso_Numero = string.Empty;
+            ClienteNome = string.Empty;
+            Flag = string.Empty;
+        }
+
         public int ID { get; set; }
         public short Filial { get; set; }
         public string Tipo { get; set; }

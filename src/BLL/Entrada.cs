@@ -7,6 +7,13 @@ namespace BLL
     /// </summary>
     public class Entrada
     {
+        public Entrada()
+        {
+            Fornecedor__Nome = string.Empty;
+            Tipo_Operacao = string.Empty;
+            Pedido = string.Empty;
+        }
+
         public Int16 Filial { get; set; }
         public int Sequencia { get; set; }
         public DateTime Data { get; set; }

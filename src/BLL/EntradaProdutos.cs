@@ -7,6 +7,17 @@ namespace BLL
     /// </summary>
     public class EntradaProdutos
     {
+        public EntradaProdutos()
+        {
+            Produto = string.Empty;
+            Nome = string.Empty;
+            NCM = string.Empty;
+            ProdutoObs = string.Empty;
+            Codigo_Grade = string.Empty;
+            FornNome = string.Empty;
+            FornEstado = string.Empty;
+        }
+
         public int Sequencia { get; set; }
         public DateTime Data { get; set; }
         public string Produto { get; set; }

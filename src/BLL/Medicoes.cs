@@ -8,6 +8,14 @@ namespace BLL
     /// </summary>
     public class Medicoes
     {
+        public Medicoes()
+        {
+            FormaPagamento = string.Empty;
+            OutrasDespNome = string.Empty;
+            Obra = string.Empty;
+            Observacoes = string.Empty;
+        }
+
         public int ID { get; set; }
         public long Cliente { get; set; }
         public DateTime DataIN { get; set; }

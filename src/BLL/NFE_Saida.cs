@@ -1098,10 +1098,10 @@ namespace BLL
                 {
                     o = DAL.NFe_SaidaDAL.getSaidaNFe(filial, seq);
                     o.Recebimentos = NFe_Saida_Recebimento.listAll(filial, seq);
-                    o.Operacao = NFe_Operacao.get(o.Operacao.Codigo, tipo);
                 }
                 else
                     o = convertMovimento_NFeSaida(filial, seq);
+                o.Operacao = NFe_Operacao.get(o.Operacao.Codigo, tipo);
 
                 // Forces the receipts to match Total_Final. An overpayment is taken from the first
                 // method (cash, credit, debit, instalments, cheques, pre-dated, others) whose

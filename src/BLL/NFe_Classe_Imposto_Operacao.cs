@@ -7,6 +7,16 @@ namespace BLL
     /// </summary>
     public class NFe_Classe_Imposto_Operacao
     {
+        public NFe_Classe_Imposto_Operacao()
+        {
+            ICMS_CST = string.Empty;
+            ICMS_Tipo_Base_Calculo = string.Empty;
+            Imp_Fiscal_Tipo = string.Empty;
+            PIS_COFINS_Tipo = string.Empty;
+            ICMS_CST_Simples = string.Empty;
+            IPI_CST = string.Empty;
+        }
+
         /// <summary>
         /// O grupo do ICMS no XML da NF-e: ICMSSNnnn pelo CSOSN no Simples, ICMSnn pelo CST no
         /// regime normal.

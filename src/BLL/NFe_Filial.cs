@@ -7,6 +7,31 @@ namespace BLL
     /// </summary>
     public class NFe_Filial
     {
+        public NFe_Filial()
+        {
+            NFCe_Token = string.Empty;
+            NFCe_Seq_Token = string.Empty;
+            Obs1 = string.Empty;
+            Obs2 = string.Empty;
+            Obs3 = string.Empty;
+            Obs4 = string.Empty;
+            Nome = string.Empty;
+            CNPJ = string.Empty;
+            Impressora = string.Empty;
+            Tam_QRCode = string.Empty;
+            Razao_Social = string.Empty;
+            Endereco_Completo = string.Empty;
+            Bairro = string.Empty;
+            Telefone = string.Empty;
+            Cidade = string.Empty;
+            UF = string.Empty;
+            CEP = string.Empty;
+            InscricaoEstadual = string.Empty;
+            NFe_Cert_Serie = string.Empty;
+            NFe_Serie = string.Empty;
+            Cod_CRT = string.Empty;
+        }
+
         public static NFe_Filial get(short codigo)
         {
             return DAL.NFe_FilialDAL.get(codigo);

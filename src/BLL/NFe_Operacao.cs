@@ -10,6 +10,8 @@ namespace BLL
         public NFe_Operacao()
         {
             Tipo = "";
+            Nome = string.Empty;
+            Tipo_Estado = string.Empty;
         }
 
         /// <summary>

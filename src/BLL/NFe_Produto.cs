@@ -7,6 +7,16 @@ namespace BLL
     /// </summary>
     public class NFe_Produto
     {
+        public NFe_Produto()
+        {
+            Codigo = string.Empty;
+            Nome = string.Empty;
+            Unidade_Venda = string.Empty;
+            NCM = string.Empty;
+            Nome_Nota = string.Empty;
+            EAN = string.Empty;
+        }
+
         public string Codigo { get; set; }
         public bool Fracionado { get; set; }
         public string Nome { get; set; }

@@ -10,6 +10,20 @@ namespace BLL
         public NFe_Saida_Dados()
         {
             Chave_NFe = "";
+            Num_Lote = string.Empty;
+            Num_Recibo = string.Empty;
+            Hora_Recebimento = string.Empty;
+            Versao_Aplicativo_RF = string.Empty;
+            Descricao_Status = string.Empty;
+            UF_Enviada = string.Empty;
+            XML_NFe = string.Empty;
+            Protocolo_Autorizacao = string.Empty;
+            Hora_Cancelamento = string.Empty;
+            Protocolo_Cancelamento = string.Empty;
+            Xml_cancNFe = string.Empty;
+            XML_retCancNFe = string.Empty;
+            Xml_Autorizacao = string.Empty;
+            Digest_Value = string.Empty;
         }
 
         /// <summary>

@@ -40,10 +40,17 @@ namespace BLL
 
         /// <summary>
         /// Os itens de uma venda (tipo 1) ou entrada, cada um com o seu produto (e tamanho e cor).
+        /// Na integração 1 os itens da venda vêm do movimento do ETrade.
         /// </summary>
         public static System.Collections.Generic.List<NFe_Saida_Produto> listAll(short filial, int seq, int tipo)
         {
-            var lista = tipo == 1 ? DAL.NFe_Saida_ProdutoDAL.listBySequenciaSaida(filial, seq) : DAL.NFe_Saida_ProdutoDAL.listBySequenciaEntrada(filial, seq);
+            var lista = tipo != 1 ? DAL.NFe_Saida_ProdutoDAL.listBySequenciaEntrada(filial, seq)
+                : ConfiguracaoPluginBLL.Integracao == 0 ? DAL.NFe_Saida_ProdutoDAL.listBySequenciaSaida(filial, seq)
+                : MovimentoBLL.get(filial, seq).Produtos.ConvertAll(m => new NFe_Saida_Produto
+                {
+                    Filial = filial, Sequencia = seq, Linha = m.Linha, Produto = new NFe_Produto { Codigo = m.Produto.Codigo }, Qtde = m.Qtde,
+                    Valor_Unit = m.Valor_Unit, Valor_Total = m.Valor_Total, Desconto = m.Desc_Valor, Valor_Aprox_Trib = m.Valor_Aprox_Trib,
+                });
             foreach (NFe_Saida_Produto p in lista)
             {
                 string codigo = string.IsNullOrEmpty(p.Produto__Codigo_Sem_Grade) ? p.Produto.Codigo : p.Produto__Codigo_Sem_Grade;
@@ -71,6 +78,10 @@ namespace BLL
         public NFe_Saida_Produto()
         {
             Produto = new NFe_Produto();
+            Produto__CST = string.Empty;
+            Produto__CFOP = string.Empty;
+            Produto__Codigo_Sem_Grade = string.Empty;
+            Produto_Complemento = string.Empty;
         }
 
         public NFe_Produto Produto { get; set; }

@@ -7,6 +7,11 @@ namespace BLL
     /// </summary>
     public class NFe_Saida_Recebimento
     {
+        public NFe_Saida_Recebimento()
+        {
+            Tipo = string.Empty;
+        }
+
         /// <summary>As parcelas a prazo de uma venda.</summary>
         public static System.Collections.Generic.List<NFe_Saida_Recebimento> listAll(short filial, int seq)
         {

@@ -7,6 +7,21 @@ namespace BLL
     /// </summary>
     public class SaidasEmporio : Saidas
     {
+        public SaidasEmporio()
+        {
+            plugin_Observacoes2 = string.Empty;
+            plugin_OutrosPlusDesc = string.Empty;
+            plugin_OutrosDesc = string.Empty;
+            plugin_ObsSubTotal = string.Empty;
+            plugin_ObsFrete = string.Empty;
+            plugin_ObsOutrosPlus = string.Empty;
+            plugin_ObsOutros = string.Empty;
+            plugin_ObsTotalPrazo = string.Empty;
+            plugin_ObsDesc = string.Empty;
+            plugin_ObsTotalAvista = string.Empty;
+            plugin_Observacoes = string.Empty;
+        }
+
         public string plugin_Observacoes2 { get; set; }
         public string plugin_OutrosPlusDesc { get; set; }
         public string plugin_OutrosDesc { get; set; }

@@ -7,6 +7,15 @@ namespace BLL
     /// </summary>
     public class Saidas_Produtos
     {
+        public Saidas_Produtos()
+        {
+            Codigo = string.Empty;
+            Tabela_Preco = string.Empty;
+            CodigoSemGrade = string.Empty;
+            Tipo_ICMS = string.Empty;
+            plugin_Obs = string.Empty;
+        }
+
         public short Filial { get; set; }
         public int Sequencia { get; set; }
         public short Linha { get; set; }

@@ -7,6 +7,17 @@ namespace BLL
     /// </summary>
     public class Saidas_Recebimento
     {
+        public Saidas_Recebimento()
+        {
+            Tipo = string.Empty;
+            Cheque = string.Empty;
+            Nome = string.Empty;
+            Agencia = string.Empty;
+            Conta = string.Empty;
+            Descricao_Geral = string.Empty;
+            Tipo_Parcela = string.Empty;
+        }
+
         public short Filial { get; set; }
         public int Sequencia { get; set; }
         public string Tipo { get; set; }

@@ -158,7 +158,8 @@ namespace BLL
         /// <summary>
         /// Grava o movimento numa transação: o cabeçalho (incluído ou alterado pelo Ide), os itens,
         /// o financeiro, os documentos referenciados e as notas, e o devolve como ficou gravado. As
-        /// opções do ETrade (gravar itens, financeiro e notas, validar e recalcular) são todas feitas.
+        /// opções do ETrade de gravar itens, financeiro e notas e de validar são todas feitas; os
+        /// totais e os recebidos são recalculados quando pedido.
         /// </summary>
         public static Movimento save(Movimento m, bool itens, bool estoque, bool financeiro, Movimento.LIBERAR_MOVIMENTO liberar,
             bool notas, bool contas, bool validar, bool recalcular)
@@ -167,6 +168,8 @@ namespace BLL
                 m.Ide = Guid.NewGuid();
             if (m.Sequencia <= 0)
                 throw new Exception("Movimento sem sequência.");
+            if (recalcular)
+                m.calcTotais();
             using (SqlConnection con = new SqlConnection(Dados.StringDeConexao))
             {
                 con.Open();

@@ -6,6 +6,13 @@ namespace Entity
         public Produto()
         {
             ClasseImposto = new ClasseImposto();
+            Codigo = string.Empty;
+            Nome = string.Empty;
+            Unidade = string.Empty;
+            NCM = string.Empty;
+            Codigo_Fabricante1 = string.Empty;
+            Codigo_Fabricante2 = string.Empty;
+            Codigo_EAN = string.Empty;
         }
 
         public string Codigo { get; set; }
@@ -21,6 +28,11 @@ namespace Entity
     /// <summary>Classe de imposto (tabela Classes_Imposto).</summary>
     public class ClasseImposto
     {
+        public ClasseImposto()
+        {
+            Nome = string.Empty;
+        }
+
         public int Codigo { get; set; }
         public string Nome { get; set; }
     }
@@ -28,6 +40,11 @@ namespace Entity
     /// <summary>Administradora de cartão ou de Pix (tabela Administradoras_Cartao).</summary>
     public class AdministradoraCartao
     {
+        public AdministradoraCartao()
+        {
+            Nome = string.Empty;
+        }
+
         public int Codigo { get; set; }
         public string Nome { get; set; }
     }
@@ -35,6 +52,11 @@ namespace Entity
     /// <summary>Banco (tabela Bancos).</summary>
     public class Banco
     {
+        public Banco()
+        {
+            Nome = string.Empty;
+        }
+
         public int Codigo { get; set; }
         public string Nome { get; set; }
     }
@@ -42,6 +64,12 @@ namespace Entity
     /// <summary>Operação de venda ou de entrada (tabela Operacoes_Saida).</summary>
     public class Operacao
     {
+        public Operacao()
+        {
+            Nome = string.Empty;
+            Tipo = string.Empty;
+        }
+
         public int Codigo { get; set; }
         public string Nome { get; set; }
         public string Tipo { get; set; }
@@ -50,6 +78,11 @@ namespace Entity
     /// <summary>Caixa (PDV) da filial (tabela Caixas).</summary>
     public class Caixa
     {
+        public Caixa()
+        {
+            Nome = string.Empty;
+        }
+
         public int Codigo { get; set; }
         public string Nome { get; set; }
     }
@@ -57,6 +90,12 @@ namespace Entity
     /// <summary>Cidade com os códigos do IBGE (tabela Cidades).</summary>
     public class Cidades
     {
+        public Cidades()
+        {
+            Cidade = string.Empty;
+            UF = string.Empty;
+        }
+
         public string Cidade { get; set; }
         public string UF { get; set; }
         public int Cod_Cidade { get; set; }
@@ -66,6 +105,11 @@ namespace Entity
     /// <summary>Documento fiscal referenciado por um movimento (chave de acesso de 44 dígitos).</summary>
     public class Movimento_DocumentoReferenciado
     {
+        public Movimento_DocumentoReferenciado()
+        {
+            Chave_Acesso = string.Empty;
+        }
+
         public string Chave_Acesso { get; set; }
         public int Modelo { get; set; }
     }

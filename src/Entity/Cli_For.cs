@@ -5,6 +5,27 @@ namespace Entity
     /// </summary>
     public class Cli_For
     {
+        public Cli_For()
+        {
+            Tipo = "C";
+            FisicaJuridica = string.Empty;
+            Nome = string.Empty;
+            Fantasia = string.Empty;
+            Endereco = string.Empty;
+            Numero = string.Empty;
+            Complemento = string.Empty;
+            Bairro = string.Empty;
+            Cidade = string.Empty;
+            UF = string.Empty;
+            CEP = string.Empty;
+            CNPJ = string.Empty;
+            Inscricao = string.Empty;
+            Tipo_IE = string.Empty;
+            Fone1 = string.Empty;
+            Email = string.Empty;
+            EmailNFe = string.Empty;
+        }
+
         /// <summary>
         /// Nível de validação do cadastro ao gravar.
         /// </summary>

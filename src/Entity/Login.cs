@@ -16,6 +16,9 @@ namespace Entity
         public Login()
         {
             Filial = new global::Filial();
+            Machine_Name = string.Empty;
+            Machine_Mac = string.Empty;
+            AppVersion = string.Empty;
         }
 
         public global::Filial Filial { get; set; }

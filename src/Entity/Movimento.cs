@@ -26,6 +26,24 @@ namespace Entity
             Financeiro = new List<Movimento_Financeiro>();
             DocumentosReferenciados = new List<Movimento_DocumentoReferenciado>();
             setTipo_NFe_Emissao = Movimento_NFe.MODELO.NFce_65;
+            Tipo = "S";
+            Tipo_Operacao = string.Empty;
+            Observacao = string.Empty;
+            Transp_Nome = string.Empty;
+            Transp_Fisica_Juridica = string.Empty;
+            Transp_CNPJ = string.Empty;
+            Transp_Endereco = string.Empty;
+            Transp_Cidade = string.Empty;
+            Transp_UF = string.Empty;
+            Transp_IE = string.Empty;
+            Transp_RNTC = string.Empty;
+            Transp_Numero = string.Empty;
+            Transp_Numeracao = string.Empty;
+            Transp_Placa = string.Empty;
+            Transp_Placa_UF = string.Empty;
+            Transp_Marca = string.Empty;
+            Transp_Qtde = string.Empty;
+            Transp_Especie = string.Empty;
         }
 
         public Guid Ide { get; set; }

@@ -20,6 +20,8 @@ namespace Entity
         {
             AdministradoraCartao = new AdministradoraCartao();
             Banco = new Banco();
+            Tipo = string.Empty;
+            Parcelamento_Numero = string.Empty;
         }
 
         public int Filial { get; set; }

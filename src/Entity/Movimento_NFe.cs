@@ -7,6 +7,18 @@ namespace Entity
     /// </summary>
     public class Movimento_NFe
     {
+        public Movimento_NFe()
+        {
+            Chave_Acesso = string.Empty;
+            Protocolo_Autorizacao = string.Empty;
+            NFe_Situacao = string.Empty;
+            Descricao_Status = string.Empty;
+            Numero_Recibo = string.Empty;
+            Data_Hora_Recebimento = string.Empty;
+            Digest_Value = string.Empty;
+            XML_Autorizacao = string.Empty;
+        }
+
         /// <summary>
         /// Modelo do documento fiscal; os dois nomes de cada modelo valem o mesmo número.
         /// </summary>

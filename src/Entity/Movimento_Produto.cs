@@ -11,6 +11,7 @@ namespace Entity
         {
             Filial = new global::Filial();
             Produto = new Produto();
+            Tipo = string.Empty;
         }
 
         public Guid Ide { get; set; }

@@ -154,13 +154,15 @@ class Sessao
         else proc = l.Ucs2(lenNome);
         l.U16();
         var valores = new List<(string nome, object valor)>();
+        string semValor = null;
         try
         {
             while (!l.Fim)
             {
                 if (b[l.Pos] == 0xFF || b[l.Pos] == 0x80) break;
                 var nome = l.BVarChar();
-                l.U8();
+                // status 0x02: the parameter is sent without a value (a SqlParameter whose Value is null)
+                if ((l.U8() & 0x02) != 0 && valores.Count >= 2) semValor ??= "@" + nome.TrimStart('@');
                 valores.Add((nome.TrimStart('@'), l.Valor()));
             }
         }
@@ -174,6 +176,12 @@ class Sessao
         if (!proc.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) || valores.Count == 0)
         {
             r.Erro(2812, 16, "Could not find stored procedure '" + proc + "'.");
+            r.Done(Resposta.ComErro, 0, 0, 0xFE);
+            return;
+        }
+        if (semValor != null)
+        {
+            r.Erro(8178, 16, "The parameterized query '(" + valores[1].valor + ")" + valores[0].valor + "' expects the parameter '" + semValor + "', which was not supplied.");
             r.Done(Resposta.ComErro, 0, 0, 0xFE);
             return;
         }
