@@ -76,6 +76,12 @@ namespace Testes
             Assert.Contains(Tamanho.list(DateTime.Today, Dados.StringDeConexao), t => t.Nome == "GG");
             Ambiente.Sql("UPDATE Classes SET Data_Alteracao = GETDATE() WHERE Codigo = 201");
             Assert.Contains(Classes.list(DateTime.Today, Dados.StringDeConexao), t => t.Codigo == 201);
+            DAL.Cor.insert(new BLL.Cor { Codigo = 95, Nome = "Azul" });
+            Assert.True(DAL.Cor.valid(95));
+            DAL.Cor.update(new BLL.Cor { Codigo = 95, Nome = "Azul Marinho" });
+            Assert.Equal("Azul Marinho", DAL.Cor.get(95).Nome);
+            Ambiente.Sql("UPDATE Cores SET Data_Alteracao = GETDATE() WHERE Codigo = 95");
+            Assert.Contains(DAL.Cor.list(DateTime.Today, Dados.StringDeConexao), c => c.Codigo == 95 && c.Nome == "Azul Marinho");
         }
 
         [Fact]
@@ -109,6 +115,19 @@ namespace Testes
             Assert.Equal(1, Ambiente.Sql("SELECT COUNT(*) FROM Mov_Produtos WHERE Produto = 'E1' AND Tipo_Movimento = 'ENT'"));
             Assert.Contains(Estoque.listEstoqueByProduto("E1", Dados.StringDeConexao), x => x.Estoque_Atual == 8m);
             Assert.Contains(Estoque.listAllEstoqueFilial(1, Dados.StringDeConexao), x => x.Codigo == "E1");
+        }
+
+        [Fact]
+        public void FilaDeEtiquetas()
+        {
+            var t = new CommittableTransaction();
+            using (var c = new SqlConnection(Dados.StringDeConexao))
+            {
+                c.Open();
+                new EtiquetasImprimir().setEtiquetas(1, 2, "ETQ-1", 3m, 4, c, t);
+                t.Commit();
+            }
+            Assert.Equal(1, Ambiente.Sql("SELECT COUNT(*) FROM Etiquetas_Imprimir WHERE Produto = 'ETQ-1'"));
         }
 
         [Fact]

@@ -79,6 +79,8 @@ namespace Testes
             Licencas.upXLicenca("T1", "S2", "D2");
             Assert.True(Licencas.validXLicenca("T1"));
             Assert.Equal("S2", Ambiente.Sql("SELECT Serie FROM XLicencas WHERE Tipo = 'T1'"));
+            // o MAC do servidor vem do xp_cmdshell, que o servidor sem essa permissão recusa
+            Assert.Throws<SqlException>(() => ConfiguracoesDAL.getMAC_Address_PT());
         }
     }
 }

@@ -53,12 +53,6 @@ namespace BLL
             return DAL.Medicoes.listMedicoes(cliente, datain, datafn);
         }
 
-        /// <summary>As medições cadastradas entre as datas.</summary>
-        public static List<Medicoes> list(DateTime datain, DateTime datafn)
-        {
-            return DAL.Medicoes.listMedicoes(datain, datafn);
-        }
-
         /// <summary>A soma dos itens da medição.</summary>
         public static decimal getTotal(int id)
         {

@@ -22,7 +22,6 @@ class Sessao
     string catalogo = "master";
     Dictionary<string, object> parametros = new(StringComparer.OrdinalIgnoreCase);
     readonly Dictionary<string, object> variaveis = new(StringComparer.OrdinalIgnoreCase);
-    long ultimasLinhas;
 
     public Sessao(TcpClient cliente, Servidor servidor)
     {
@@ -224,12 +223,6 @@ class Sessao
                         }
                         break;
                     }
-                case 9:
-                    {
-                        var nome = l.BVarChar();
-                        tx?.Save("u_" + nome);
-                        break;
-                    }
                 default:
                     throw new ErroSql(8501, "MSDTC on server 'sqlstub' is unavailable.");
             }
@@ -275,7 +268,7 @@ class Sessao
             r.Done(0, 0, 0);
     }
 
-    Tradutor NovoTradutor() => new Tradutor(Valor) { UltimasLinhas = ultimasLinhas };
+    Tradutor NovoTradutor() => new Tradutor(Valor);
 
     void Executar(Instrucao ins, Resposta r, byte done)
     {
@@ -287,9 +280,6 @@ class Sessao
             case Se s:
                 if (Condicao(s.Condicao)) Executar(s.Entao, r, done);
                 else if (s.Senao != null) Executar(s.Senao, r, done);
-                return;
-            case Enquanto w:
-                for (int volta = 0; volta < 100000 && Condicao(w.Condicao); volta++) Executar(w.Corpo, r, done);
                 return;
         }
         var t = ((Simples)ins).Tokens;
@@ -400,14 +390,12 @@ class Sessao
                     cols.Add(ColunaDe(rd.GetName(i), rd.GetFieldType(i), esquema[i], linhas, i, original));
                 r.Colunas(cols);
                 foreach (var l in linhas) r.Linha(cols, l);
-                ultimasLinhas = linhas.Count;
                 r.Done((ushort)(Resposta.Mais | Resposta.Contagem), 0xC1, linhas.Count, done);
             }
             else
             {
-                ultimasLinhas = Math.Max(rd.RecordsAffected, 0);
                 bool conta = cmdTipo != 0xC1;
-                r.Done((ushort)(Resposta.Mais | (conta ? Resposta.Contagem : 0)), cmdTipo, ultimasLinhas, done);
+                r.Done((ushort)(Resposta.Mais | (conta ? Resposta.Contagem : 0)), cmdTipo, Math.Max(rd.RecordsAffected, 0), done);
             }
             return 0;
         }, sql);

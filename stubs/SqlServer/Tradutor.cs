@@ -236,7 +236,6 @@ class Tradutor
 
     readonly Func<string, object> valorVar;
     readonly bool varsComoNomes;
-    public long UltimasLinhas;
 
     public Tradutor(Func<string, object> valorVar, bool varsComoNomes = false)
     {
@@ -381,12 +380,6 @@ class Tradutor
                 lim.AddRange(n);
                 t.InsertRange(k, lim);
             }
-            if (tk.E("WITH") && i + 2 < t.Count && t[i + 1].S("(") && (t[i + 2].E("NOLOCK") || t[i + 2].E("ROWLOCK") || t[i + 2].E("UPDLOCK") || t[i + 2].E("HOLDLOCK")))
-            {
-                int f = Fechar(t, i + 1);
-                t.RemoveRange(i, f - i + 1);
-                i--;
-            }
         }
 
         var sb = new StringBuilder();
@@ -403,20 +396,14 @@ class Tradutor
                     s = Literal(valorVar(tk.V));
                     break;
                 case TT.SysVar:
-                    switch (tk.V.ToUpperInvariant())
-                    {
-                        case "IDENTITY": s = "tds_identity()"; break;
-                        case "ROWCOUNT": s = UltimasLinhas.ToString(); break;
-                        case "VERSION": s = "'Microsoft SQL Server (stand-in)'"; break;
-                        case "SPID": s = "51"; break;
-                        default: s = "0"; break;
-                    }
+                    if (!tk.V.Equals("IDENTITY", StringComparison.OrdinalIgnoreCase))
+                        throw new ErroSql(137, "Must declare the scalar variable \"@@" + tk.V + "\".");
+                    s = "tds_identity()";
                     break;
                 case TT.Palavra:
                     if (tk.Delimitado)
                         s = System.Text.RegularExpressions.Regex.IsMatch(tk.V, "^[A-Za-z_][A-Za-z0-9_]*$") ? tk.V : "\"" + tk.V.ToLowerInvariant() + "\"";
                     else if (tk.E("ISNULL") && i + 1 < t.Count && t[i + 1].S("(")) s = "COALESCE";
-                    else if (tk.E("SCOPE_IDENTITY")) { s = "tds_identity"; }
                     else if (tk.E("INFORMATION_SCHEMA") && i + 2 < t.Count && t[i + 1].S(".") && t[i + 2].E("TABLES")) { s = "tds_tables"; i += 2; }
                     else if (tk.V.StartsWith("#")) s = "tds_tmp_" + tk.V.TrimStart('#');
                     else s = tk.V;
@@ -437,7 +424,6 @@ class Tradutor
             var tk = t[i];
             if (tk.E("COLLATE")) { t.RemoveRange(i, 2); i--; continue; }
             if (tk.E("CLUSTERED") || tk.E("NONCLUSTERED") || tk.E("ASC") || tk.E("DESC")) { t.RemoveAt(i); i--; continue; }
-            if (tk.E("TEXTIMAGE_ON")) { t.RemoveRange(i, 2); i--; continue; }
             if (tk.E("ON") && i + 1 < t.Count && t[i + 1].E("PRIMARY") && !(i + 2 < t.Count && t[i + 2].E("KEY")))
             { t.RemoveRange(i, 2); i--; continue; }
             if (tk.T == TT.Palavra && tk.Delimitado && tk.V.Equals("PRIMARY", StringComparison.OrdinalIgnoreCase) && i > 0 && t[i - 1].E("ON"))
