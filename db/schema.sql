@@ -832,6 +832,11 @@ CREATE TABLE [dbo].[NFe_Certificados] (
     [Serie_Certificado] varchar(100) NULL
 )
 GO
+CREATE TABLE [dbo].[Keys] (
+    [Filial] smallint NULL DEFAULT ((0)),
+    [Serial] varchar(100) NULL
+)
+GO
 CREATE TABLE [dbo].[NFe_Parametros] (
     [Codigo] smallint NULL,
     [NFe_Numero_Saida] int NULL DEFAULT ((0)),

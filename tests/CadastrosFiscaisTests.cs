@@ -28,13 +28,29 @@ namespace Testes
             Assert.Equal(555, lido.NFe_Numero);
             Assert.Equal("Volte sempre", lido.Obs1);
             Assert.Equal("", NFe_FilialDAL.getSerial(1));
-            Ambiente.Sql("CREATE TABLE Keys (Filial smallint, Serial varchar(50))");
             Ambiente.Sql("INSERT INTO Keys (Filial, Serial) VALUES (1, 'ABC-123')");
             Assert.Equal("ABC-123", NFe_FilialDAL.getSerial(1));
-            Ambiente.Sql("DROP TABLE Keys");
-            f.Razao_Social = "Loja Teste Eireli"; f.Endereco = "Rua do Comércio, 100 - Loja 2";
+            f.Razao_Social = "Loja Teste Eireli";
             NFe_FilialDAL.upParametrosFilialRegistro(f);
-            Assert.Equal("Loja Teste Eireli", NFe_FilialDAL.get(1).Razao_Social);
+            lido = NFe_FilialDAL.get(1);
+            Assert.Equal("Loja Teste Eireli", lido.Razao_Social);
+            Assert.Equal("Rua do Comércio, 100 - Loja 2", lido.Endereco_Completo);
+        }
+
+        [Fact]
+        public void FilialComParametroDeNotaDeOutroCodigo()
+        {
+            Ambiente.Sql("INSERT INTO Parametros_Filial (Codigo, Nome, CNPJ, Razao_Social, Endereco, Cidade, UF, NFe_Parametro, Extra11) VALUES (3, 'Filial 3', '11111111000353', 'Loja Tres Ltda', 'Rua B, 20 - Fundos', 'Niterói', 'RJ', 4, 'PDF')");
+            Ambiente.Sql("INSERT INTO NFe_Parametros (Codigo, NFe_Numero_Saida, tpAmb, NFe_Serie) VALUES (4, 10, 2, '1')");
+            var f = NFe_FilialDAL.get(3);
+            f.Obs1 = "Filial tres"; f.Impressora = "PDF3";
+            NFe_FilialDAL.upObsNFe(f);
+            NFe_FilialDAL.upParametrosFilial(f);
+            NFe_FilialDAL.upParametrosFilialRegistro(f);
+            var lido = NFe_FilialDAL.get(3);
+            Assert.Equal("Filial tres", lido.Obs1);
+            Assert.Equal("PDF3", lido.Impressora);
+            Assert.Equal("Rua B, 20 - Fundos", lido.Endereco_Completo);
         }
 
         [Fact]

@@ -26,8 +26,9 @@ namespace Testes
             var cert = store.Certificates.Find(X509FindType.FindBySubjectName, "LOJA TESTE LTDA", false)[0];
             store.Close();
             Ambiente.Sql("INSERT INTO NFe_Certificados (Codigo_NFe_Parametro, Serie_Certificado) VALUES (1, '" + cert.SerialNumber + "')");
-            foreach (var servico in new[] { "Status", "Autorizacao", "AutorizacaoNFCe", "Ret_Recepção", "RecepcaoEvento", "RecepcaoEventoNFCe", "Inutilização", "InutilizaçãoNFCe" })
-                NFe_WebServices.save(new NFe_WebServices { Estado = "RJ", Tipo = "H", Servico = servico, Endereco = Url + servico, Versao = 3.10m });
+            foreach (var (servico, caminho) in new[] { ("Status", "NfeStatusServico2"), ("Autorizacao", "NfeAutorizacao"), ("AutorizacaoNFCe", "NfeAutorizacao"), ("Ret_Recepção", "NfeRetAutorizacao"),
+                         ("RecepcaoEvento", "RecepcaoEvento"), ("RecepcaoEventoNFCe", "RecepcaoEvento"), ("Inutilização", "NfeInutilizacao2"), ("InutilizaçãoNFCe", "NfeInutilizacao2") })
+                NFe_WebServices.save(new NFe_WebServices { Estado = "RJ", Tipo = "H", Servico = servico, Endereco = Url + caminho + ".asmx", Versao = 3.10m });
         }
 
         static NFe_Saida Preparar(int seq, int modelo, int numero)
@@ -58,7 +59,7 @@ namespace Testes
             string chave = NFePlugin.getChave_Acesso(1, 123, "33", new DateTime(2026, 12, 5), 55, 1);
             Assert.Equal(44, chave.Length);
             Assert.Equal("3326121111111100019155001000000123" + "1016664" + "01", chave.Substring(0, 43));
-            Assert.Equal("201612" + "1" + "27", "2016121" + "27");
+            Assert.Equal('6', chave[43]);
             Assert.Equal("20261217", NFePlugin.genLote(new DateTime(2026, 12, 5), 1, 7));
         }
 
@@ -70,6 +71,7 @@ namespace Testes
             var doc = new XmlDocument();
             doc.LoadXml(xml);
             Assert.Equal("NFe" + o.NFe, ((XmlElement)doc.GetElementsByTagName("infNFe")[0]).GetAttribute("Id"));
+            Assert.Equal("http://www.w3.org/2000/09/xmldsig#rsa-sha1", ((XmlElement)doc.GetElementsByTagName("SignatureMethod")[0]).GetAttribute("Algorithm"));
             var ret = NFePlugin.NFeEnviarAutorizacao(xml, NFePlugin.genLote(DateTime.Today, 1, 7201), 1, 55);
             Assert.Equal(100, ret.CStatus);
             Assert.False(string.IsNullOrEmpty(ret.Protocolo_Autorizacao));
@@ -127,7 +129,8 @@ namespace Testes
             Assert.False(string.IsNullOrEmpty(canc.Protocolo_Cancelamento));
             Assert.Contains("<retEvento", canc.XML_retCancNFe);
 
-            string inut = NFePlugin.AssinarXML(NFePlugin.getXML_Inutilizacao("33", 2, "Numeracao pulada por falha no sistema", NFe_Filial.get(1), Numero + 5, Numero + 6, 55), "infInut", cert, new NFe_Saida(), false);
+            string inut = NFePlugin.AssinarXML(NFePlugin.getXML_Inutilizacao("33", 2, "Numeração pulada por falha no sistema", NFe_Filial.get(1), Numero + 5, Numero + 6, 55), "infInut", cert, new NFe_Saida(), false);
+            Assert.Contains("<xJust>Numeracao pulada", inut);
             var r = NFePlugin.NFeInutilizacaoNFe(inut, 1, 55);
             Assert.Equal(102, r.CStatus);
             Assert.False(string.IsNullOrEmpty(r.Protocolo_Cancelamento));

@@ -148,9 +148,10 @@ namespace BLL
         {
             //Substitui os caracteres especias do texto para que possa enviar conforme manual da NFe
             string _novoTexto = valor.Replace("<", "").Replace(">", "").Replace("&", "").Replace("\"", "").Replace("'", "")
-            .Replace("\\", "").Replace('"', ' ').Replace("ç", "").Replace("ã", "a").Replace("Ã", "A").Replace("é", "e")
+            .Replace("\\", "").Replace('"', ' ').Replace("ç", "c").Replace("Ç", "C").Replace("ã", "a").Replace("Ã", "A").Replace("é", "e")
             .Replace("É", "E").Replace("í", "i").Replace("Í", "I").Replace("õ", "o").Replace("Õ", "O").Replace("á", "a")
-            .Replace("Á", "A").Replace("ú", "u").Replace("Ú", "U").Replace("°", "o").Replace("ª", "a").Trim();
+            .Replace("Á", "A").Replace("ú", "u").Replace("Ú", "U").Replace("°", "o").Replace("ª", "a").Replace("ó", "o").Replace("Ó", "O")
+            .Replace("â", "a").Replace("Â", "A").Replace("ê", "e").Replace("Ê", "E").Replace("ô", "o").Replace("Ô", "O").Replace("à", "a").Replace("À", "A").Trim();
 
             //Padrão para Substituir Caracteres Especiais de Um Texto
             String _padrao = @"(?i)[^0-9a-z.,\-\$\%\s]";
@@ -296,7 +297,7 @@ namespace BLL
                         xmlInut.WriteElementString("serie", filial.NFe_Serie);
                         xmlInut.WriteElementString("nNFIni", nf_inicial.ToString());
                         xmlInut.WriteElementString("nNFFin", nf_final.ToString());
-                        xmlInut.WriteElementString("xJust", justificativa);
+                        xmlInut.WriteElementString("xJust", formatStringForNFe_TiraEspeciais(justificativa));
                         xmlInut.WriteEndElement();
                         xmlInut.WriteEndElement();
                         xmlInut.Close();
@@ -2168,9 +2169,12 @@ namespace BLL
 
                 // --- Add the key to the SignedXml document 
                 signedXml.SigningKey = x509Cert.PrivateKey;
+                // O leiaute da NF-e assina com RSA-SHA1 e resumo SHA-1
+                signedXml.SignedInfo.SignatureMethod = SignedXml.XmlDsigRSASHA1Url;
 
                 // --- Create a reference to be signed
                 Reference reference = new Reference();
+                reference.DigestMethod = SignedXml.XmlDsigSHA1Url;
                 XmlAttributeCollection _Uri = doc.GetElementsByTagName(pUri).Item(0).Attributes;
                 foreach (XmlAttribute _atributo in _Uri)
                 {

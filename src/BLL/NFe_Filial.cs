@@ -37,15 +37,10 @@ namespace BLL
             return DAL.NFe_FilialDAL.get(codigo);
         }
 
-        private string endereco;
-
-        /// <summary>
-        /// O logradouro: o que foi atribuído, ou a parte de Endereco_Completo antes da vírgula.
-        /// </summary>
+        /// <summary>O logradouro: a parte de Endereco_Completo antes da vírgula.</summary>
         public string Endereco
         {
-            get { return endereco ?? Parte(0); }
-            set { endereco = value; }
+            get { return Parte(0); }
         }
 
         /// <summary>O número, depois da vírgula de Endereco_Completo ("S/N" quando não há).</summary>

@@ -211,10 +211,7 @@ namespace DAL
                     cm.Parameters.AddWithValue("@Obs2", o.Obs2);
                     cm.Parameters.AddWithValue("@Obs3", o.Obs3);
                     cm.Parameters.AddWithValue("@Obs4", o.Obs4);
-                    // The key here is the branch Codigo, while the other NFe_Parametros update
-                    // uses NFe_Parametro. Both reach the same row only when the two values are
-                    // equal.
-                    cm.Parameters.AddWithValue("@Codigo", o.Codigo);
+                    cm.Parameters.AddWithValue("@Codigo", o.NFe_Parametro);
                     cn.Open();
                     cm.ExecuteNonQuery();
                 }
@@ -244,9 +241,7 @@ namespace DAL
                         WHERE (Codigo = @Codigo)", cn);
                     cm.Parameters.AddWithValue("@Extra11", o.Impressora);
                     cm.Parameters.AddWithValue("@Extra12", o.Tam_QRCode); 
-                    // Parametros_Filial is matched on the NFe_Parametro value, while get selects
-                    // it by the branch Codigo.
-                    cm.Parameters.AddWithValue("@Codigo", o.NFe_Parametro);
+                    cm.Parameters.AddWithValue("@Codigo", o.Codigo);
                     cn.Open();
                     cm.ExecuteNonQuery();
                 }
@@ -280,9 +275,7 @@ namespace DAL
                         WHERE (Codigo = @Codigo)", cn);
                     cm.Parameters.AddWithValue("@Nome", o.Nome);
                     cm.Parameters.AddWithValue("@Razao_Social", o.Razao_Social);
-                    // The value comes from o.Endereco, while get fills Endereco_Completo from this
-                    // column.
-                    cm.Parameters.AddWithValue("@Endereco", o.Endereco);
+                    cm.Parameters.AddWithValue("@Endereco", o.Endereco_Completo);
                     cm.Parameters.AddWithValue("@Bairro", o.Bairro);
                     cm.Parameters.AddWithValue("@Fone", o.Telefone);
                     cm.Parameters.AddWithValue("@Cidade", o.Cidade);

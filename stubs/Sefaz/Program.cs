@@ -1,8 +1,10 @@
 // Stand-in for the tax authority's (SEFAZ) NF-e/NFC-e web services, layout 3.10: SOAP 1.2 over HTTPS
-// on 127.0.0.1 with a TLS client certificate. It reads each request, checks the SOAP action against
-// the envelope, the XML signatures and the access keys, and answers in the authority's layout with
-// values it computes: status, authorisation (synchronous and by receipt), cancellation event and
-// number voiding. Nothing it answers is canned.
+// on 127.0.0.1 with a TLS client certificate. Each service is served at its own path,
+// /ws/<service>.asmx (NfeStatusServico2, NfeAutorizacao, NfeRetAutorizacao, RecepcaoEvento,
+// NfeInutilizacao2). It reads each request, checks the path and the SOAP action against the envelope,
+// the XML signatures (RSA-SHA1 with a SHA-1 digest, as the layout requires) and the access keys, and
+// answers in the authority's layout with values it computes: status, authorisation (synchronous and
+// by receipt), cancellation event and number voiding. Nothing it answers is canned.
 // Usage: Sefaz --porta 14443 --cert run/certs/servidor.pfx --senha sefaz
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
@@ -38,7 +40,7 @@ builder.WebHost.ConfigureKestrel(k => k.Listen(System.Net.IPAddress.Loopback, po
 })));
 var app = builder.Build();
 
-app.MapPost("/{**servico}", async (HttpContext ctx) =>
+app.MapPost("/ws/{nome}.asmx", async (string nome, HttpContext ctx) =>
 {
     string corpo = await new StreamReader(ctx.Request.Body, Encoding.UTF8).ReadToEndAsync();
     string acao = ctx.Request.ContentType?.Split(';').Select(p => p.Trim()).FirstOrDefault(p => p.StartsWith("action="))?.Substring(7).Trim('"') ?? "";
@@ -53,15 +55,17 @@ app.MapPost("/{**servico}", async (HttpContext ctx) =>
     string servico = cabecalho.NamespaceURI;
     if (!acao.StartsWith(servico + "/") || dados.NamespaceURI != servico)
         return Falha(ctx, "A ação SOAP '" + acao + "' não corresponde ao serviço " + servico);
+    if (servico != "http://www.portalfiscal.inf.br/nfe/wsdl/" + nome)
+        return Falha(ctx, "O serviço " + servico + " não é servido em " + ctx.Request.Path);
     var pedido = dados.ChildNodes.OfType<XmlElement>().First();
     string cUF = Texto(cabecalho, "cUF");
-    string resposta = pedido.LocalName switch
+    string resposta = (nome, pedido.LocalName) switch
     {
-        "consStatServ" => $"<retConsStatServ versao=\"3.10\" xmlns=\"{NS}\"><tpAmb>{Texto(pedido, "tpAmb")}</tpAmb><verAplic>SEFAZ-STANDIN</verAplic><cStat>107</cStat><xMotivo>Servico em Operacao</xMotivo><cUF>{Texto(pedido, "cUF")}</cUF><dhRecbto>{Agora()}</dhRecbto><tMed>1</tMed></retConsStatServ>",
-        "enviNFe" => Lote(pedido, cUF),
-        "consReciNFe" => Recibo(pedido, cUF),
-        "envEvento" => Eventos(pedido),
-        "inutNFe" => Inutilizar(pedido),
+        ("NfeStatusServico2", "consStatServ") => $"<retConsStatServ versao=\"3.10\" xmlns=\"{NS}\"><tpAmb>{Texto(pedido, "tpAmb")}</tpAmb><verAplic>SEFAZ-STANDIN</verAplic><cStat>107</cStat><xMotivo>Servico em Operacao</xMotivo><cUF>{Texto(pedido, "cUF")}</cUF><dhRecbto>{Agora()}</dhRecbto><tMed>1</tMed></retConsStatServ>",
+        ("NfeAutorizacao", "enviNFe") => Lote(pedido, cUF),
+        ("NfeRetAutorizacao", "consReciNFe") => Recibo(pedido, cUF),
+        ("RecepcaoEvento", "envEvento") => Eventos(pedido),
+        ("NfeInutilizacao2", "inutNFe") => Inutilizar(pedido),
         _ => null,
     };
     if (resposta == null) return Falha(ctx, "Pedido desconhecido: " + pedido.LocalName);
@@ -78,24 +82,28 @@ IResult Falha(HttpContext ctx, string motivo) =>
 static string Texto(XmlNode no, string nome) => no.SelectSingleNode(".//*[local-name()='" + nome + "']")?.InnerText ?? "";
 
 // The signature of the element (NFe, evento, inutNFe): the Reference must point at its info
-// element and the digest and signature must verify with the certificate in KeyInfo.
-static bool Assinatura(XmlElement raiz, string info, out string digest)
+// element, the algorithms must be RSA-SHA1 and SHA-1, and the digest and signature must verify with
+// the certificate in KeyInfo. Returns null when valid, else the rejection's cStat and reason.
+static string Assinatura(XmlElement raiz, string info, out string digest)
 {
+    const string Difere = "297 Rejeicao: Assinatura difere do calculado";
     digest = "";
     var doc = new XmlDocument { PreserveWhitespace = true };
     doc.LoadXml(raiz.OuterXml);
     var sig = doc.GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#").OfType<XmlElement>().FirstOrDefault();
     var alvo = doc.GetElementsByTagName(info, "http://www.portalfiscal.inf.br/nfe").OfType<XmlElement>().FirstOrDefault();
-    if (sig == null || alvo == null) return false;
+    if (sig == null || alvo == null) return Difere;
     var signed = new SignedXml(doc);
     signed.LoadXml(sig);
     var refs = signed.SignedInfo.References.OfType<Reference>().ToList();
-    if (refs.Count != 1 || refs[0].Uri != "#" + alvo.GetAttribute("Id")) return false;
+    if (refs.Count != 1 || refs[0].Uri != "#" + alvo.GetAttribute("Id")) return Difere;
+    if (signed.SignatureMethod != SignedXml.XmlDsigRSASHA1Url || refs[0].DigestMethod != SignedXml.XmlDsigSHA1Url)
+        return "298 Rejeicao: Assinatura difere do padrao do Projeto";
     var cert = signed.KeyInfo.OfType<KeyInfoX509Data>().SelectMany(k => k.Certificates.OfType<X509Certificate2>()).FirstOrDefault();
-    if (cert == null) return false;
+    if (cert == null) return Difere;
     digest = Convert.ToBase64String(refs[0].DigestValue);
-    try { return signed.CheckSignature(cert, true); }
-    catch (CryptographicException) { return false; }
+    try { return signed.CheckSignature(cert, true) ? null : Difere; }
+    catch (CryptographicException) { return Difere; }
 }
 
 // Check digit of the access key: modulus 11 with weights 2 to 9 from the right.
@@ -128,7 +136,8 @@ string Protocolo(XmlElement nfe, string cUF)
     string chave = infNFe == null ? "" : infNFe.GetAttribute("Id").Replace("NFe", "");
     string tpAmb = infNFe == null ? "" : Texto(infNFe, "tpAmb");
     string cStat, motivo, nProt = "", digVal;
-    if (!Assinatura(nfe, "infNFe", out digVal)) { cStat = "297"; motivo = "Rejeicao: Assinatura difere do calculado"; }
+    string erro = Assinatura(nfe, "infNFe", out digVal);
+    if (erro != null) { cStat = erro[..3]; motivo = erro[4..]; }
     else if (chave.Length != 44 || chave != ChaveDosCampos(infNFe) || DV(chave.Substring(0, 43)).ToString() != chave.Substring(43))
     { cStat = "502"; motivo = "Rejeicao: Erro na Chave de Acesso - Campo Id nao corresponde a concatenacao dos campos correspondentes"; }
     else if (autorizadas.ContainsKey(chave)) { cStat = "204"; motivo = "Rejeicao: Duplicidade de NF-e"; }
@@ -176,7 +185,8 @@ string Eventos(XmlElement env)
         string chave = Texto(inf, "chNFe"), tpEvento = Texto(inf, "tpEvento");
         tpAmb = Texto(inf, "tpAmb");
         string cStat, motivo, nProt = "";
-        if (!Assinatura(evento, "infEvento", out _)) { cStat = "297"; motivo = "Rejeicao: Assinatura difere do calculado"; }
+        string erro = Assinatura(evento, "infEvento", out _);
+        if (erro != null) { cStat = erro[..3]; motivo = erro[4..]; }
         else if (inf.GetAttribute("Id") != "ID" + tpEvento + chave + Texto(inf, "nSeqEvento").PadLeft(2, '0'))
         { cStat = "490"; motivo = "Rejeicao: Id do evento nao corresponde a concatenacao dos campos"; }
         else if (!autorizadas.TryGetValue(chave, out var prot)) { cStat = "217"; motivo = "Rejeicao: NF-e nao consta na base de dados da SEFAZ"; }
@@ -190,7 +200,7 @@ string Eventos(XmlElement env)
                   $"<chNFe>{chave}</chNFe><tpEvento>{tpEvento}</tpEvento><nSeqEvento>{Texto(inf, "nSeqEvento")}</nSeqEvento><dhRegEvento>{Agora()}</dhRegEvento>" +
                   (nProt.Length > 0 ? $"<nProt>{nProt}</nProt>" : "") + "</infEvento></retEvento>");
     }
-    return $"<retEnvEvento versao=\"1.00\" xmlns=\"{NS}\"><idLote>{Texto(env, "idLote")}</idLote><tpAmb>{tpAmb}</tpAmb><verAplic>SEFAZ-STANDIN</verAplic><cOrgao>33</cOrgao><cStat>128</cStat><xMotivo>Lote de Evento Processado</xMotivo>{sb}</retEnvEvento>";
+    return $"<retEnvEvento versao=\"1.00\" xmlns=\"{NS}\"><idLote>{Texto(env, "idLote")}</idLote><tpAmb>{tpAmb}</tpAmb><verAplic>SEFAZ-STANDIN</verAplic><cOrgao>{Texto(env, "cOrgao")}</cOrgao><cStat>128</cStat><xMotivo>Lote de Evento Processado</xMotivo>{sb}</retEnvEvento>";
 }
 
 string Inutilizar(XmlElement inut)
@@ -199,7 +209,8 @@ string Inutilizar(XmlElement inut)
     string id = "ID" + Texto(inf, "cUF") + Texto(inf, "ano") + Texto(inf, "CNPJ") + Texto(inf, "mod").PadLeft(2, '0') + Texto(inf, "serie").PadLeft(3, '0') +
                 Texto(inf, "nNFIni").PadLeft(9, '0') + Texto(inf, "nNFFin").PadLeft(9, '0');
     string cStat, motivo, nProt = "";
-    if (!Assinatura(inut, "infInut", out _)) { cStat = "297"; motivo = "Rejeicao: Assinatura difere do calculado"; }
+    string erro = Assinatura(inut, "infInut", out _);
+    if (erro != null) { cStat = erro[..3]; motivo = erro[4..]; }
     else if (inf.GetAttribute("Id") != id) { cStat = "225"; motivo = "Rejeicao: Id da inutilizacao nao corresponde aos campos"; }
     else if (int.Parse("0" + Texto(inf, "nNFIni")) > int.Parse("0" + Texto(inf, "nNFFin"))) { cStat = "242"; motivo = "Rejeicao: Numero inicial maior que o final"; }
     else
