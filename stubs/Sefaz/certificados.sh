@@ -20,8 +20,12 @@ openssl x509 -req -in loja.csr -CA ca.crt -CAkey ca.key -set_serial 0x5A17E5 -ou
 openssl pkcs12 -export -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1 -out loja.pfx -inkey loja.key -in loja.crt -passout pass:loja
 openssl x509 -in loja.crt -noout -serial | cut -d= -f2 > loja.serial
 cert-sync ca.crt >/dev/null 2>&1 || cert-sync --user ca.crt >/dev/null
-certmgr -del -c My "LOJA TESTE" >/dev/null 2>&1 || true
+# certificates of earlier runs share the serial number: all of them leave the store (certmgr -del takes the hash)
+for h in $(certmgr -list -c My 2>/dev/null | awk '/Subject Name:.*LOJA TESTE/{s=1} /Unique Hash:/{if(s)print $3; s=0}'); do
+  certmgr -del -c My "$h" >/dev/null
+done
 certmgr -importKey -c -p loja My loja.pfx >/dev/null
 certmgr -add -c My loja.crt >/dev/null
 # the add-on opens the store by the Windows name "MY"; Mono's store folders are case-sensitive
+[ -L "$HOME/.config/.mono/certs/MY" ] || rm -rf "$HOME/.config/.mono/certs/MY"
 ln -sfn My "$HOME/.config/.mono/certs/MY"
