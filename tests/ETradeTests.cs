@@ -96,7 +96,26 @@ namespace Testes
         }
 
         [Fact]
+        public void ArquivoComVendasDeOutraFilial()
+        {
+            Arquivos(905);
+            if (Convert.ToInt32(Ambiente.Sql("SELECT COUNT(*) FROM Parametros_Filial WHERE Codigo = 2")) == 0)
+                Ambiente.Sql("INSERT INTO Parametros_Filial (Codigo, Nome, CNPJ, UF, Cidade) VALUES (2, 'Loja 2', '33333333000281', 'RJ', 'Niterói')");
+            // coluna 49: filial 2, filial 1 e vazia; os itens da 906 vêm antes dos da 905, com as mesmas linhas
+            var cab = File.ReadAllLines(cabecalho)[1] + new string('|', 26);
+            File.WriteAllLines(cabecalho, new[] { cab + "2", cab.Replace("|905|", "|906|") + "1", cab.Replace("|905|", "|907|") });
+            var linhas = File.ReadAllLines(itens);
+            File.WriteAllLines(itens, linhas.Select(l => l.Replace("905|", "906|")).Concat(linhas).Concat(linhas.Select(l => l.Replace("905|", "907|"))));
+            Assert.Contains(NFe_ADV.listTxt(0, 1), c => c.Sequencia == 906);
+            NFe_ADV.getVendaTxt(906, 1, 1);
+            Assert.Equal(2, MovimentoBLL.get(1, 906).Produtos.Count);
+            NFe_ADV.getVendaTxt(907, 1, 2);
+            Assert.Equal(1, Ambiente.Sql("SELECT COUNT(*) FROM Movimento WHERE Sequencia = 907 AND Filial = 2"));
+        }
+
+        [Fact]
         public void ArquivoComTotaisErradosEhRecusado()
+
         {
             Arquivos(901, total: "48,00");
             var e = Assert.Throws<Exception>(() => NFe_ADV.getVendaTxt(901, 1, 1));

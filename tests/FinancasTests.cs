@@ -76,11 +76,13 @@ namespace Testes
             Catalogo.Produto("LOC2", "Andaime", 10m, 5m);
             Ambiente.Sql("UPDATE Produtos SET Preco5 = 300 WHERE Codigo IN ('LOC1', 'LOC2')");
             Ambiente.Sql("INSERT INTO Emprestimo_Saida (Ordem, Sequencia, Produto, Cliente, Preco_Unitario, Data_Inicial, Data_Proximo_Acerto, Devolucao, Saldo, Concluido) VALUES (1, 41, 'LOC1', 5001, 300, '2026-10-01', '2026-11-30', 0, 1, 0)");
-            Ambiente.Sql("INSERT INTO Emprestimo_Saida (Ordem, Sequencia, Produto, Cliente, Preco_Unitario, Data_Inicial, Data_Proximo_Acerto, Data_Ultimo_Acerto, Devolucao, Saldo, Concluido) VALUES (2, 42, 'LOC2', 5001, 300, '2026-11-01', '2026-11-10', '2026-11-10', 1, 0, 1)");
+            Ambiente.Sql("INSERT INTO Emprestimo_Saida (Ordem, Sequencia, Produto, Cliente, Preco_Unitario, Data_Inicial, Data_Proximo_Acerto, Data_Ultimo_Acerto, Devolucao, Saldo, Concluido) VALUES (2, 42, 'LOC2', 5001, 300, '2026-11-01', '2026-11-10 18:00', '2026-11-10 18:00', 1, 0, 1)");
             var m = new Medicoes { Cliente = 5001, DataIN = new DateTime(2026, 11, 1), DataFN = new DateTime(2026, 11, 30), DataCadastro = DateTime.Today,
                 DataEmissao = DateTime.Today, FormaPagamento = "Boleto", Vencimento = DateTime.Today.AddDays(10), OutrasDespNome = "", Obra = "Obra A", Observacoes = "" };
             m.ID = Medicoes.set(m);
             Assert.True(m.ID >= 7001);
+            Assert.Equal(0m, Medicoes.getTotal(m.ID));
+
             var itens = MedicoesItens.listMedicoes(5001, m.ID, m.DataIN, m.DataFN);
             var mensal = itens.Single(i => i.Produto == "LOC1");
             Assert.Equal("MES", mensal.Unidade);

@@ -141,5 +141,14 @@ namespace Testes
             Assert.Equal("110110", doc.GetElementsByTagName("tpEvento")[0].InnerText);
             Assert.Equal("ID110110" + o.NFe + "01", ((XmlElement)doc.GetElementsByTagName("infEvento")[0]).GetAttribute("Id"));
         }
+
+        [Fact]
+        public void RegimeNormalNaoLevaCreditoDoSimples()
+        {
+            Ambiente.Sql("UPDATE Classes_Imposto_Operacao SET CST_ICMS_Simples = '101' WHERE Classe_Imposto = 1 AND Operacao = 500");
+            try { Assert.DoesNotContain("pCredSN", NFePlugin.getXML(Preparar(7205, 55, Numero + 7))); }
+            finally { Ambiente.Sql("UPDATE Classes_Imposto_Operacao SET CST_ICMS_Simples = '102' WHERE Classe_Imposto = 1 AND Operacao = 500"); }
+        }
+
     }
 }

@@ -54,6 +54,8 @@ namespace Testes
             var dal = new Funcionario();
             Assert.True(dal.getLogin(1, "nova"));
             Assert.False(dal.getLogin(1, "mestre"));
+            Assert.True(dal.getLiberado(12));
+            Assert.False(dal.getLiberado(99));
             Ambiente.Sql("INSERT INTO Funcionarios_Filiais (Funcionario, Filial, Nao_Logar) VALUES (12, 2, 0)");
             Assert.True(dal.getFilialAcesso(12, 2));
             Assert.False(dal.getFilialAcesso(12, 3));
@@ -74,7 +76,7 @@ namespace Testes
             Assert.False(new Filiais().checkFilial(6));
             Assert.Contains(Filiais.listAll(Dados.StringDeConexao), x => x.Codigo == 5);
             Assert.Equal(42, BLL.ParametroFilial.getNumNota(5));
-            Assert.Equal(1, BLL.ParametroFilial.getNumNota(6));
+            Assert.ThrowsAny<Exception>(() => BLL.ParametroFilial.getNumNota(6));
         }
 
         [Fact]
@@ -100,11 +102,15 @@ namespace Testes
             Assert.Equal("Festa", Grupos.get(82).Nome);
 
             SqlEm(origem, "INSERT INTO Cli_For (Codigo, Tipo, Fisica_Juridica, Nome, Comissao, Data_Cadastro, Data_Alteracao) VALUES (401, 'C', 'F', 'Maria', 0, GETDATE(), GETDATE())");
+            SqlEm(origem, "INSERT INTO Cli_For (Codigo, Tipo, Fisica_Juridica, Nome, Comissao, Data_Cadastro) VALUES (402, 'C', 'F', 'Joao', 0, GETDATE())");
+
             foreach (var f in BLL.Fornecedor.list(desde, origem)) f.save(destino);
             SqlEm(origem, "UPDATE Cli_For SET Nome = 'Maria Souza' WHERE Codigo = 401");
             foreach (var f in BLL.Fornecedor.list(desde, origem)) f.save(destino);
             Assert.Equal(1, Ambiente.Sql("SELECT COUNT(*) FROM Cli_For WHERE Codigo = 401"));
             Assert.Equal("Maria Souza", BLL.Fornecedor.getFornecedor("401").Nome);
+            Assert.Equal("Joao", BLL.Fornecedor.getFornecedor("402").Nome);
+
 
             SqlEm(origem, "INSERT INTO Funcionarios (Codigo, Nome, Apelido, Senha, Data_Alteracao) VALUES (41, 'Caixa Ana', 'Ana', 's', GETDATE())");
             foreach (var f in BLL.Funcionarios.list(desde, origem)) f.save();

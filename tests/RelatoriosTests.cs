@@ -72,15 +72,18 @@ namespace Testes
         [Fact]
         public void LucratividadeAcumuladaPorFornecedorEPorClasse()
         {
-            Ambiente.Sql("INSERT INTO Cli_For (Codigo, Tipo, Nome, Comissao) VALUES (7701, 'F', 'Fornecedor A', 0), (7702, 'F', 'Fornecedor B', 0)");
+            Ambiente.Sql("INSERT INTO Cli_For (Codigo, Tipo, Nome, Comissao) VALUES (7701, 'F', 'Fornecedor A', 0), (7702, 'F', 'Fornecedor B', 0), (7703, 'F', 'Fornecedor C', 0)");
             Ambiente.Sql("INSERT INTO Pesquisa_1 (Codigo, Nome) VALUES (1, 'Linha Verão'), (2, 'Linha Inverno')");
             Catalogo.Produto("LA1", "Produto A", 10m, 6m);
             Catalogo.Produto("LB1", "Produto B", 10m, 4m);
             Ambiente.Sql("UPDATE Produtos SET Fornecedor1 = 7701, Pesquisa_1 = 1 WHERE Codigo = 'LA1'");
             Ambiente.Sql("UPDATE Produtos SET Fornecedor1 = 7702, Pesquisa_1 = 2 WHERE Codigo = 'LB1'");
+            Catalogo.Produto("LC1", "Queijo a granel", 10m, 4m);
+            Ambiente.Sql("UPDATE Produtos SET Fornecedor1 = 7703, Pesquisa_1 = 1 WHERE Codigo = 'LC1'");
             Mov(6601, "2026-10-01", "LA1", "VND", 10, 100, custo: 6, filial: 3);
             Mov(6602, "2026-10-02", "LA1", "DEV", 2, 20, custo: 6, filial: 3);
             Mov(6603, "2026-10-02", "LB1", "VND", 5, 50, custo: 4, filial: 3);
+            Mov(6604, "2026-10-03", "LC1", "VND", 0.25m, 2.5m, custo: 1, filial: 3);
             var porFornecedor = RelLucratividadeAcumulada.listLucratividadeAcumulada(3, new DateTime(2026, 10, 1), new DateTime(2026, 10, 31), "F");
             var a = porFornecedor.Single(x => x.CodigoGrupo == 7701);
             Assert.Equal(80m, a.Vendas);
@@ -88,6 +91,8 @@ namespace Testes
             Assert.Equal(32m, a.RentMes);
             Assert.Equal(40m, a.Margem);
             Assert.Equal(7701, porFornecedor[0].CodigoGrupo);
+            Assert.Equal(0, porFornecedor.Single(x => x.CodigoGrupo == 7703).Qtde);
+
             Assert.Equal(100m, porFornecedor.Last().PercRentAcum);
             var porClasse = RelLucratividadeAcumulada.listLucratividadeAcumulada(3, new DateTime(2026, 10, 1), new DateTime(2026, 10, 31), "C");
             Assert.Equal(30m, porClasse.Single(x => x.CodigoGrupo == 2).RentMes);

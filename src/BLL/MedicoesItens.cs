@@ -195,11 +195,10 @@ namespace BLL
             string _field = "Preco5";
             decimal _valor = DAL.Produtos.getPreco(produto, _field);
 
-            // The day span must be a whole number of days, since int.Parse of the TotalDays text
-            // throws on a fraction. At 29 days or more the full monthly price applies; below that
-            // it is a thirtieth per day. With Preco5 = 300 and TotalLocado = 2: 40 days gives 600,
-            // and 10 days gives 20.
-            int _diferenca = int.Parse(dtfn.Subtract(dtin).TotalDays.ToString());
+            // The day span counts whole days; a time of day leaves out the fraction. At 29 days or
+            // more the full monthly price applies; below that it is a thirtieth per day. With
+            // Preco5 = 300 and TotalLocado = 2: 40 days gives 600, and 10 days gives 20.
+            int _diferenca = dtfn.Subtract(dtin).Days;
             
             if (_diferenca >= 29)
                 return _valor * totallocado;
@@ -214,17 +213,18 @@ namespace BLL
             // Uses the same 29-day threshold as getValorUnit and calcUnidade, so quantity, unit
             // and price stay consistent. A 10-day span gives 11 because both the start and end
             // days count.
-            if (int.Parse(_result.TotalDays.ToString()) >= 29) {
+            if (_result.Days >= 29) {
                 _qtde = 1; // faturado mensal
             } else {
-                _qtde = int.Parse(_result.TotalDays.ToString()) + 1; // faturado diário
+                _qtde = _result.Days + 1; // faturado diário
             }
             return _qtde;
         }
 
         private static string calcUnidade(DateTime dtin, DateTime dtfn) {
             string _unidade = "";
-            if (int.Parse(dtfn.Subtract(dtin).TotalDays.ToString()) >= 29) {
+            if (dtfn.Subtract(dtin).Days >= 29) {
+
                 _unidade = "MES"; // faturado mensal
             } else {
                 _unidade = "DIA"; // faturado diário

@@ -1092,7 +1092,7 @@ namespace BLL
                             }
 
                             //<!--Se o aliquota de credito e o valor do credito do icms simples nacional estiverem preenchidos-->
-                            if (produto.Produto.getClasse_Imposto_Operacao(o.Operacao.Codigo).ICMS_CST_Simples.Equals("101"))
+                            if (o.Filial.Optante_Simples && produto.Produto.getClasse_Imposto_Operacao(o.Operacao.Codigo).ICMS_CST_Simples.Equals("101"))
                             {
                                 xmlNFe.WriteStartElement("pCredSN");
                                 xmlNFe.WriteString(formatDecimalForNFe(produto.Perc_Cred_ICMS_SN));
@@ -1157,7 +1157,8 @@ namespace BLL
                                 xmlNFe.WriteEndElement();
 
                                 //Se o CST = 201 Passa percentual e valor do credito - CSOSN
-                                if (produto.Produto.getClasse_Imposto_Operacao(o.Operacao.Codigo).ICMS_CST_Simples.Equals("201"))
+                                if (o.Filial.Optante_Simples && produto.Produto.getClasse_Imposto_Operacao(o.Operacao.Codigo).ICMS_CST_Simples.Equals("201"))
+
                                 {
                                     xmlNFe.WriteStartElement("pCredSN");
                                     xmlNFe.WriteString(formatDecimalForNFe(produto.Perc_Cred_ICMS_SN));

@@ -78,11 +78,9 @@ namespace BLL
                                     cabec.Data = DateTime.Parse(dados[2].ToString());
                                     cabec.Total_Final = decimal.Parse(dados[5].ToString());
 
-                                    // A line from another branch ends the whole scan with break
-                                    // rather than skipping the line, so headers after it are never
-                                    // listed.
+                                    // A line from another branch is skipped; the scan goes on.
                                     if (dados.Length > 49 && int.TryParse(dados[49].ToString(), out var filialTxt) && filial != 0 && filial != int.Parse(dados[49].ToString()))
-                                        break;
+                                        continue;
 
                                     // Branch column 49 is optional; without it, or when it is not
                                     // numeric, the logged-in user's branch is used.
@@ -269,18 +267,16 @@ namespace BLL
                                     }
                                     else
                                     {
-                                        // Here the branch column is parsed without TryParse, so
-                                        // non-numeric text throws. A different branch stops the
-                                        // scan, leaving _movimento unfilled.
-                                        if (dados.Length > 49 && filial != int.Parse(dados[49].ToString()))
-                                            break;
+                                        // A line of a different branch is skipped. Without a
+                                        // numeric branch column, the caller's branch is used, the
+                                        // one the rerun looks the sale up by.
+                                        if (dados.Length > 49 && int.TryParse(dados[49].ToString(), out var filialTxt) && filial != filialTxt)
+                                            continue;
 
-                                        // Without a branch column, branch 1 is used here, unlike
-                                        // listTxt, which uses the login's branch.
-                                        if (dados.Length > 49)
-                                            _movimento.Filial = FilialBLL.get(int.Parse(dados[49].ToString()), false);
+                                        if (dados.Length > 49 && int.TryParse(dados[49].ToString(), out var filialCabec))
+                                            _movimento.Filial = FilialBLL.get(filialCabec, false);
                                         else
-                                            _movimento.Filial = FilialBLL.get(1, false);
+                                            _movimento.Filial = FilialBLL.get(filial, false);
 
                                         _movimento.Vendedor = Login.get.User;
 
@@ -506,9 +502,11 @@ namespace BLL
                                 var linha = int.Parse(dados[1].ToString());
 
                                 #region Movimento_Produto
-                                // Item lines are matched by line number (field 1); a new item is
-                                // created only when the sale has no item with that line.
-                                var prod = _movimento.Produtos.FirstOrDefault(i => i.Linha == linha) ?? new Movimento_Produto();
+                                // Item lines are matched by sequence and line number (fields 0
+                                // and 1); a new item is created only when the sale has no item
+                                // with that line.
+                                var prod = _movimento.Produtos.FirstOrDefault(i => i.Linha == linha && i.Sequencia == int.Parse(dados[0].ToString())) ?? new Movimento_Produto();
+
                                 prod.Vendedor = _movimento.Vendedor;
                                 prod.Filial = _movimento.Filial;
 

@@ -58,10 +58,8 @@ namespace DAL
                 }
                 finally
                 {
-                    // dr is still null if the query failed before ExecuteReader returned, and then
-                    // this Close throws a NullReferenceException that replaces the original
-                    // exception.
-                    dr.Close();
+                    if (dr != null)
+                        dr.Close();
                     cn.Close();
                 }
             }
@@ -109,7 +107,8 @@ namespace DAL
                 }
                 finally
                 {
-                    dr.Close();
+                    if (dr != null)
+                        dr.Close();
                     cn.Close();
                 }
             }

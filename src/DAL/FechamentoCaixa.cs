@@ -67,6 +67,7 @@ namespace DAL
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message.ToString());
+                throw;
             }
             finally
             {
@@ -138,6 +139,7 @@ namespace DAL
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message.ToString());
+                throw;
             }
             finally
             {

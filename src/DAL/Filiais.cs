@@ -18,7 +18,8 @@ namespace DAL
         }
         /// <summary>
         /// Returns an empty Filial when the code is missing or any error occurs, since the catch
-        /// only closes the connection.
+        /// starts it anew.
+
         /// </summary>
         public static Filial get(Int16 codigo)
         {
@@ -51,10 +52,12 @@ namespace DAL
                 catch
                 {
                     conn.Close();
+                    res = new Filial();
                 }
             }
             return res;
         }//Get
+
         /// <summary>
         /// True when a branch with this code exists; a database error also yields false rather than
         /// an exception.

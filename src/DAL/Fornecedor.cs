@@ -101,7 +101,7 @@ namespace DAL {
                         l.Add(o);
                     }
                 } catch {
-                    cn.Close();
+                    throw;
                 }
             }
             return l;
@@ -132,7 +132,7 @@ namespace DAL {
                         l.Add(o);
                     }
                 } catch {
-                    cn.Close();
+                    throw;
                 }
             }
             return l;
@@ -306,11 +306,11 @@ namespace DAL {
                         o.Inativo = bool.Parse(dr[17].ToString());
                         o.email = dr[18].ToString();
                         o.email_Financeiro = dr[19].ToString();
-                        // A NULL date also reads as empty text and makes DateTime.Parse throw, so
-                        // one incomplete row aborts the whole list. The text round-trip also
+                        // A NULL date reads as 1/1/1900, as in Contas_Pagar. The text round-trip
                         // depends on the current culture.
-                        o.Data_Cadastro = DateTime.Parse(dr[20].ToString());
-                        o.Data_Alteracao = DateTime.Parse(dr[21].ToString());
+                        o.Data_Cadastro = dr[20] == DBNull.Value ? DateTime.Parse("1/1/1900") : DateTime.Parse(dr[20].ToString());
+                        o.Data_Alteracao = dr[21] == DBNull.Value ? DateTime.Parse("1/1/1900") : DateTime.Parse(dr[21].ToString());
+
                         o.Email_NFe = dr[22].ToString();
                         l.Add(o);
 

@@ -248,7 +248,7 @@ namespace DAL
       }
       public bool getLiberado(short codigo)
       {
-          bool retorno = true;
+          bool retorno = false;
           using (SqlConnection cn = new SqlConnection(Dados.StringDeConexao))
           {
               try
@@ -344,7 +344,8 @@ namespace DAL
                   cmd.ExecuteNonQuery();
                   cn.Close();
               }
-              catch { cn.Close(); }
+              catch { cn.Close(); throw; }
+
           }
       }
     }

@@ -319,9 +319,7 @@ namespace DAL
 
         #region getTotalValor
         /// <summary>
-        /// Sums the items of one statement. ISNULL skips NULL totals, but SUM over zero rows still
-        /// yields NULL. That makes the value DBNull, and decimal.Parse("") throws on a statement
-        /// with no items.
+        /// Sums the items of one statement; a statement with no items totals zero.
         /// </summary>
         public static decimal getTotalValor(int medicaoid)
         {
@@ -331,7 +329,8 @@ namespace DAL
             {
                 try
                 {
-                    string sql = "SELECT SUM(ISNULL(ValorTotal, 0)) FROM plugin_Medicoes_Itens WHERE (MedicaoID = @MedicaoID)";
+                    string sql = "SELECT ISNULL(SUM(ValorTotal), 0) FROM plugin_Medicoes_Itens WHERE (MedicaoID = @MedicaoID)";
+
 
                     SqlCommand cmd = new SqlCommand(sql, conn);
                     cmd.Parameters.AddWithValue("@MedicaoID", medicaoid);

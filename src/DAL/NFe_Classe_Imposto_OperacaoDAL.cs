@@ -80,7 +80,8 @@ namespace DAL
                 }
                 finally
                 {
-                    dr.Close();
+                    if (dr != null)
+                        dr.Close();
                     cn.Close();
                 }
             }

@@ -127,7 +127,8 @@ namespace DAL
                 }
                 finally
                 {
-                    dr.Close();
+                    if (dr != null)
+                        dr.Close();
                     cn.Close();
                 }
             }
@@ -171,7 +172,8 @@ namespace DAL
                 }
                 finally
                 {
-                    dr.Close();
+                    if (dr != null)
+                        dr.Close();
                     cn.Close();
                 }
             }

@@ -386,9 +386,8 @@ public class NFe_Saida_DadosDAL
 			catch { throw; }
 			finally
 			{
-				// If Open or ExecuteReader throws, dr is still null, so this line throws a
-				// NullReferenceException that hides the first error.
-				dr.Close();
+				if (dr != null)
+					dr.Close();
 				conn.Close();
 			}
 		}
@@ -430,7 +429,8 @@ public class NFe_Saida_DadosDAL
             catch { throw; }
             finally
             {
-                dr.Close();
+                if (dr != null)
+                    dr.Close();
                 conn.Close();
             }
         }
@@ -471,7 +471,8 @@ public class NFe_Saida_DadosDAL
 			catch { throw; }
 			finally
 			{
-				dr.Close();
+				if (dr != null)
+					dr.Close();
 				conn.Close();
 			}
 		}

@@ -97,9 +97,9 @@ namespace DAL
                     conn.Open();
                     object o = cmd.ExecuteScalar();
 
-                    // A NULL Aliq_Nacional comes back as DBNull rather than null, so it reaches
-                    // decimal.Parse as an empty string and throws.
-                    if (o != null)
+                    // A NULL Aliq_Nacional comes back as DBNull rather than null, and leaves 0.
+                    if (o != null && o != System.DBNull.Value)
+
                         perc = decimal.Parse(o.ToString());
                 }
                 catch

@@ -55,7 +55,8 @@ public class NFe_Saida_RecebimentoDAL
 			catch { throw; }
 			finally
 			{
-				dr.Close();
+				if (dr != null)
+					dr.Close();
 				conn.Close();
 			}
 		}
@@ -90,7 +91,8 @@ public class NFe_Saida_RecebimentoDAL
             catch { throw; }
             finally
             {
-                dr.Close();
+                if (dr != null)
+                    dr.Close();
                 conn.Close();
             }
         }

@@ -131,7 +131,8 @@ public class NFe_WebServicesDAL
 			catch { throw; }
 			finally
 			{
-				dr.Close();
+				if (dr != null)
+					dr.Close();
 				conn.Close();
 			}
 		}

@@ -11,7 +11,6 @@ namespace DAL
         {
             get
             {
-                // Stays 0 on any failure, so a caller cannot tell a real zero from a failed read.
                 long ultima = 0;
                 //Conexão                
                 string strconn = Dados.StringDeConexao;
@@ -23,9 +22,7 @@ namespace DAL
                 try
                 {
                     connection.Open();
-                    // ExecuteScalar returns null when no row has Codigo 1, so ToString throws and
-                    // the catch leaves ultima at 0; a DBNull column gives an empty string that
-                    // long.Parse rejects, also yielding 0.
+                    // A missing row, a NULL column or a failed read throws to the caller.
                     string valor = cmd.ExecuteScalar().ToString();
                     ultima = long.Parse(valor);
                     connection.Close();
@@ -33,6 +30,7 @@ namespace DAL
                 catch
                 {
                     connection.Close();
+                    throw;
                 }
                 return ultima;
             }
@@ -49,15 +47,14 @@ namespace DAL
             try
             {
                 connection.Open();
-                // A missing row or failed conversion lands in the catch, and the method returns 0
-                // instead of throwing.
+                // A missing row or failed conversion throws to the caller.
                 string valor = cmd.ExecuteScalar().ToString();
                 ultimaNota = int.Parse(valor);
 
             }
             catch
             {
-                connection.Close();
+                throw;
             }
             finally
             {
@@ -88,9 +85,8 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                // The error text is kept only in a local, so a failed update is not reported to
-                // the caller.
                 retcomando = "Error: " + ex.Message;
+                throw;
             }
             finally
             {

@@ -50,7 +50,7 @@ namespace DAL
                         RL.Tipo_Mov = Reader[2].ToString();
                         decimal q = decimal.Parse(Reader[3].ToString());
                         if (q != 0)
-                            RL.Qtde = int.Parse(q.ToString("#"));
+                            RL.Qtde = int.Parse(q.ToString("0"));
                         else
                             RL.Qtde = 0;
                         RL.Vendas = decimal.Parse(Reader[4].ToString());

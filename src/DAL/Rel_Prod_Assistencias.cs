@@ -142,8 +142,9 @@ namespace DAL
                 }
                 catch
                 {
-                    cn.Close();
+                    throw;
                 }
+
             }
             return lst;
         }

@@ -637,7 +637,8 @@ namespace DAL
                 oSqlcommand.CommandText = oSqlCmd;
                 oSqlcommand.Parameters.AddWithValue("@Filial", filial);
                 oSqlcommand.Parameters.AddWithValue("@Sequencia", sequencia);
-                geracoes = Int32.Parse(oSqlcommand.ExecuteScalar().ToString());
+                geracoes = Convert.ToInt32(oSqlcommand.ExecuteScalar());
+
             }
             catch
             {

@@ -264,10 +264,9 @@ namespace DAL
             return ultima_linha;
         }
         /// <summary>
-        /// Reads the note saved by setSaidas_Produtos_Emporio for one line. Sequencia is a short
-        /// here, while it is an int elsewhere.
+        /// Reads the note saved by setSaidas_Produtos_Emporio for one line.
         /// </summary>
-        public static string getObsLinha(short filial, short sequencia, short linha)
+        public static string getObsLinha(short filial, int sequencia, short linha)
         {
             var obs = "";
             using(SqlConnection con = new SqlConnection(DAL.Dados.StringDeConexao))
@@ -280,15 +279,15 @@ namespace DAL
                     cmd.Parameters.AddWithValue("@Sequencia", sequencia);
                     cmd.Parameters.AddWithValue("@Linha",linha);
                     con.Open();
-                    // If no row matches, ExecuteScalar returns null and ToString throws. The catch
-                    // then returns the empty string. A NULL column gives DBNull, whose ToString is
-                    // also empty.
-                    obs = cmd.ExecuteScalar().ToString();
+                    // No row (null) and a NULL column (DBNull) both give the empty string.
+                    obs = Convert.ToString(cmd.ExecuteScalar());
                 }
                 catch(Exception)
                 {
                     con.Close();
+                    throw;
                 }
+
                 finally
                 {
                     con.Close();

@@ -69,7 +69,7 @@ namespace pluginv3.BLL
             // example, 3 customer and 5 slip records give 10.
             total_reg += 2;
 
-            StreamWriter writer = System.IO.File.AppendText(CAMINHO);                        
+            StreamWriter writer = System.IO.File.AppendText(CAMINHO);
 
             string registro = "99";
 
@@ -89,7 +89,7 @@ namespace pluginv3.BLL
         /// </summary>
         public static void setCliente(global::BLL.Fornecedor o) {
 
-            StreamWriter writer = System.IO.File.AppendText(CAMINHO);            
+            StreamWriter writer = System.IO.File.AppendText(CAMINHO);
 
             String registro = "02";
 
@@ -119,75 +119,77 @@ namespace pluginv3.BLL
         /// </summary>
         public static void setBoleta( global::BLL.Contas_Receber o) {
 
-            StreamWriter writer = System.IO.File.AppendText(CAMINHO);            
+            using (StreamWriter writer = System.IO.File.AppendText(CAMINHO))
+            {
 
-            String registro = "01";
-            registro += formatField("0", 6, "0", true, false);
-            registro += "17019";
-            registro += formatField("0", 10, "0", true, false);
-            registro += formatField(o.getNosso_Numero, 20, "0", false, true);
-            registro += formatField(" ", 25, " ", true, false);
-            registro += formatField("DM", 5, " ", true, false);
-            // After separators are stripped, the date must be 8 characters. A short date such as
-            // "05/03/2024" becomes "05032024". The result depends on the current culture's date
-            // pattern.
-            registro += formatField(o.Emissao.ToShortDateString(), 8, "", true, true);
-            registro += formatField(o.Vencimento.ToShortDateString(), 8, "", true, true);
-            // Amounts keep their two decimals as digits with no separator. For example, 1234.5
-            // formatted "n" gives "1,234.50", which becomes "123450" and is padded to
-            // "0000000123450".
-            registro += formatField(o.Valor.ToString("n"), 13, "0", false, true);
-            registro += formatField("09", 5, " ", true, false);
-            registro += formatField("0",13,"0",true,false);
+                String registro = "01";
+                registro += formatField("0", 6, "0", true, false);
+                registro += "17019";
+                registro += formatField("0", 10, "0", true, false);
+                registro += formatField(o.getNosso_Numero, 20, "0", false, true);
+                registro += formatField(" ", 25, " ", true, false);
+                registro += formatField("DM", 5, " ", true, false);
+                // After separators are stripped, the date must be 8 characters. A short date such as
+                // "05/03/2024" becomes "05032024". The result depends on the current culture's date
+                // pattern.
+                registro += formatField(o.Emissao.ToShortDateString(), 8, "", true, true);
+                registro += formatField(o.Vencimento.ToShortDateString(), 8, "", true, true);
+                // Amounts keep their two decimals as digits with no separator. For example, 1234.5
+                // formatted "n" gives "1,234.50", which becomes "123450" and is padded to
+                // "0000000123450".
+                registro += formatField(o.Valor.ToString("n"), 13, "0", false, true);
+                registro += formatField("09", 5, " ", true, false);
+                registro += formatField("0",13,"0",true,false);
 
-            registro += "N";
+                registro += "N";
 
-            registro += formatField(o.Juros_Dia.ToString("n"), 13, "0", false, true);
-            registro += formatField(" ", 8, " ", true, false);
-            registro += formatField(" ", 13, " ", true, false);
-            registro += formatField(" ", 13, " ", true, false);
-            registro += formatField(" ", 2, " ", true, false);
-            registro += formatField("APOS O VENCIMENTO SUJEITO A PROTESTO", 40, " ", true, false);
-            registro += formatField("1402439", 9, "0", false, true);
-            registro += formatField("2", 1, "", true, false);
-            registro += formatField(o.Data_Multa.ToShortDateString(), 8, " ", true, true);
-            registro += formatField(o.Multa.ToString("n"), 13, "0", false, true);
-            registro += formatField(" ",9," ",true,false);
-            registro += formatField(" ",2," ",true,false);
-            registro += formatField(" ",14," ",true,false);
-            registro += formatField(" ",37," ",true,false);
-            registro += formatField("S",1," ",true,false);
+                registro += formatField(o.Juros_Dia.ToString("n"), 13, "0", false, true);
+                registro += formatField(" ", 8, " ", true, false);
+                registro += formatField(" ", 13, " ", true, false);
+                registro += formatField(" ", 13, " ", true, false);
+                registro += formatField(" ", 2, " ", true, false);
+                registro += formatField("APOS O VENCIMENTO SUJEITO A PROTESTO", 40, " ", true, false);
+                registro += formatField("1402439", 9, "0", false, true);
+                registro += formatField("2", 1, "", true, false);
+                registro += formatField(o.Data_Multa.ToShortDateString(), 8, " ", true, true);
+                registro += formatField(o.Multa.ToString("n"), 13, "0", false, true);
+                registro += formatField(" ",9," ",true,false);
+                registro += formatField(" ",2," ",true,false);
+                registro += formatField(" ",14," ",true,false);
+                registro += formatField(" ",37," ",true,false);
+                registro += formatField("S",1," ",true,false);
 
-            global::BLL.Fornecedor f = global::BLL.Fornecedor.getFornecedor(o.Cliente.ToString());
+                global::BLL.Fornecedor f = global::BLL.Fornecedor.getFornecedor(o.Cliente.ToString());
 
-            if (f.Fisica_Juridica.Equals("J"))
-                registro += "02";
-            else
-                registro += "01";
+                if (f.Fisica_Juridica.Equals("J"))
+                    registro += "02";
+                else
+                    registro += "01";
 
-            registro += formatField(f.CNPJ, 14, " ", true, true);
-            registro += formatField(f.Nome, 37, " ", true, false);
-            registro += formatField(f.Endereco, 37, " ", true, false);
-            registro += formatField(f.CEP, 8, " ", true, true);
-            registro += formatField(f.Cidade, 15, " ", true, false);
-            registro += formatField(f.Estado, 2, " ", true, false);
-            registro += formatField(f.Bairro, 15, " ", true, false);
-            registro += formatField(" ",25," ",true,false);
-            registro += formatField(" ", 8, " ", true, false);
-            registro += formatField(" ",13," ",true,false);
+                registro += formatField(f.CNPJ, 14, " ", true, true);
+                registro += formatField(f.Nome, 37, " ", true, false);
+                registro += formatField(f.Endereco, 37, " ", true, false);
+                registro += formatField(f.CEP, 8, " ", true, true);
+                registro += formatField(f.Cidade, 15, " ", true, false);
+                registro += formatField(f.Estado, 2, " ", true, false);
+                registro += formatField(f.Bairro, 15, " ", true, false);
+                registro += formatField(" ",25," ",true,false);
+                registro += formatField(" ", 8, " ", true, false);
+                registro += formatField(" ",13," ",true,false);
 
-            registro += "07";
-            registro += "00";
+                registro += "07";
+                registro += "00";
 
-            registro += formatField(o.Seu_Numero, 15, " ", true, false);
-            registro += formatField("0",1,"0",true,false);
+                registro += formatField(o.Seu_Numero, 15, " ", true, false);
+                registro += formatField("0",1,"0",true,false);
             
-            // Runs after the record is built, so the record holds the number as read before this
-            // call.
-            o.upBolNossoNum();
+                // Runs after the record is built, so the record holds the number as read before this
+                // call.
+                o.upBolNossoNum();
 
-            writer.WriteLine(registro);
-            writer.Close();            
+                writer.WriteLine(registro);
+                writer.Close();
+            }
         }
     }
 }
