@@ -69,7 +69,7 @@ namespace pluginv3.BLL
             // example, 3 customer and 5 slip records give 10.
             total_reg += 2;
 
-            StreamWriter writer = System.IO.File.AppendText(CAMINHO);
+            StreamWriter writer = System.IO.File.AppendText(CAMINHO);                        
 
             string registro = "99";
 
@@ -89,7 +89,7 @@ namespace pluginv3.BLL
         /// </summary>
         public static void setCliente(global::BLL.Fornecedor o) {
 
-            StreamWriter writer = System.IO.File.AppendText(CAMINHO);
+            StreamWriter writer = System.IO.File.AppendText(CAMINHO);            
 
             String registro = "02";
 
