@@ -179,6 +179,11 @@ public class TransferenciaMaster
             TRANS.Rollback();
             MessageBox.Show(ex.Message.ToString());
         }
+        finally
+        {
+            conn.Close();
+            TRANS.Dispose();
+        }
     } 
     /// <summary>
     /// Marks the master as concluded ("C") and saves it inside the caller's transaction, then posts
@@ -223,7 +228,7 @@ public class TransferenciaMaster
     }
     /// <summary>
     /// Standalone origin posting with its own transaction; a throwaway label and bar stand in for
-    /// the UI, and non-transaction errors go only to the console.
+    /// the UI, and errors are shown in a message box, as in efetivar.
     /// </summary>
     public void efetivarOrigem()
     {
@@ -247,7 +252,12 @@ public class TransferenciaMaster
         catch (Exception ex)
         {
             TRANS.Rollback();
-            Console.WriteLine(ex.Message);
+            MessageBox.Show(ex.Message.ToString());
+        }
+        finally
+        {
+            conn.Close();
+            TRANS.Dispose();
         }
     } 
     
@@ -315,7 +325,12 @@ public class TransferenciaMaster
         catch (Exception ex)
         {
             TRANS.Rollback();
-            Console.WriteLine(ex.Message);
+            MessageBox.Show(ex.Message.ToString());
+        }
+        finally
+        {
+            conn.Close();
+            TRANS.Dispose();
         }
     }
 }

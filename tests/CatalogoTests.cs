@@ -34,6 +34,10 @@ namespace Testes
             p.Data_Alteracao = DateTime.Now;
             Produtos.update(p);
             Assert.Equal("Camiseta Gola V", new Produto().getProduto("C100").Nome);
+            Ambiente.Sql("UPDATE Produtos SET Fornecedor2 = NULL WHERE Codigo = 'C100'");
+            Assert.ThrowsAny<FormatException>(() => new Produto().getProduto("C100"));
+            Ambiente.Sql("UPDATE Produtos SET Fornecedor2 = 0 WHERE Codigo = 'C100'");
+
             Produtos.upQtporCaixa("C100", 12m, 6m);
             var cx = new Produtos().getProdutoCxQt("C100");
             Assert.Equal(12m, cx.pluginCx + cx.pluginCxQt - 6m);
@@ -52,6 +56,9 @@ namespace Testes
             Assert.Equal(0, Ambiente.Sql("SELECT COUNT(*) FROM Produtos WHERE dbo.getSomenteInt(Codigo_Ordenacao) = " + livre));
             Ambiente.Sql("UPDATE Produtos SET Codigo_Fornecedor1 = '41' WHERE Codigo = '9G-97'");
             Assert.Equal("41", dal.getUltimoCodigoFornecedor());
+            Ambiente.Sql("UPDATE Produtos SET Codigo_Fornecedor1 = 'F-41' WHERE Codigo = '9G-99'");
+            Assert.ThrowsAny<SqlException>(() => dal.getUltimoCodigoFornecedor());
+            Ambiente.Sql("UPDATE Produtos SET Codigo_Fornecedor1 = '' WHERE Codigo = '9G-99'");
         }
 
         [Fact]
@@ -80,6 +87,7 @@ namespace Testes
             Assert.True(DAL.Cor.valid(95));
             DAL.Cor.update(new BLL.Cor { Codigo = 95, Nome = "Azul Marinho" });
             Assert.Equal("Azul Marinho", DAL.Cor.get(95).Nome);
+            Assert.Equal(0, DAL.Cor.get(94).Codigo);
             Ambiente.Sql("UPDATE Cores SET Data_Alteracao = GETDATE() WHERE Codigo = 95");
             Assert.Contains(DAL.Cor.list(DateTime.Today, Dados.StringDeConexao), c => c.Codigo == 95 && c.Nome == "Azul Marinho");
         }
@@ -138,11 +146,14 @@ namespace Testes
             using (var c = new SqlConnection(Dados.StringDeConexao))
             {
                 c.Open();
+                Assert.Equal(0, series.getUltimaOrdem("S1", "SN-0", c));
                 series.setSerieMov(1, "S1", "SN-1", 1, "Entrada", true, DateTime.Today, c, t);
                 series.setSerieMov(2, "S1", "SN-1", series.getUltimaOrdem("S1", "SN-1", c) + 1, "Transf", false, DateTime.Today, c, t);
                 t.Commit();
             }
             Assert.Equal(2, series.getUltimaOrdem("S1", "SN-1"));
+            Assert.Equal(0, series.getUltimaOrdem("S1", "SN-0"));
+
             var u = Assert.Single(series.getUltimaSerie("S1", "SN-1"));
             Assert.Equal(2, u.Filial.Codigo);
             Assert.False(u.Disponivel);
@@ -165,7 +176,7 @@ namespace Testes
             Assert.Equal(4m, EntradaProdutos.getEntradaProduto(1, 5001, "P2").Qtde);
             Assert.Equal(2, EntradaProdutos.listProdutosEntrada(5001, 1).Count);
             EntradaProdutos.delEntradaProdutos(5001, "P1");
-            Assert.Equal(1, EntradaProdutos.getUltimaLinha(1, 5001));
+            Assert.Equal(2, EntradaProdutos.getUltimaLinha(1, 5001));
             var e = new Entradas().getEntradas(1, 5001);
             Assert.Equal(900, e.Fornecedor);
             Assert.Equal("PED", e.Tipo_Operacao);

@@ -117,7 +117,9 @@ namespace Testes
             Assert.Equal("Caixa Ana", BLL.Funcionarios.getNome(41));
 
             SqlEm(origem, "INSERT INTO Produtos (Codigo, Nome, Classe, SubClasse, Preco1, Data_Alteracao, Data_Alteracao_Preco, Data_Cadastro, Tipo, NFe_NCM) VALUES ('R1', 'Replicado', 1, 1, 9, GETDATE(), GETDATE(), GETDATE(), 'N', '61091000')");
+            SqlEm(origem, "INSERT INTO Produtos (Codigo, Nome, Classe, SubClasse, Preco1, Data_Alteracao, Data_Alteracao_Preco, Data_Cadastro, Tipo) VALUES ('R2', 'Sem NCM', 1, 1, 9, GETDATE(), GETDATE(), GETDATE(), 'N')");
             SqlEm(origem, "INSERT INTO Estoque_Atual (Filial, Produto, Tamanho, Cor, Estoque_Atual, Ultima_Data) VALUES (1, 'R1', 0, 0, 6, GETDATE())");
+
             foreach (var p in Estoque.listEstoqueByDate(desde, 1, origem))
             {
                 if (Estoque.valEstoque_Atual(p.Filial, p.Codigo, p.Tamanho.Codigo, p.Cor.Codigo, destino)) Estoque.upEstoque(p, destino);

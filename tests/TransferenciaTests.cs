@@ -65,7 +65,12 @@ namespace Testes
             Catalogo.Produto("T3", "Cinto", 30m, 12m);
             Estoque.setEstoque(1, "T3", 1, 1, 5m, DateTime.Today, true, 1, 1);
             var t = Nova(("T3", 2m));
+            LoginUsuario.getInstance.Usuario = "";
+            Assert.NotEmpty(Janelas.Textos(() => t.efetivarOrigem()));
+            Assert.Equal(5m, Saldo(1, "T3"));
+            LoginUsuario.getInstance.Usuario = "1";
             t.efetivarOrigem();
+
             Assert.Equal(3m, Saldo(1, "T3"));
             Assert.Equal(0m, Saldo(2, "T3"));
             Assert.Contains(TransferenciaMaster.findByReceber(2), x => x.TransferenciaID == t.TransferenciaID);

@@ -180,9 +180,7 @@ namespace DAL
                 }
                 catch
                 {
-                    // An error is swallowed here, so the caller receives whatever rows were read
-                    // before the failure, possibly an empty list, with no exception.
-                    cn.Close();
+                    throw;
                 }
             }
 

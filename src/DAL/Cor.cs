@@ -103,8 +103,7 @@ namespace DAL
         }
 
         /// <summary>
-        /// Returns the first row the server yields among colours with a code equal to or greater
-        /// than the given one. No ORDER BY is applied. If there is no such row, a blank object is
+        /// Returns the colour with the given code. If there is no such row, a blank object is
         /// returned.
         /// </summary>
         public static BLL.Cor get(short codigo)
@@ -117,7 +116,8 @@ namespace DAL
                 try
                 {
                     SqlCommand cmd = new SqlCommand("SELECT Codigo, Nome FROM Cores " +
-                        "WHERE Codigo >= @Codigo", conx);
+                        "WHERE Codigo = @Codigo", conx);
+
                     cmd.Parameters.AddWithValue("@Codigo", codigo);
                     conx.Open();
                     dr = cmd.ExecuteReader(System.Data.CommandBehavior.CloseConnection);

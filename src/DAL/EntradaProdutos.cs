@@ -142,9 +142,9 @@ namespace DAL
         }
 
         /// <summary>
-        /// Returns the number of lines in the receipt, not the highest Linha value. This is 0 for
-        /// an empty receipt. After a delete, count plus one can repeat an existing Linha. The
-        /// filial argument is ignored. On error a message box is shown and 0 is returned.
+        /// Returns the highest Linha of the receipt, 0 for an empty receipt, so that plus one is a
+        /// new line even after a delete. The filial argument is ignored. On error a message box is
+        /// shown and 0 is returned.
         /// </summary>
         public static Int16 getUltimaLinha(Int16 filial, long sequencia)
         {
@@ -152,7 +152,7 @@ namespace DAL
             string strCon = Dados.StringDeConexao;
             SqlConnection con = new SqlConnection(strCon);
             SqlCommand com = con.CreateCommand();
-            string comando = "SELECT COUNT(Linha) as MaxID " +
+            string comando = "SELECT ISNULL(MAX(Linha), 0) as MaxID " +
                         "FROM Entradas_Produtos " +
                         "WHERE (Filial = @Filial) AND (Sequencia = @Sequencia)"; 
                         
@@ -162,7 +162,7 @@ namespace DAL
                 com.CommandText = comando;
                 com.Parameters.AddWithValue("@Filial", 1);
                 com.Parameters.AddWithValue("@Sequencia", sequencia);
-                // COUNT always returns a row, so the scalar is never null here.
+                // The aggregate always returns a row, so the scalar is never null here.
                 linha = Int16.Parse(com.ExecuteScalar().ToString());
             }
             catch (Exception erro)
@@ -178,9 +178,7 @@ namespace DAL
         }
 
         /// <summary>
-        /// Sums Preco_Final over the receipt's lines. With no lines, SUM yields NULL, which becomes
-        /// an empty string and fails in decimal.Parse. The message box then appears and 0 is
-        /// returned.
+        /// Sums Preco_Final over the receipt's lines; 0 when it has none.
         /// </summary>
         public static decimal getTotalProdutos(Int16 filial, long sequencia)
         {
@@ -188,7 +186,8 @@ namespace DAL
             string strCon = Dados.StringDeConexao;
             SqlConnection con = new SqlConnection(strCon);
             SqlCommand com = con.CreateCommand();
-            string comando = "SELECT SUM(Preco_Final) as MaxID " +
+            string comando = "SELECT ISNULL(SUM(Preco_Final), 0) as MaxID " +
+
                         "FROM Entradas_Produtos " +
                         "WHERE (Filial = @Filial) AND (Sequencia = @Sequencia)";
 

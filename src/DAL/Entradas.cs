@@ -117,8 +117,8 @@ namespace DAL
         }
 
         /// <summary>
-        /// Returns the first matching header, or an empty object if none is found. Any error is
-        /// swallowed and the empty or partly filled object is returned.
+        /// Returns the first matching header, or an empty object if none is found. Any error
+        /// reaches the caller.
         /// </summary>
         public BLL.Entrada getEntradas(Int16 filial, long sequencia)
         {
@@ -145,7 +145,9 @@ namespace DAL
                 catch
                 {
                     con.Close();
+                    throw;
                 }
+
             }
             return entradas;
         }

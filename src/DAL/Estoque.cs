@@ -26,17 +26,15 @@ namespace DAL
                     cmd.Parameters.AddWithValue("@Filial", filial);
                     cmd.Parameters.AddWithValue("@Produto", produto);
                     conexaoSql.Open();
-                    // ExecuteScalar returns null when no row matches, so ToString throws and the
-                    // catch leaves the result at 0. A missing stock row therefore reads the same
-                    // as zero stock, and so does any connection or parse failure.
-                    estoqueatual = decimal.Parse(cmd.ExecuteScalar().ToString());
+                    // ExecuteScalar returns null when no row matches, and a missing stock row reads
+                    // as zero stock. A connection or parse failure reaches the caller.
+                    estoqueatual = decimal.Parse((cmd.ExecuteScalar() ?? 0).ToString());
                     conexaoSql.Close();
                 }
                 catch
                 {
-                    // Every failure is swallowed here, so callers cannot tell an error from a real
-                    // stock of 0.
                     conexaoSql.Close();
+                    throw;
                 }
                 return (estoqueatual);
             }
@@ -53,13 +51,13 @@ namespace DAL
                 SqlCommand cmd = new SqlCommand("SELECT Estoque_Atual FROM Estoque_Atual WHERE (Filial = @Filial) AND (Produto = @Produto)", conn);
                 cmd.Parameters.AddWithValue("@Filial", filial);
                 cmd.Parameters.AddWithValue("@Produto", produto);
-                estoqueatual = decimal.Parse(cmd.ExecuteScalar().ToString());
+                estoqueatual = decimal.Parse((cmd.ExecuteScalar() ?? 0).ToString());
             }  
             catch
             {
-                // No row, a database error or a parse failure all return zero, the same as the
-                // non-transactional overload.
-                return(decimal.Zero);
+                // No row returns zero, the same as the non-transactional overload; a database
+                // error or a parse failure reaches the caller.
+                throw;
             }
             return (estoqueatual);
         }
@@ -196,11 +194,10 @@ namespace DAL
                 cmd.Parameters.AddWithValue("@Produto", produto);
                 cmd.ExecuteNonQuery();
             }
-            catch(Exception e)
+            catch(Exception)
             {
                 TRANS.Rollback();
-                // The error goes only to the console; nothing is returned to the caller.
-                Console.WriteLine(e.Message);
+                throw;
             }
         }
 
@@ -343,10 +340,10 @@ namespace DAL
                 cmd.Parameters.AddWithValue("@Iniciado", iniciado);
                 cmd.ExecuteNonQuery();
             }
-            catch(Exception e)
+            catch(Exception)
             {
                 TRANS.Rollback();
-                Console.WriteLine(e.Message);
+                throw;
             }
         }
 

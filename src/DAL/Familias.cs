@@ -212,7 +212,7 @@ namespace DAL
                 }
                 catch
                 {
-                    conn.Close();
+                    throw;
                 }
 
             }

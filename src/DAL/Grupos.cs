@@ -89,7 +89,7 @@ namespace DAL
               }
               catch
               {
-                  cn.Close();
+                  throw;
               }
           }
           return retorno;

@@ -243,7 +243,7 @@ namespace DAL
                         p.Data_Alteracao = DateTime.Parse(dr[40].ToString());
                         p.Data_Alteracao_Preco = DateTime.Parse(dr[41].ToString());
                         p.Data_Cadastro = DateTime.Parse(dr[42].ToString());
-                        p.NFe_NCM= dr.GetString(43);
+                        p.NFe_NCM= dr[43].ToString();
 
                         produtos.Add(p);
                     }
@@ -941,13 +941,14 @@ namespace DAL
                             p.Margem = dr.GetDecimal(23);
                         else
                             p.Margem = decimal.Zero;
-                        p.Obs = dr.GetString(24);
+                        p.Obs = dr[24].ToString();
                         break;
                     }
                 }
                 catch
                 {
                     conexao.Close();
+                    throw;
                 }
                 finally
                 {
@@ -1003,7 +1004,7 @@ namespace DAL
                     conexaoSql.Open();
 
                     object returned = cmdCodFornPai.ExecuteScalar();
-                    if (returned != null)
+                    if (returned != null && returned != DBNull.Value)
                         Max = int.Parse(returned.ToString().Replace("+", string.Empty));
                 }
                 catch
@@ -1340,10 +1341,10 @@ namespace DAL
                     conexaoSql.Open();
                     retorno = cmdConsProdutos.ExecuteScalar().ToString();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    retorno = ex.Message.ToString();
                     conexaoSql.Close();
+                    throw;
                 }
                 finally
                 {
@@ -1368,10 +1369,10 @@ namespace DAL
                     conexaoSql.Open();
                     retorno = cmdConsProdutos.ExecuteScalar().ToString();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    retorno = ex.Message.ToString();
                     conexaoSql.Close();
+                    throw;
                 }
                 finally
                 {
@@ -1552,6 +1553,7 @@ namespace DAL
             catch
             {
                 conexaoSql.Close();
+                throw;
             }
             finally
             {

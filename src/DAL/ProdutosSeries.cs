@@ -71,6 +71,7 @@ namespace DAL
                 catch
                 {
                     Base.Close();
+                    throw;
                 }
             }
             return lista;
@@ -79,7 +80,7 @@ namespace DAL
         public int getUltimaOrdem(string produto, string serie, SqlConnection con)
         {
             int retorno=0;
-            SqlCommand Select_Query = new SqlCommand("SELECT Max(Ordem) as MaxID FROM Series WHERE (Produto = @Produto) AND (Serie = @Serie)", con);
+            SqlCommand Select_Query = new SqlCommand("SELECT ISNULL(Max(Ordem), 0) as MaxID FROM Series WHERE (Produto = @Produto) AND (Serie = @Serie)", con);
             Select_Query.Parameters.AddWithValue("@Produto", produto);
             Select_Query.Parameters.AddWithValue("@Serie", serie);
             retorno = Int32.Parse(Select_Query.ExecuteScalar().ToString());
@@ -97,7 +98,7 @@ namespace DAL
             {
                 try
                 {
-                    SqlCommand Select_Query = new SqlCommand("SELECT Max(Ordem) as MaxID FROM Series WHERE (Produto = @Produto) AND (Serie = @Serie)", Base);
+                    SqlCommand Select_Query = new SqlCommand("SELECT ISNULL(Max(Ordem), 0) as MaxID FROM Series WHERE (Produto = @Produto) AND (Serie = @Serie)", Base);
                     Select_Query.Parameters.AddWithValue("@Produto", produto);
                     Select_Query.Parameters.AddWithValue("@Serie", serie);
                     Base.Open();

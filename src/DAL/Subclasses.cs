@@ -141,8 +141,9 @@ namespace DAL
                 }
                 catch
                 {
-                    conn.Close();
+                    throw;
                 }
+
             }
 
             return lstSub;

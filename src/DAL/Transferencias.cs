@@ -122,13 +122,10 @@ namespace DAL
 
                 command.ExecuteNonQuery();
             }
-            catch(Exception err)
+            catch(Exception)
             {
-                // Any failure rolls back the whole shared transaction and is only written to the
-                // console. The caller is not told, so a later Commit on the same transaction will
-                // itself fail.
                 TRANS.Rollback();
-                Console.WriteLine(err.Message);
+                throw;
             }
         }
 
@@ -153,12 +150,10 @@ namespace DAL
                 command.Parameters.AddWithValue("@Transferencia", transferencia);
                 command.ExecuteNonQuery();
             }
-            catch (Exception err)
+            catch (Exception)
             {
-                // Same rule as the other enlisted updates: on error the shared transaction is
-                // rolled back and the exception is swallowed.
                 TRANS.Rollback();
-                Console.WriteLine(err.Message);
+                throw;
             }
         }
 
@@ -182,12 +177,10 @@ namespace DAL
                 command.Parameters.AddWithValue("@Transferencia", o.TransferenciaID);
                 command.ExecuteNonQuery();
             }
-            catch (Exception err)
+            catch (Exception)
             {
-                // Rollback here undoes every earlier step that ran in the same transaction, not
-                // only this update.
                 TRANS.Rollback();
-                Console.WriteLine(err.Message);
+                throw;
             }
         }
 
@@ -490,6 +483,7 @@ namespace DAL
                 catch
                 {
                     con.Close();
+                    throw;
                 }
             }
             return lista;
@@ -497,7 +491,8 @@ namespace DAL
 
         /// <summary>
         /// Same join as the overload above, narrowed to one line of the transfer. It also reads the
-        /// checked flag, and unlike that overload it rethrows errors.
+        /// checked flag.
+
         /// </summary>
         public static List<TransferenciaProdSeriais> listProdutosTransfSeriais(short filial, int transferencia, string produto, int linha)
         {
