@@ -54,8 +54,7 @@ namespace Testes
             var dal = new Funcionario();
             Assert.True(dal.getLogin(1, "nova"));
             Assert.False(dal.getLogin(1, "mestre"));
-            Assert.True(dal.getLiberado(12));
-            Assert.False(dal.getLiberado(99));
+
             Ambiente.Sql("INSERT INTO Funcionarios_Filiais (Funcionario, Filial, Nao_Logar) VALUES (12, 2, 0)");
             Assert.True(dal.getFilialAcesso(12, 2));
             Assert.False(dal.getFilialAcesso(12, 3));

@@ -170,6 +170,16 @@ namespace Testes
             Assert.DoesNotContain(NFe_Saida.listRelatorioSaidas_NFe(periodo[0], periodo[1], 1, 1, 0, true), x => x.Sequencia == seq);
             Assert.Contains(NFe_Saida.listRelatorioSaidas_NFe(periodo[0], periodo[1], 1, 1, 0, false), x => x.Sequencia == seq);
             Assert.DoesNotContain(NFe_Saida.listSaidas_NFeAutorizadas(periodo[0], periodo[1], 1, 1, 0), x => x.Sequencia == seq);
+            // uma NFC-e só enviada não soma no resumo por recebimento das autorizadas
+            string nfce = "33261211111111000191650010000001271000070079";
+            var n = NFe_Saida.getNFe(1, Vendas.Criar(7007, nfce), 1, 65);
+            n.NFCe_Data_Nota = DateTime.Now;
+            n.Dados_NFe = Autorizada(nfce, 127);
+            n.Dados_NFe.CStatus = 0;
+            NFe_Saida.saveNFe(n);
+            Func<bool, decimal> dinheiro = s => NFe_Saida.listVendas_PorRecebimento(periodo[0], periodo[1], 1, s).Sum(x => x.Recebe_Dinheiro);
+            Assert.Equal(40m, dinheiro(false) - dinheiro(true));
+
         }
     }
 }

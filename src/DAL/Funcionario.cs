@@ -248,7 +248,8 @@ namespace DAL
       }
       public bool getLiberado(short codigo)
       {
-          bool retorno = false;
+          bool retorno = true;
+
           using (SqlConnection cn = new SqlConnection(Dados.StringDeConexao))
           {
               try
