@@ -37,7 +37,6 @@ namespace Testes
             Ambiente.Sql("UPDATE Produtos SET Fornecedor2 = NULL WHERE Codigo = 'C100'");
             Assert.ThrowsAny<FormatException>(() => new Produto().getProduto("C100"));
             Ambiente.Sql("UPDATE Produtos SET Fornecedor2 = 0 WHERE Codigo = 'C100'");
-
             Produtos.upQtporCaixa("C100", 12m, 6m);
             var cx = new Produtos().getProdutoCxQt("C100");
             Assert.Equal(12m, cx.pluginCx + cx.pluginCxQt - 6m);
@@ -153,7 +152,6 @@ namespace Testes
             }
             Assert.Equal(2, series.getUltimaOrdem("S1", "SN-1"));
             Assert.Equal(0, series.getUltimaOrdem("S1", "SN-0"));
-
             var u = Assert.Single(series.getUltimaSerie("S1", "SN-1"));
             Assert.Equal(2, u.Filial.Codigo);
             Assert.False(u.Disponivel);

@@ -115,7 +115,6 @@ namespace Testes
 
         [Fact]
         public void ArquivoComTotaisErradosEhRecusado()
-
         {
             Arquivos(901, total: "48,00");
             var e = Assert.Throws<Exception>(() => NFe_ADV.getVendaTxt(901, 1, 1));

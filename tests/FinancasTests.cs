@@ -82,7 +82,6 @@ namespace Testes
             m.ID = Medicoes.set(m);
             Assert.True(m.ID >= 7001);
             Assert.Equal(0m, Medicoes.getTotal(m.ID));
-
             var itens = MedicoesItens.listMedicoes(5001, m.ID, m.DataIN, m.DataFN);
             var mensal = itens.Single(i => i.Produto == "LOC1");
             Assert.Equal("MES", mensal.Unidade);

@@ -149,6 +149,5 @@ namespace Testes
             try { Assert.DoesNotContain("pCredSN", NFePlugin.getXML(Preparar(7205, 55, Numero + 7))); }
             finally { Ambiente.Sql("UPDATE Classes_Imposto_Operacao SET CST_ICMS_Simples = '102' WHERE Classe_Imposto = 1 AND Operacao = 500"); }
         }
-
     }
 }

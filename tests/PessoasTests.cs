@@ -54,7 +54,6 @@ namespace Testes
             var dal = new Funcionario();
             Assert.True(dal.getLogin(1, "nova"));
             Assert.False(dal.getLogin(1, "mestre"));
-
             Ambiente.Sql("INSERT INTO Funcionarios_Filiais (Funcionario, Filial, Nao_Logar) VALUES (12, 2, 0)");
             Assert.True(dal.getFilialAcesso(12, 2));
             Assert.False(dal.getFilialAcesso(12, 3));
@@ -102,14 +101,12 @@ namespace Testes
 
             SqlEm(origem, "INSERT INTO Cli_For (Codigo, Tipo, Fisica_Juridica, Nome, Comissao, Data_Cadastro, Data_Alteracao) VALUES (401, 'C', 'F', 'Maria', 0, GETDATE(), GETDATE())");
             SqlEm(origem, "INSERT INTO Cli_For (Codigo, Tipo, Fisica_Juridica, Nome, Comissao, Data_Cadastro) VALUES (402, 'C', 'F', 'Joao', 0, GETDATE())");
-
             foreach (var f in BLL.Fornecedor.list(desde, origem)) f.save(destino);
             SqlEm(origem, "UPDATE Cli_For SET Nome = 'Maria Souza' WHERE Codigo = 401");
             foreach (var f in BLL.Fornecedor.list(desde, origem)) f.save(destino);
             Assert.Equal(1, Ambiente.Sql("SELECT COUNT(*) FROM Cli_For WHERE Codigo = 401"));
             Assert.Equal("Maria Souza", BLL.Fornecedor.getFornecedor("401").Nome);
             Assert.Equal("Joao", BLL.Fornecedor.getFornecedor("402").Nome);
-
 
             SqlEm(origem, "INSERT INTO Funcionarios (Codigo, Nome, Apelido, Senha, Data_Alteracao) VALUES (41, 'Caixa Ana', 'Ana', 's', GETDATE())");
             foreach (var f in BLL.Funcionarios.list(desde, origem)) f.save();
@@ -118,7 +115,6 @@ namespace Testes
             SqlEm(origem, "INSERT INTO Produtos (Codigo, Nome, Classe, SubClasse, Preco1, Data_Alteracao, Data_Alteracao_Preco, Data_Cadastro, Tipo, NFe_NCM) VALUES ('R1', 'Replicado', 1, 1, 9, GETDATE(), GETDATE(), GETDATE(), 'N', '61091000')");
             SqlEm(origem, "INSERT INTO Produtos (Codigo, Nome, Classe, SubClasse, Preco1, Data_Alteracao, Data_Alteracao_Preco, Data_Cadastro, Tipo) VALUES ('R2', 'Sem NCM', 1, 1, 9, GETDATE(), GETDATE(), GETDATE(), 'N')");
             SqlEm(origem, "INSERT INTO Estoque_Atual (Filial, Produto, Tamanho, Cor, Estoque_Atual, Ultima_Data) VALUES (1, 'R1', 0, 0, 6, GETDATE())");
-
             foreach (var p in Estoque.listEstoqueByDate(desde, 1, origem))
             {
                 if (Estoque.valEstoque_Atual(p.Filial, p.Codigo, p.Tamanho.Codigo, p.Cor.Codigo, destino)) Estoque.upEstoque(p, destino);

@@ -92,7 +92,6 @@ namespace Testes
             Assert.Equal(40m, a.Margem);
             Assert.Equal(7701, porFornecedor[0].CodigoGrupo);
             Assert.Equal(0, porFornecedor.Single(x => x.CodigoGrupo == 7703).Qtde);
-
             Assert.Equal(100m, porFornecedor.Last().PercRentAcum);
             var porClasse = RelLucratividadeAcumulada.listLucratividadeAcumulada(3, new DateTime(2026, 10, 1), new DateTime(2026, 10, 31), "C");
             Assert.Equal(30m, porClasse.Single(x => x.CodigoGrupo == 2).RentMes);

@@ -70,7 +70,6 @@ namespace Testes
             Assert.Equal(5m, Saldo(1, "T3"));
             LoginUsuario.getInstance.Usuario = "1";
             t.efetivarOrigem();
-
             Assert.Equal(3m, Saldo(1, "T3"));
             Assert.Equal(0m, Saldo(2, "T3"));
             Assert.Contains(TransferenciaMaster.findByReceber(2), x => x.TransferenciaID == t.TransferenciaID);

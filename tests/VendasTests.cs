@@ -179,7 +179,6 @@ namespace Testes
             NFe_Saida.saveNFe(n);
             Func<bool, decimal> dinheiro = s => NFe_Saida.listVendas_PorRecebimento(periodo[0], periodo[1], 1, s).Sum(x => x.Recebe_Dinheiro);
             Assert.Equal(40m, dinheiro(false) - dinheiro(true));
-
         }
     }
 }

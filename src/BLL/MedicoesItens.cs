@@ -224,7 +224,6 @@ namespace BLL
         private static string calcUnidade(DateTime dtin, DateTime dtfn) {
             string _unidade = "";
             if (dtfn.Subtract(dtin).Days >= 29) {
-
                 _unidade = "MES"; // faturado mensal
             } else {
                 _unidade = "DIA"; // faturado diário

@@ -1158,7 +1158,6 @@ namespace BLL
 
                                 //Se o CST = 201 Passa percentual e valor do credito - CSOSN
                                 if (o.Filial.Optante_Simples && produto.Produto.getClasse_Imposto_Operacao(o.Operacao.Codigo).ICMS_CST_Simples.Equals("201"))
-
                                 {
                                     xmlNFe.WriteStartElement("pCredSN");
                                     xmlNFe.WriteString(formatDecimalForNFe(produto.Perc_Cred_ICMS_SN));

@@ -506,7 +506,6 @@ namespace BLL
                                 // and 1); a new item is created only when the sale has no item
                                 // with that line.
                                 var prod = _movimento.Produtos.FirstOrDefault(i => i.Linha == linha && i.Sequencia == int.Parse(dados[0].ToString())) ?? new Movimento_Produto();
-
                                 prod.Vendedor = _movimento.Vendedor;
                                 prod.Filial = _movimento.Filial;
 

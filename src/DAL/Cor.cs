@@ -117,7 +117,6 @@ namespace DAL
                 {
                     SqlCommand cmd = new SqlCommand("SELECT Codigo, Nome FROM Cores " +
                         "WHERE Codigo = @Codigo", conx);
-
                     cmd.Parameters.AddWithValue("@Codigo", codigo);
                     conx.Open();
                     dr = cmd.ExecuteReader(System.Data.CommandBehavior.CloseConnection);

@@ -187,7 +187,6 @@ namespace DAL
             SqlConnection con = new SqlConnection(strCon);
             SqlCommand com = con.CreateCommand();
             string comando = "SELECT ISNULL(SUM(Preco_Final), 0) as MaxID " +
-
                         "FROM Entradas_Produtos " +
                         "WHERE (Filial = @Filial) AND (Sequencia = @Sequencia)";
 

@@ -147,7 +147,6 @@ namespace DAL
                     con.Close();
                     throw;
                 }
-
             }
             return entradas;
         }

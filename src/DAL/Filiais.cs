@@ -19,7 +19,6 @@ namespace DAL
         /// <summary>
         /// Returns an empty Filial when the code is missing or any error occurs, since the catch
         /// starts it anew.
-
         /// </summary>
         public static Filial get(Int16 codigo)
         {
@@ -57,7 +56,6 @@ namespace DAL
             }
             return res;
         }//Get
-
         /// <summary>
         /// True when a branch with this code exists; a database error also yields false rather than
         /// an exception.

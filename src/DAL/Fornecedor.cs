@@ -310,7 +310,6 @@ namespace DAL {
                         // depends on the current culture.
                         o.Data_Cadastro = dr[20] == DBNull.Value ? DateTime.Parse("1/1/1900") : DateTime.Parse(dr[20].ToString());
                         o.Data_Alteracao = dr[21] == DBNull.Value ? DateTime.Parse("1/1/1900") : DateTime.Parse(dr[21].ToString());
-
                         o.Email_NFe = dr[22].ToString();
                         l.Add(o);
 

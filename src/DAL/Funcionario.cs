@@ -249,7 +249,6 @@ namespace DAL
       public bool getLiberado(short codigo)
       {
           bool retorno = true;
-
           using (SqlConnection cn = new SqlConnection(Dados.StringDeConexao))
           {
               try
@@ -346,7 +345,6 @@ namespace DAL
                   cn.Close();
               }
               catch { cn.Close(); throw; }
-
           }
       }
     }

@@ -331,7 +331,6 @@ namespace DAL
                 {
                     string sql = "SELECT ISNULL(SUM(ValorTotal), 0) FROM plugin_Medicoes_Itens WHERE (MedicaoID = @MedicaoID)";
 
-
                     SqlCommand cmd = new SqlCommand(sql, conn);
                     cmd.Parameters.AddWithValue("@MedicaoID", medicaoid);
                     conn.Open();

@@ -99,7 +99,6 @@ namespace DAL
 
                     // A NULL Aliq_Nacional comes back as DBNull rather than null, and leaves 0.
                     if (o != null && o != System.DBNull.Value)
-
                         perc = decimal.Parse(o.ToString());
                 }
                 catch

@@ -144,7 +144,6 @@ namespace DAL
                 {
                     throw;
                 }
-
             }
             return lst;
         }

@@ -638,7 +638,6 @@ namespace DAL
                 oSqlcommand.Parameters.AddWithValue("@Filial", filial);
                 oSqlcommand.Parameters.AddWithValue("@Sequencia", sequencia);
                 geracoes = Convert.ToInt32(oSqlcommand.ExecuteScalar());
-
             }
             catch
             {

@@ -287,7 +287,6 @@ namespace DAL
                     con.Close();
                     throw;
                 }
-
                 finally
                 {
                     con.Close();

@@ -143,7 +143,6 @@ namespace DAL
                 {
                     throw;
                 }
-
             }
 
             return lstSub;

@@ -492,7 +492,6 @@ namespace DAL
         /// <summary>
         /// Same join as the overload above, narrowed to one line of the transfer. It also reads the
         /// checked flag.
-
         /// </summary>
         public static List<TransferenciaProdSeriais> listProdutosTransfSeriais(short filial, int transferencia, string produto, int linha)
         {
