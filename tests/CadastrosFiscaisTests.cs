@@ -71,6 +71,8 @@ namespace Testes
             CestDAL.up(new Cest { CEST = "0300100", NCM = "22021000", Nome = "Refrigerante em lata" });
             Assert.Equal("Refrigerante em lata", CestDAL.get("0300100").Nome);
             Assert.Single(CestDAL.getByNCM("2202"));
+            Ambiente.Sql("INSERT INTO Carga_Tributaria (NCM, Aliq_Nacional) VALUES ('22021000', NULL)");
+            Assert.Equal(0m, NFe_Saida_ProdutoDAL.getCargaTrib("22021000"));
             Assert.Equal(33, NFe_Cidades.get("RJ", "NITERÓI").Cod_UF);
             Assert.Equal(9999999, NFe_Cidades.get("EX", "").Cod_Cidade);
         }
