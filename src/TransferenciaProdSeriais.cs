@@ -55,10 +55,6 @@ public class TransferenciaProdSeriais
         this.Filial = short.Parse(strfilial);
         this.Sequencia = int.Parse(strsequencia);
         this.Serie = serial;
-        TransferenciaProdSeriais tps = new TransferenciaProdSeriais();
-        tps.Filial = this.Filial; 
-        tps.Sequencia = this.Sequencia;
-        tps.Serie = this.Serie;
         lista.RemoveAll(FindPredicate(serial));
 
         return lista;
@@ -98,10 +94,10 @@ public class TransferenciaProdSeriais
 
         return ret;
     }
-    private Boolean validSerialTransf(Int16 filial, Int32 transferenia, string produto, string serial)
+    private Boolean validSerialTransf(Int16 filial, Int32 transferencia, string produto, string serial)
     {
         Boolean ret = false;
-        List<TransferenciaProdSeriais> lista = Transferencias.listProdutosTransfSeriais(filial, transferenia, produto);
+        List<TransferenciaProdSeriais> lista = Transferencias.listProdutosTransfSeriais(filial, transferencia, produto);
 
         if (lista.Find(FindPredicate(serial)) == null)
         {

@@ -63,7 +63,7 @@ public class TransferenciaProduto
         try
         {
             DAL.Estoque estoque = new DAL.Estoque();
-            decimal EstoqueAtual = estoque.getEstoqueAtual((int)this.Filial, Produto.Codigo, conn);
+            decimal EstoqueAtual = estoque.getEstoqueAtual(this.Filial, Produto.Codigo, conn);
 
             decimal QtdAtual = (EstoqueAtual - Qtde);
             decimal PrecodaTM = (this.Qtde * this.Produto.Preco1);
@@ -72,11 +72,11 @@ public class TransferenciaProduto
             // the same new quantity.
             if (DAL.Estoque.valEstoque_Atual(this.Filial, Produto.Codigo, conn) == true)
             {
-                estoque.upEstoque((int)this.Filial, Produto.Codigo, QtdAtual, System.DateTime.Today.Date, conn, TRANS);
+                estoque.upEstoque(this.Filial, Produto.Codigo, QtdAtual, System.DateTime.Today.Date, conn, TRANS);
             }
             else
             {
-                estoque.setEstoque((int)this.Filial, Produto.Codigo, (int)Produto.Classe.Codigo, (int)Produto.Subclasse.Codigo, QtdAtual, System.DateTime.Today.Date, true, (int)Produto.Grupo.Codigo, (int)Produto.Familia.Codigo, conn, TRANS);
+                estoque.setEstoque(this.Filial, Produto.Codigo, Produto.Classe.Codigo, Produto.Subclasse.Codigo, QtdAtual, System.DateTime.Today.Date, true, Produto.Grupo.Codigo, Produto.Familia.Codigo, conn, TRANS);
             }
             //gravando movimentação
 
@@ -101,7 +101,7 @@ public class TransferenciaProduto
                     // Each serial gets a new history row marked unavailable (false) in the origin
                     // branch.
                     setTabSeries(this.Filial, Produto.Codigo, op.Serie, op.Sequencia, false, DateTime.Now.Date, cronus_desc, conn, TRANS);
-                    estoque.setMovProduto((int)(this.Filial), System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), Produto.Codigo, (int)(Produto.Classe.Codigo), (int)(Produto.Subclasse.Codigo), EstoqueAtual, "TRS", cronus_desc, true, 0, 0, 1, Produto.Preco1, QtdAtual, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), 0, (int)Produto.Grupo.Codigo, (int)Produto.Familia.Codigo, op.Serie, Int16.Parse(logado.Usuario), conn, TRANS);
+                    estoque.setMovProduto(this.Filial, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), Produto.Codigo, Produto.Classe.Codigo, Produto.Subclasse.Codigo, EstoqueAtual, "TRS", cronus_desc, true, 0, 0, 1, Produto.Preco1, QtdAtual, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), 0, Produto.Grupo.Codigo, Produto.Familia.Codigo, op.Serie, Int16.Parse(logado.Usuario), conn, TRANS);
 
                     QtdAtual -= 1;
                     EstoqueAtual -= 1;
@@ -110,7 +110,7 @@ public class TransferenciaProduto
             else
             {
                 LoginUsuario logado = LoginUsuario.getInstance;
-                estoque.setMovProduto((int)(this.Filial), System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), Produto.Codigo, (int)(Produto.Classe.Codigo), (int)(Produto.Subclasse.Codigo), EstoqueAtual, "TRS", cronus_desc, true, 0, 0, Qtde, PrecodaTM, QtdAtual, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), 0, (int)Produto.Grupo.Codigo, (int)Produto.Familia.Codigo, "", Int16.Parse(logado.Usuario), conn, TRANS);
+                estoque.setMovProduto(this.Filial, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), Produto.Codigo, Produto.Classe.Codigo, Produto.Subclasse.Codigo, EstoqueAtual, "TRS", cronus_desc, true, 0, 0, Qtde, PrecodaTM, QtdAtual, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), 0, Produto.Grupo.Codigo, Produto.Familia.Codigo, "", Int16.Parse(logado.Usuario), conn, TRANS);
             }
         }
         catch
@@ -151,11 +151,11 @@ public class TransferenciaProduto
 
             if (DAL.Estoque.valEstoque_Atual(filial_destino, Produto.Codigo, conn) == true)
             {
-                estoque.upEstoque((int)filial_destino, Produto.Codigo, QtdAtualDestino, System.DateTime.Today.Date, conn, TRANS);
+                estoque.upEstoque(filial_destino, Produto.Codigo, QtdAtualDestino, System.DateTime.Today.Date, conn, TRANS);
             }
             else
             {
-                estoque.setEstoque((int)filial_destino, Produto.Codigo, (int)Produto.Classe.Codigo, (int)Produto.Subclasse.Codigo, QtdAtualDestino, System.DateTime.Today.Date, true, (int)Produto.Grupo.Codigo, (int)Produto.Familia.Codigo, conn, TRANS);
+                estoque.setEstoque(filial_destino, Produto.Codigo, Produto.Classe.Codigo, Produto.Subclasse.Codigo, QtdAtualDestino, System.DateTime.Today.Date, true, Produto.Grupo.Codigo, Produto.Familia.Codigo, conn, TRANS);
             }
 
             string cronus_desc = "Transf via Plugin no mesmo sistema. Num " + this.Transferencia.ToString();
@@ -179,7 +179,7 @@ public class TransferenciaProduto
                     // branch, so it can move again from there.
                     setTabSeries(filial_destino, Produto.Codigo, op.Serie, op.Sequencia, true, DateTime.Now.Date, cronus_desc, conn, TRANS);
 
-                    estoque.setMovProduto((int)(filial_destino), System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), Produto.Codigo, (int)(Produto.Classe.Codigo), (int)(Produto.Subclasse.Codigo), EstoqueAtualDestino, "TRE", cronus_desc, true, 1, Produto.Preco1, 0, 0, QtdAtualDestino, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), 0, (int)Produto.Grupo.Codigo, (int)Produto.Familia.Codigo, op.Serie, Int16.Parse(logado.Usuario), conn, TRANS);
+                    estoque.setMovProduto(filial_destino, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), Produto.Codigo, Produto.Classe.Codigo, Produto.Subclasse.Codigo, EstoqueAtualDestino, "TRE", cronus_desc, true, 1, Produto.Preco1, 0, 0, QtdAtualDestino, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), 0, Produto.Grupo.Codigo, Produto.Familia.Codigo, op.Serie, Int16.Parse(logado.Usuario), conn, TRANS);
 
                     EstoqueAtualDestino += 1;
                     QtdAtualDestino += 1;
@@ -188,7 +188,7 @@ public class TransferenciaProduto
             else
             {
                 LoginUsuario logado = LoginUsuario.getInstance;
-                estoque.setMovProduto((int)(filial_destino), System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), Produto.Codigo, (int)(Produto.Classe.Codigo), (int)(Produto.Subclasse.Codigo), EstoqueAtualDestino, "TRE", cronus_desc, true, Qtde, PrecodaTM, 0, 0, QtdAtualDestino, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), 0, (int)Produto.Grupo.Codigo, (int)Produto.Familia.Codigo, "", Int16.Parse(logado.Usuario), conn, TRANS);
+                estoque.setMovProduto(filial_destino, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), Produto.Codigo, Produto.Classe.Codigo, Produto.Subclasse.Codigo, EstoqueAtualDestino, "TRE", cronus_desc, true, Qtde, PrecodaTM, 0, 0, QtdAtualDestino, System.DateTime.Today.Date, System.DateTime.Now.ToShortTimeString(), 0, Produto.Grupo.Codigo, Produto.Familia.Codigo, "", Int16.Parse(logado.Usuario), conn, TRANS);
             }
         }
         catch

@@ -69,10 +69,10 @@ namespace DAL
         /// </summary>
         public void setMovProduto(int filial, DateTime data, string hora, string produto, int classe, int subclasse, decimal estoqueanterior, string tipomovimento, string descricao, bool alterarestoque, decimal entrada, decimal valorentrada, decimal saida, decimal valorsaida, decimal estoquefinal, DateTime dataatualizacao, string horaatualizacao, long fornecedor, int grupo, int familia)
         {
-            using (var _with1 = new SqlConnection(Dados.StringDeConexao))
+            using (var conexaoSql = new SqlConnection(Dados.StringDeConexao))
             {
                 string strInsert = "INSERT INTO Mov_Produtos (Filial, Data, Hora, Produto, Classe, SubClasse, Grupo, Familia, Estoque_Anterior, Tipo_Movimento, Descricao, Altera_Estoque, Entrada, Valor_Entrada, Saida, Valor_Saida, Estoque_Final, Data_Atualizacao, Hora_Atualizacao, Cli_For) VALUES (@Filial, @Data, @Hora, @Produto, @Classe, @SubClasse, @Grupo, @Familia, @Estoque_Anterior, @Tipo_Movimento, @Descricao, @Altera_Estoque, @Entrada, @Valor_Entrada, @Saida, @Valor_Saida, @Estoque_Final, @Data_Atualizacao, @Hora_Atualizacao, @Cli_For)";
-                SqlCommand cmd = new SqlCommand(strInsert, _with1);
+                SqlCommand cmd = new SqlCommand(strInsert, conexaoSql);
                 cmd.Parameters.AddWithValue("@Filial", filial);
                 cmd.Parameters.AddWithValue("@Data", data);
                 cmd.Parameters.AddWithValue("@Hora", hora);
@@ -93,9 +93,9 @@ namespace DAL
                 cmd.Parameters.AddWithValue("@Data_Atualizacao", dataatualizacao);
                 cmd.Parameters.AddWithValue("@Hora_Atualizacao", horaatualizacao);
                 cmd.Parameters.AddWithValue("@Cli_For", fornecedor);
-                _with1.Open();
+                conexaoSql.Open();
                 cmd.ExecuteNonQuery();
-                _with1.Close();
+                conexaoSql.Close();
             }
         }
 
@@ -692,8 +692,8 @@ namespace DAL
                     cmd.Parameters.AddWithValue("@Descricao3", descricao_origem_c);
                     cmd.Parameters.AddWithValue("@Descricao4", descricao_destino_c);
                     object num = cmd.ExecuteScalar();
-                    int concls = num == null ? 0 : int.Parse(num.ToString());
-                    if (concls == 0)
+                    int count = num == null ? 0 : int.Parse(num.ToString());
+                    if (count == 0)
                         return false;
                     else
                         return true;
