@@ -41,9 +41,9 @@ namespace BLL
         private static bool valNumDoc(string numdoc)
         {
             bool retorno = false;
-            int cif = numdoc.IndexOf("-");
-            int cifB = numdoc.IndexOf("/");
-            int s = cifB - cif;
+            int hifen = numdoc.IndexOf("-");
+            int barra = numdoc.IndexOf("/");
+            int s = barra - hifen;
             if (s == 2)
                 retorno = true;
             else
@@ -55,10 +55,10 @@ namespace BLL
             long seq = 0;
             if (valNumDoc(numdoc))
             {
-                int cif = numdoc.IndexOf("-");
-                if (cif != -1)
+                int hifen = numdoc.IndexOf("-");
+                if (hifen != -1)
                 {
-                    var t = numdoc.Substring(0, cif);
+                    var t = numdoc.Substring(0, hifen);
                     try
                     {
                         seq = long.Parse(t);
@@ -74,16 +74,16 @@ namespace BLL
         private static short getParcela(string numdoc)
         {
             short l = 0;
-            int cif = numdoc.IndexOf("-");
-            if (cif != -1)
+            int hifen = numdoc.IndexOf("-");
+            if (hifen != -1)
             {
-                int cifb = numdoc.IndexOf("/");
-                if (cifb != -1)
+                int barra = numdoc.IndexOf("/");
+                if (barra != -1)
                 {
                     int s = numdoc.Length - numdoc.IndexOf("/");
                     if (s > -1)
                     {
-                        cif++;
+                        hifen++;
                         string parcs = numdoc.Substring(numdoc.IndexOf("/") + 1, s - 1);
                         try
                         {

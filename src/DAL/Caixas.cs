@@ -97,11 +97,11 @@ namespace DAL
             {
                 try
                 {
-                    string https = @"UPDATE Caixas SET Nome = @Nome, 
+                    string sql = @"UPDATE Caixas SET Nome = @Nome, 
                         Todos_Operadores = @Todos_Operadores, Operadores = @Operadores, 
                         Data_Alteracao = @Data_Alteracao WHERE (Filial = @Filial) AND (Codigo = @Codigo)";
 
-                    SqlCommand cmd = new SqlCommand(https, conn);
+                    SqlCommand cmd = new SqlCommand(sql, conn);
                     cmd.Parameters.AddWithValue("@Nome", o.Nome);
                     cmd.Parameters.AddWithValue("@Todos_Operadores", o.Todos_Operadores);
                     cmd.Parameters.AddWithValue("@Operadores", o.Operadores);
