@@ -245,17 +245,17 @@ namespace BLL
                 impressao.Estoque_Total = impressao.Estoque_F1 + impressao.Estoque_F2 + impressao.Estoque_F3 + impressao.Estoque_F4 + impressao.Estoque_F9 + impressao.Estoque_F11;
 
                 //carrega o total de vendas por mes
-                System.DateTime data_10, data_20, data_30;
+                System.DateTime data_inicio, data_fim;
                 string filialVenda = string.Empty;
                 //monta filtro para saber o total atual por filial
                 if (filial > 0)
                     filialVenda = " AND (Filial = " + filial.ToString() + ") ";
-                data_10 = data_in; data_20 = data_in.AddMonths(1).AddDays(-1);
-                impressao.Vendas_1 = DAL.Rel_Analise_EstoqueDAL.listVenda(impressao.Produto__Codigo, data_10, data_20, filialVenda);
-                data_10 = data_in.AddMonths(-1); data_20 = data_10.AddMonths(1).AddDays(-1);
-                impressao.Vendas_2 = DAL.Rel_Analise_EstoqueDAL.listVenda(impressao.Produto__Codigo, data_10, data_20, filialVenda);
-                data_10 = data_in.AddMonths(-2); data_20 = data_10.AddMonths(1).AddDays(-1);
-                impressao.Vendas_3 = DAL.Rel_Analise_EstoqueDAL.listVenda(impressao.Produto__Codigo, data_10, data_20, filialVenda);
+                data_inicio = data_in; data_fim = data_in.AddMonths(1).AddDays(-1);
+                impressao.Vendas_1 = DAL.Rel_Analise_EstoqueDAL.listVenda(impressao.Produto__Codigo, data_inicio, data_fim, filialVenda);
+                data_inicio = data_in.AddMonths(-1); data_fim = data_inicio.AddMonths(1).AddDays(-1);
+                impressao.Vendas_2 = DAL.Rel_Analise_EstoqueDAL.listVenda(impressao.Produto__Codigo, data_inicio, data_fim, filialVenda);
+                data_inicio = data_in.AddMonths(-2); data_fim = data_inicio.AddMonths(1).AddDays(-1);
+                impressao.Vendas_3 = DAL.Rel_Analise_EstoqueDAL.listVenda(impressao.Produto__Codigo, data_inicio, data_fim, filialVenda);
 
                 //totaliza vendas para saber a media / venda mensal (obs: nao alterar para Busca da Filial)
                 decimal total_vendas = (impressao.Vendas_1 + impressao.Vendas_2 + impressao.Vendas_3);
