@@ -712,29 +712,29 @@ namespace BLL
             return NFe_ADV.listTxt(0, Entity.Login.get.Filial.Codigo);
         }
         /// <summary>
-        /// dadosteste is a SQL fragment passed on to the DAL. A cliente filter is combined with
+        /// filtro is a SQL fragment passed on to the DAL. A cliente filter is combined with
         /// the Sequencia filter.
         /// </summary>
         public static List<NFe_Saida> listSaidasNFe(DateTime datain, DateTime datafn, short filial, int seq, int tipo, long cliente)
         {
-            string dadosteste = string.Empty;
+            string filtro = string.Empty;
 
             if (seq > 0)
-                dadosteste = "AND (Sequencia = " + seq.ToString() + ") ";
+                filtro = "AND (Sequencia = " + seq.ToString() + ") ";
 
             if (cliente > 0)
             {
                 if (tipo == 1) // Saída
-                    dadosteste += "AND (Cliente = " + cliente.ToString() + ") ";
+                    filtro += "AND (Cliente = " + cliente.ToString() + ") ";
                 else
-                    dadosteste += " AND (Fornecedor = " + cliente.ToString() + ") ";
+                    filtro += " AND (Fornecedor = " + cliente.ToString() + ") ";
             }
 
             List<NFe_Saida> Dados = new List<NFe_Saida>();
             if (tipo == 1) //Saída
-                Dados = DAL.NFe_SaidaDAL.listSaidaNFe(datain, datafn, filial, dadosteste);
+                Dados = DAL.NFe_SaidaDAL.listSaidaNFe(datain, datafn, filial, filtro);
             else
-                Dados = DAL.NFe_SaidaDAL.listEntradaNFe(datain, datafn, filial, dadosteste);
+                Dados = DAL.NFe_SaidaDAL.listEntradaNFe(datain, datafn, filial, filtro);
 
 
             foreach (NFe_Saida p in Dados)
@@ -750,17 +750,17 @@ namespace BLL
         /// </summary>
         public static List<NFe_Saida> listSaidasNFCe(DateTime datain, DateTime datafn, short filial, int seq, int tipo)
         {
-            string dadosteste = string.Empty;
+            string filtro = string.Empty;
 
             if (seq > 0)
-                dadosteste = "AND (Sequencia = " + seq.ToString() + ") ";
+                filtro = "AND (Sequencia = " + seq.ToString() + ") ";
 
 
             List<NFe_Saida> Dados = new List<NFe_Saida>();
             if (tipo == 1) //Saída
             {
                 if (BLL.ConfiguracaoPluginBLL.Integracao == 0)
-                    Dados = DAL.NFe_SaidaDAL.listSaidaNFCe(datain, datafn, filial, dadosteste);
+                    Dados = DAL.NFe_SaidaDAL.listSaidaNFCe(datain, datafn, filial, filtro);
             }
             if (BLL.ConfiguracaoPluginBLL.Integracao == 1)
             {
@@ -803,19 +803,19 @@ namespace BLL
             List<NFe_Saida> SR = new List<NFe_Saida>();
             if (tipo == 1) //Saída
             {
-                string dadosteste = string.Empty;
+                string filtro = string.Empty;
                 if (cliente > 0)
-                    dadosteste = " AND (Cliente = " + cliente.ToString() + ") ";
+                    filtro = " AND (Cliente = " + cliente.ToString() + ") ";
 
-                Dados = DAL.NFe_SaidaDAL.listSaidaComNFe(datain, datafn, filial, dadosteste);
+                Dados = DAL.NFe_SaidaDAL.listSaidaComNFe(datain, datafn, filial, filtro);
             }
             else
             {
-                string dadosteste = string.Empty;
+                string filtro = string.Empty;
                 if (cliente > 0)
-                    dadosteste = " AND (Fornecedor = " + cliente.ToString() + ") ";
+                    filtro = " AND (Fornecedor = " + cliente.ToString() + ") ";
 
-                Dados = DAL.NFe_SaidaDAL.listEntradaComNFe(datain, datafn, filial, dadosteste);
+                Dados = DAL.NFe_SaidaDAL.listEntradaComNFe(datain, datafn, filial, filtro);
             }
             foreach (NFe_Saida p in Dados)
             {
@@ -836,19 +836,19 @@ namespace BLL
 
             if (tipo == 1) //Saída
             {
-                string dadosteste = string.Empty;
+                string filtro = string.Empty;
                 if (cliente > 0)
-                    dadosteste = " AND (Cliente = " + cliente.ToString() + ") ";
+                    filtro = " AND (Cliente = " + cliente.ToString() + ") ";
 
-                Dados = DAL.NFe_SaidaDAL.listSaidaComNFe(datain, datafn, filial, dadosteste);
+                Dados = DAL.NFe_SaidaDAL.listSaidaComNFe(datain, datafn, filial, filtro);
             }
             else
             {
-                string dadosteste = string.Empty;
+                string filtro = string.Empty;
                 if (cliente > 0)
-                    dadosteste = " AND (Fornecedor = " + cliente.ToString() + ") ";
+                    filtro = " AND (Fornecedor = " + cliente.ToString() + ") ";
 
-                Dados = DAL.NFe_SaidaDAL.listEntradaComNFe(datain, datafn, filial, dadosteste);
+                Dados = DAL.NFe_SaidaDAL.listEntradaComNFe(datain, datafn, filial, filtro);
             }
 
             foreach (NFe_Saida p in Dados)
@@ -870,11 +870,11 @@ namespace BLL
             List<NFe_Saida> Dados = new List<NFe_Saida>();
             List<NFe_Saida> SR = new List<NFe_Saida>();
 
-            string dadosteste = string.Empty;
+            string filtro = string.Empty;
             if (cliente > 0)
-                dadosteste = " AND (Cliente = " + cliente.ToString() + ") ";
+                filtro = " AND (Cliente = " + cliente.ToString() + ") ";
 
-            Dados = DAL.NFe_SaidaDAL.listSaidaComNFCe(datain, datafn, filial, dadosteste);
+            Dados = DAL.NFe_SaidaDAL.listSaidaComNFCe(datain, datafn, filial, filtro);
 
             foreach (NFe_Saida p in Dados)
             {
@@ -890,11 +890,11 @@ namespace BLL
             List<NFe_Saida> Dados = new List<NFe_Saida>();
             List<NFe_Saida> SR = new List<NFe_Saida>();
 
-            string dadosteste = string.Empty;
+            string filtro = string.Empty;
             if (cliente > 0)
-                dadosteste = " AND (Cliente = " + cliente.ToString() + ") ";
+                filtro = " AND (Cliente = " + cliente.ToString() + ") ";
 
-            Dados = DAL.NFe_SaidaDAL.listSaidaComNFCe(datain, datafn, filial, dadosteste);
+            Dados = DAL.NFe_SaidaDAL.listSaidaComNFCe(datain, datafn, filial, filtro);
 
             foreach (NFe_Saida p in Dados)
             {
@@ -1561,8 +1561,7 @@ namespace BLL
         /// </summary>
         public string getURL_QRCode_para_o_XML(string digi)
         {
-            string URLQR = "<![CDATA[" + getURL_QRCode(digi) + "]]>";
-            return URLQR;
+            return "<![CDATA[" + getURL_QRCode(digi) + "]]>";
         }
         /// <summary>
         /// Builds the NFC-e consulta QR URL: the parameter string (chNFe, nVersao, tpAmb, optional
@@ -1622,9 +1621,7 @@ namespace BLL
 
             string cHashQRCode = convertHexSHA1(URLHashQRCode);
 
-            string URL_Finall = URL_QRcode + "&cHashQRCode=" + cHashQRCode;
-
-            return URL_Finall;
+            return URL_QRcode + "&cHashQRCode=" + cHashQRCode;
         }
 
         /// <summary>
@@ -1639,7 +1636,7 @@ namespace BLL
             byte[] bytes = Encoding.Default.GetBytes(value);
             string grupos = BitConverter.ToString(bytes);
             grupos = grupos.Replace("-", "");
-            return grupos.ToString();
+            return grupos;
         }
         /// <summary>
         /// Returns 40 lowercase hex chars; ASCIIEncoding turns any non-ASCII char into '?' before
