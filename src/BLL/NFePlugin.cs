@@ -247,8 +247,7 @@ namespace BLL
         {
             // No part is padded, so the length varies. For example, March 2015, branch 1, sequence
             // 27 gives "201503127".
-            string retorno = string.Concat(data.Date.ToString("yyyyMM"), filial.ToString(), sequencia.ToString());
-            return retorno;
+            return string.Concat(data.Date.ToString("yyyyMM"), filial.ToString(), sequencia.ToString());
         }
 
         #region Inutilização | NFe
@@ -1902,18 +1901,18 @@ namespace BLL
         /// <summary>
         /// Envia a NFe de Forma Assincrona para o Web Service do SEFAZ
         /// </summary>
-        /// <param name="selObj">Cabeçalho da NFe no Banco de Dados</param>
+        /// <param name="movimento">Cabeçalho da NFe no Banco de Dados</param>
         /// <param name="modelo">Modelo do documento fiscal de acordo com a Operacao -> 55(NFe) e 65(NFCe)</param>
         /// <param name="xml">XML Montado com os Dados da NFe a ser Emitida</param>
         /// <param name="lote">Código do Lote para o Envio de NFes ao SEFAZ</param>
         /// <returns>Dados da NFe com o Status de Retorno do Recibo Autorizado pelo SEFAZ</returns>
-        public static Movimento_NFe NFeEnviarAutorizacaoAssincrona(Movimento selObj, Movimento_NFe.MODELO modelo, string xml, string lote)
+        public static Movimento_NFe NFeEnviarAutorizacaoAssincrona(Movimento movimento, Movimento_NFe.MODELO modelo, string xml, string lote)
         {
             Movimento_NFe nfe = new Movimento_NFe();
 
             try
             {
-                Filial f = selObj.Filial;
+                Filial f = movimento.Filial;
                 var certificado = f.getCertificado();
                 string SOAP_ACTION = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao/nfeAutorizacaoLote";
 
