@@ -124,7 +124,6 @@ namespace DAL
         public static String getSerial(short filial)
         {
             String Retorno = string.Empty;
-            SqlDataReader dr = null;
 
             using (SqlConnection cn = new SqlConnection(Dados.StringDeConexao))
             {
