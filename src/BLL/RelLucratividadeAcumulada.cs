@@ -35,7 +35,6 @@ namespace BLL
             decimal total_RentMes = 0;
             decimal total_Vendas = 0;
             decimal RentAcm = 0;
-            decimal Margem = 0;
 
             foreach (RelLucratividadeAcumulada lucra in resultado)
             {
