@@ -12,8 +12,7 @@ namespace BLL
         /// </summary>
         public static Operacoes_Saida getOperacao_Saida(Int16 codigo)
         {
-            Operacoes_Saida oper = DAL.Operacoes_Saida.getOperacao_Saida(codigo);
-            return oper;
+            return DAL.Operacoes_Saida.getOperacao_Saida(codigo);
         }
     }
 }

@@ -297,7 +297,6 @@ namespace DAL
         public static long getComissionadoSaida(short filial, int sequencia)
         {
             long comissionado = 0;
-            SqlDataReader rdr = null;
             using (SqlConnection cn = new SqlConnection(Dados.StringDeConexao))
             {
                 try
@@ -326,7 +325,6 @@ namespace DAL
         public static long getClienteSaida(short filial, int sequencia)
         {
             long cliente = 0;
-            SqlDataReader rdr = null;
             using (SqlConnection cn = new SqlConnection(Dados.StringDeConexao))
             {
                 try

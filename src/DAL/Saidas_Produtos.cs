@@ -161,7 +161,7 @@ namespace DAL
                         lista.Add(o);
                     }                    
                 }
-                catch(Exception ex)
+                catch (Exception)
                 {
                     throw;
                 }
@@ -217,7 +217,7 @@ namespace DAL
                     cmd.Parameters.AddWithValue("@Despesa_Acessoria", obj.Despesa_Acessoria);
                     cmd.ExecuteNonQuery();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     throw;
                 }
@@ -253,7 +253,7 @@ namespace DAL
                 // A count above 32767 makes short.Parse throw.
                 ultima_linha = short.Parse(cmd.ExecuteScalar().ToString());
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
