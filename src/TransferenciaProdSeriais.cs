@@ -122,10 +122,7 @@ public class TransferenciaProdSeriais
         Int16 filial = Int16.Parse(tfilial);
         Int32 transferencia = Int32.Parse(ttransferencia);
         Int32 linha = Int32.Parse(tlinha);
-        string produto = tproduto;
 
-        List<TransferenciaProdSeriais> lista = Transferencias.listProdutosTransfSeriais(filial, transferencia, produto, linha);
-
-        return lista;
+        return Transferencias.listProdutosTransfSeriais(filial, transferencia, tproduto, linha);
     }
 }

@@ -132,8 +132,7 @@ public class TransferenciaProduto
         Int32 transferencia = Int32.Parse(ttransferencia);
         Int32 linha = Int32.Parse(tlinha);
 
-        List<TransferenciaProdSeriais> lista = DAL.Transferencias.listProdutosTransfSeriais(filial, transferencia, linha, con);
-        return lista;
+        return DAL.Transferencias.listProdutosTransfSeriais(filial, transferencia, linha, con);
     }
     public void efetivarDestino(Int16 filial_destino, System.Data.SqlClient.SqlConnection conn, System.Transactions.CommittableTransaction TRANS, ToolStripStatusLabel status)
     {
