@@ -137,13 +137,11 @@ namespace BLL
 
         public static List<Fornecedor> getAllClientes()
         {
-            List<Fornecedor> lstCliente = new DAL.Fornecedor().getAll("C");
-            return lstCliente;
+            return new DAL.Fornecedor().getAll("C");
         }
         public static List<Fornecedor> listAllComissionados()
         {
-            List<Fornecedor> lstCliente = new DAL.Fornecedor().getAll("A");
-            return lstCliente;
+            return new DAL.Fornecedor().getAll("A");
         }
 
         public static List<Fornecedor> listComissionadosPorNome(String nome)
@@ -282,9 +280,7 @@ namespace BLL
         {
 
             Cli_ForBLL.save(forn);
-            Cli_For clifor = Cli_ForBLL.get(forn.Codigo);
-
-            return clifor;
+            return Cli_ForBLL.get(forn.Codigo);
         }
     }
 }

@@ -42,8 +42,7 @@ namespace BLL
         /// </summary>
         public static String getSenhaMaster()
         {
-            String myCaixa = DAL.Funcionario.getSenha(1);
-            return myCaixa;
+            return DAL.Funcionario.getSenha(1);
         }
         /// <summary>
         /// Valida a senha do Funcioniario Master
@@ -59,10 +58,10 @@ namespace BLL
         public static String setSenhaMaster(String atual, String nova)
         {
             String msg = "";
-            DAL.Funcionario myDAl = new DAL.Funcionario();
+            DAL.Funcionario myDAL = new DAL.Funcionario();
             if (atual == DAL.Funcionario.getSenha(1))
             {
-                myDAl.setSenha(1, nova);
+                myDAL.setSenha(1, nova);
                 msg = "Senha alterada com sucesso.";
             }
             else
@@ -78,9 +77,7 @@ namespace BLL
             Int16 codigo = Int16.Parse(tcodigo);
 
             DAL.Funcionario myDAL = new DAL.Funcionario();
-            Funcionarios myFuncionario = myDAL.getFuncionario(codigo);
-
-            return myFuncionario;
+            return myDAL.getFuncionario(codigo);
         }
 
         /// <summary>

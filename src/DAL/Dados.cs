@@ -40,7 +40,6 @@ namespace DAL
 
         public string getConexaoBanco()
         {
-            string x;
             List<string> arquivoID = new List<string>();
             string linha = "";
             
@@ -74,10 +73,8 @@ namespace DAL
 
             // Values are concatenated without quoting. A semicolon inside the server, user or
             // password would split the connection string into extra keys.
-            x = "Data Source=" + arquivoID[0].ToString() + ";Initial Catalog=" + database + ";User ID=" 
+            return "Data Source=" + arquivoID[0].ToString() + ";Initial Catalog=" + database + ";User ID=" 
                 + arquivoID[1].ToString() + ";Password=" + arquivoID[2].ToString();
-
-            return x;
         }
 
         /// <summary>
@@ -86,7 +83,6 @@ namespace DAL
         /// </summary>
         public string getConexaoBancoShop()
         {
-            string x;
             List<string> arquivoID = new List<string>();
             string linha = "";
 
@@ -108,10 +104,8 @@ namespace DAL
             leitura.Close();
             arquivo.Close();
 
-            x = "Data Source=" + arquivoID[0].ToString() + ";Initial Catalog=" + database + ";User ID="
+            return "Data Source=" + arquivoID[0].ToString() + ";Initial Catalog=" + database + ";User ID="
                 + arquivoID[1].ToString() + ";Password=" + arquivoID[2].ToString();
-
-            return x;
         }
 
         public static string StringDeConexao_Dravezo
@@ -124,7 +118,6 @@ namespace DAL
 
         public string getConexaoDravezo()
         {
-            string x;
             List<string> arquivoID = new List<string>();
             string linha = "";
 
@@ -142,10 +135,8 @@ namespace DAL
             leitura.Close();
             arquivo.Close();
 
-            x = "Data Source=" + arquivoID[0].ToString() + ";Initial Catalog=" + database + ";User ID="
+            return "Data Source=" + arquivoID[0].ToString() + ";Initial Catalog=" + database + ";User ID="
                 + arquivoID[1].ToString() + ";Password=" + arquivoID[2].ToString();
-
-            return x;
         }
 
         /// <summary>
@@ -153,7 +144,6 @@ namespace DAL
         /// </summary>
         public static string getConexaoBancoAutoFacil()
         {
-            string x;
             List<string> arquivoID = new List<string>();
             string linha = "";
 
@@ -172,10 +162,8 @@ namespace DAL
             leitura.Close();
             arquivo.Close();
 
-            x = "Data Source=" + arquivoID[0].ToString() + ";Initial Catalog=" + "autofacil" + ";User ID="
+            return "Data Source=" + arquivoID[0].ToString() + ";Initial Catalog=" + "autofacil" + ";User ID="
                 + arquivoID[1].ToString() + ";Password=" + arquivoID[2].ToString();
-
-            return x;
         }
 
         /// <summary>
@@ -195,16 +183,13 @@ namespace DAL
         /// </summary>
         public static string getConnectionAccessCaixa()
         {
-            string ms = "Provider=Microsoft.Jet.OLEDB.4.0;" +
+            return "Provider=Microsoft.Jet.OLEDB.4.0;" +
                                 "Data Source=" + getCaminho() + ";" +
                                 "Persist Security Info=True;Jet OLEDB:Database Password=<DB_PASSWORD>";
-
-            return ms;
         }
 
         private static string getCaminho()
         {
-            string x;
             List<string> lst = new List<string>();
             string linha = "";
 
@@ -222,9 +207,7 @@ namespace DAL
             arquivo.Close();
 
             // Only the first line is used, and an empty file makes this index throw.
-            x = lst[0].ToString();
-
-            return x;
+            return lst[0];
         }
 
         public static string conCliente()
@@ -237,7 +220,6 @@ namespace DAL
         /// </summary>
         public static string conServidor()
         {
-            string x;
             List<string> arquivoID = new List<string>();
             string linha = "";
 
@@ -256,10 +238,8 @@ namespace DAL
             leitura.Close();
             arquivo.Close();
 
-            x = "Data Source=" + arquivoID[0].ToString() + ";Initial Catalog=" + "S8_Real" + ";User ID="
+            return "Data Source=" + arquivoID[0].ToString() + ";Initial Catalog=" + "S8_Real" + ";User ID="
                 + arquivoID[1].ToString() + ";Password=" + arquivoID[2].ToString();
-
-            return x;
         }
 
         /// <summary>

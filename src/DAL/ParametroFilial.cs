@@ -65,7 +65,6 @@ namespace DAL
 
         public static void upParametros(long sequencia)
         {
-            String retcomando;
             string strconn = Dados.StringDeConexao;
             SqlConnection cnn = new SqlConnection(strconn);
             SqlCommand command = cnn.CreateCommand();
@@ -83,9 +82,8 @@ namespace DAL
                 command.ExecuteNonQuery();
 
             }
-            catch (Exception ex)
+            catch
             {
-                retcomando = "Error: " + ex.Message;
                 throw;
             }
             finally
