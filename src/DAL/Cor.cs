@@ -73,7 +73,7 @@ namespace DAL
         /// </summary>
         public static bool valid(short codigo)
         {
-            bool x = false;
+            bool existe = false;
             using (SqlConnection conx = new SqlConnection(Dados.StringDeConexao))
             {
                 try
@@ -84,9 +84,9 @@ namespace DAL
 
                     short i = short.Parse(cmd.ExecuteScalar().ToString());
                     if (i > 0)
-                        x = true;
+                        existe = true;
                     else
-                        x = false;
+                        existe = false;
 
                 }
                 catch
@@ -99,7 +99,7 @@ namespace DAL
                 }
             }
 
-            return x;
+            return existe;
         }
 
         /// <summary>
