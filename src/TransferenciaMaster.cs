@@ -190,7 +190,7 @@ public class TransferenciaMaster
     /// each product's exit from the origin. An empty product list still saves the master and leaves
     /// the bar at zero steps.
     /// </summary>
-    public void efetivarOrigem(SqlConnection con, CommittableTransaction mT, ToolStripStatusLabel status, ProgressBar progressBar1)
+    public void efetivarOrigem(SqlConnection con, CommittableTransaction TRANS, ToolStripStatusLabel status, ProgressBar progressBar1)
     {
         try
         {
@@ -202,7 +202,7 @@ public class TransferenciaMaster
             LoginUsuario logado = LoginUsuario.getInstance;
             Usuario_Confirmacao = Int16.Parse(logado.Usuario);
 
-            this.up(con, mT);
+            this.up(con, TRANS);
 
             progressBar1.Maximum = produtos.Count;
             progressBar1.Minimum = 0;
@@ -212,7 +212,7 @@ public class TransferenciaMaster
             foreach (TransferenciaProduto op in produtos)
             {
                 status.Text = "Retirando prod na origem: " + count.ToString() + " de " + produtos.Count.ToString();
-                op.efetivarOrigem(con, mT, status);
+                op.efetivarOrigem(con, TRANS, status);
 
                 progressBar1.PerformStep();
                 count++;
